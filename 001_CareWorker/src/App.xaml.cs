@@ -1,6 +1,5 @@
 using CareWorker.Views.LockScreen;
 using CareWorker.Views.Login;
-using CareWorker.Views.Tab;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,5 +1,3 @@
-using CareWorker.CommuteModule;
-using CareWorker.Controller;
 using CareWorker.Data;
 using CareWorker.LocalDB;
 using CareWorker.LocalDB.Tables;
@@ -7,11 +5,9 @@ using CareWorker.Models;
 using CareWorker.Models.RequestJSON;
 using CareWorker.Models.ResponseJSON;
 using CareWorker.Resources;
-using CareWorker.Services;
 using CareWorker.Utils;
 using CareWorker.Views.Home.Views_Shifts;
 using CareWorker.Views.Home.Views_Shifts.ShiftOptions;
-using CareWorker.Views.Home.Views_Shifts.ShiftOptions.PreVisit_Questions;
 using Newtonsoft.Json;
 using Segment;
 using System;
@@ -330,7 +326,7 @@ namespace CareWorker.Views.Home
 						await syncFacilityShifts(aptId, true);
 				await Call_SaveMilesExpenses(aptId, true);
 						await Call_SaveSignatures(aptId, true);
-						await Call_SaveClockOutData(aptId, true);
+						await Call_ClockOut_CheckIn(aptId, true);
 					}
 				}
 				else
@@ -351,7 +347,7 @@ namespace CareWorker.Views.Home
 					await SaveAlerts(aptId, false);
 					await Call_SaveMilesExpenses(aptId, false);
 					await Call_SaveSignatures(aptId, false);
-					await Call_SaveClockOutData(aptId, false);
+					await Call_ClockOut_CheckIn(aptId, false);
 
 				}
 				// The button is hidden only when every awaited step returns without throwing. If a

@@ -8,15 +8,15 @@ using Newtonsoft.Json;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using CareWorker.Views.ShiftsManagement;
 using System.Globalization;
-using CareWorker.Services.APIRequestsMethods;
 using CareWorker.Interfaces;
 using System.Linq;
 
 namespace CareWorker.Views.Home
 {
+#if FOREIGN_PIECE
     [XamlCompilation(XamlCompilationOptions.Skip)]
+#endif
     public partial class Shift_Summaries : ContentPage
     {
         /// <summary>
@@ -27,6 +27,7 @@ namespace CareWorker.Views.Home
 
 
 
+#if FOREIGN_PIECE // another app's GetAppointments/GetData: Shift_Summaries.7 holds the native GetAppointments
         /// <summary>
         /// Starts clock-in location tracking, clears the shown cards, then loads visits. Visits
         /// come from the server when there is internet access, and from local storage otherwise.
@@ -348,5 +349,6 @@ namespace CareWorker.Views.Home
                 Utils.UserDialogs.Instance.HideLoading();
             }
         }
+#endif
     }
 }

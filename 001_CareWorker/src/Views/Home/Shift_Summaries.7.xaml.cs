@@ -2,10 +2,6 @@ using CareWorker.Data;
 using CareWorker.Models;
 using CareWorker.Models.ResponseJSON;
 using CareWorker.Utils;
-using CareWorker.ViewModels;
-using CareWorker.Views.CarePlans;
-using CareWorker.Views.LogVisit;
-using CareWorker.Views.ShiftDetails;
 using CareWorker.Resources;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -19,10 +15,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using static CareWorker.Utils.Settings;
 using Segment;
-using X433Software.XF.CrossPlatform;
-using Syncfusion.SfSchedule.XForms;
 using Xamarin.Essentials;
-using CareWorker.Views.Task;
 
 namespace CareWorker.Views.Home
 {

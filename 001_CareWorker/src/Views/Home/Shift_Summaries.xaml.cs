@@ -39,6 +39,22 @@ namespace CareWorker.Views.Home
         private DateTime startDate;
 
 
+        // Each showing starts the location updates that OnDisappearing stops, and lists the day's
+        // shifts: from the server when online, else from the local database.
+        protected override async void OnAppearing()
+        {
+            DependencyService.Get<IMyLocation>().Start_ClockInLocation();
+            layout.Children.Clear();
+            if (Connectivity.NetworkAccess == NetworkAccess.Internet)
+            {
+                GetAppointments();
+            }
+            else
+            {
+                await GetShiftList_Webservice();
+            }
+        }
+
         protected override  void OnDisappearing()
         {
             
@@ -541,7 +557,7 @@ namespace CareWorker.Views.Home
 
                     // The record is posted under the caregiver's UUID, so each post adds a new
                     // entry there.
-                    var uploadResponse = await httpClient.PostAsync("https://location-tracking.example/cglocation/" + shiftDetails_List[indexValue].caregiverUUID + ".json?auth=" + authToken, new StringContent(oJsonObject.ToString(), System.Text.Encoding.UTF8, sContentType));
+                    var uploadResponse = await httpClient.PostAsync(Constants.liveLocationURI + shiftDetails_List[indexValue].caregiverUUID + ".json?auth=" + authToken, new StringContent(oJsonObject.ToString(), System.Text.Encoding.UTF8, sContentType));
                     uploadResponse.EnsureSuccessStatusCode();
                     await uploadResponse.Content.ReadAsStringAsync();
                 }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using CareWorker.Utils;
 using CareWorker.Views.Home;
 using Segment;
-using Segment.Model;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

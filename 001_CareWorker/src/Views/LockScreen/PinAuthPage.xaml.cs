@@ -1,4 +1,3 @@
-using FormsPinView.Core;
 using CareWorker.Utils;
 using CareWorker.Views.Home;
 using System;

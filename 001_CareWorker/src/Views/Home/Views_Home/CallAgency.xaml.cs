@@ -5,7 +5,6 @@ using CareWorker.Resources;
 using CareWorker.Utils;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using Plugin.Settings;
 using Segment;
 using Segment.Model;
 using System;

@@ -12,7 +12,6 @@ using CareWorker.LocalDB.Tables;
 using CareWorker.Models.RequestJSON;
 using CareWorker.Models.ResponseJSON;
 using CareWorker.Utils;
-using Syncfusion.XForms.ProgressBar;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Segment;
@@ -341,6 +340,7 @@ namespace CareWorker.Views.Home.Views_Shifts
             }
         }
 
+#if FOREIGN_PIECE // another app's offline check-out; OnAppearing uses GetCheckedInStatus / Select_FromCalender
         /// <summary>
         /// Closes the appointment's local check-in by writing a check-out row and removing the
         /// matching check-in row.
@@ -471,6 +471,7 @@ namespace CareWorker.Views.Home.Views_Shifts
                 Analytics.Client.Track(Settings.EmployeUUID, "Exception", new Segment.Model.Properties() { { "Exception ", ex.StackTrace }, { "Exception Message ", ex.Message }, { "Exception Class ", "Options_Screen" } });
             }
         }
+#endif
 
         /// <summary>
         /// Facility variant: fetches plan-of-care tasks from the facility endpoint and writes each

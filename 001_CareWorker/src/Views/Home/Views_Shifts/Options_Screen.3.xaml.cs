@@ -12,7 +12,6 @@ using System.Net.Http.Headers;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Segment;
-using Syncfusion.SfSchedule.XForms;
 using CareWorker.Views.Home.Views_Shifts.ShiftOptions;
 using CareWorker.Utils;
 
@@ -154,7 +153,7 @@ namespace CareWorker.Views.Home.Views_Shifts
                     }
                     // The record is keyed by caregiver UUID, so each upload replaces that
                     // caregiver's previous position.
-                    var response1 = await cl.PostAsync("https://location-db.example/cglocation/" + Shift_Summaries.shiftDetails_List[indexValue].caregiverUUID + ".json?auth=" + authToken, new StringContent(oJsonObject.ToString(), System.Text.Encoding.UTF8, sContentType));
+                    var response1 = await cl.PostAsync(Constants.liveLocationURI + Shift_Summaries.shiftDetails_List[indexValue].caregiverUUID + ".json?auth=" + authToken, new StringContent(oJsonObject.ToString(), System.Text.Encoding.UTF8, sContentType));
                     response1.EnsureSuccessStatusCode();
                     await response1.Content.ReadAsStringAsync();
                 }

@@ -1,27 +1,11 @@
 using CareWorker.Resources;
 using CareWorker.Utils;
-using CareWorker.API;
-using CareWorker.AppManager;
-using CareWorker.Auth;
-using CareWorker.CustomControls;
 using CareWorker.LocalDB;
 using CareWorker.LocalDB.Tables;
-using CareWorker.Model;
 using CareWorker.Views;
-using CareWorker.Views.Attendance;
-using CareWorker.Views.Attendance.AttendanceOptions;
-using CareWorker.Views.Attendance.AttendanceOptions.ClosingShift;
-using CareWorker.Views.Attendance.AttendanceOptions.ComingOfShift;
-using CareWorker.Views.Client;
 using CareWorker.Views.Home.Views_Shifts.ShiftOptions;
-using CareWorker.Views.HomeCare.ArcPlace;
-using CareWorker.Views.HomeCare.HomeCare_Options;
-using CareWorker.Views.HomeCare.Support_items;
-using FormsPinView;
 using Newtonsoft.Json.Linq;
-using Plugin.Settings;
 using Segment;
-using Syncfusion.SfSchedule.XForms;
 using System;
 using System.Collections.Generic;
 using System.Data.SqlTypes;
@@ -29,11 +13,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Essentials;
 using Xamarin.Forms;
-using Xamarin.Forms.Maps;
-using static CareWorker.Constant.CheckedIn_AppConstant;
-using AttendenceStatus = CareWorker.LocalDB.Tables.AttendenceStatus;
-using Client_Tab = CareWorker.Model.Client_Tab;
-using SignatureView = SignaturePad.Forms.SignatureView;
 
 namespace CareWorker.Views.Home.Views_Shifts
 {

@@ -1,6 +1,5 @@
 using CareWorker.Data;
 using CareWorker.Interfaces;
-using CareWorker.Languages;
 using CareWorker.LocalDB;
 using CareWorker.LocalDB.Tables;
 using CareWorker.Models;
@@ -8,12 +7,10 @@ using CareWorker.Models.RequestJSON;
 using CareWorker.Models.ResponseJSON;
 using CareWorker.Resources;
 using CareWorker.Utils;
-using CareWorker.Views.Appointment.FormDetails;
 using CareWorker.Views.Home.Views_Shifts.ShiftOptions;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Segment;
-using Segment.Model;
 using Syncfusion.XForms.ProgressBar;
 using System;
 using System.Collections.Generic;
@@ -31,16 +28,24 @@ namespace CareWorker.Views.Home.Views_Shifts
     {
         DBConnection dbOffline;
         IMyLocation loc;
+#if REPEATED_FIELDS // built once, in Options_Screen.5
         public static int valueOfBgTask;
         public static bool flagOfflineSync,flagReadyToDrive;
+#endif
         Xamarin.Forms.Maps.Geocoder geo;
+#if REPEATED_FIELDS // built once, in Options_Screen.5
         public static int indexValue;
+#endif
 
         TapGestureRecognizer shiftDetailsE = new TapGestureRecognizer();
         TapGestureRecognizer syncDetailsShift = new TapGestureRecognizer();
+#if REPEATED_FIELDS // built once, in Options_Screen.5
         public static string fac_shiftId;
+#endif
         private SfCircularProgressBar circularProgressBar;
+#if REPEATED_FIELDS // built once, in Options_Screen.5
         public static bool isFacilityShift;
+#endif
         ActivityIndicator activityIndicator = new ActivityIndicator
         {
             HorizontalOptions = LayoutOptions.Center,
@@ -152,14 +157,14 @@ namespace CareWorker.Views.Home.Views_Shifts
             {
                 if (Connectivity.NetworkAccess == NetworkAccess.Internet)
                 {
-                    CallServiceCheckedIn();
+                    txtCheck_ClockIn_And_ClockOut();
                     // The sync tap is attached only while online. Offline, sync_frame gets no
                     // handler and is only greyed out.
                     sync_frame.GestureRecognizers.Add(syncDetailsShift);
                 }
                 else
                 {
-                    CallCheckedInOffline();
+                    GetCheckedInStatus();
                     sync_frame.BorderColor = Color.LightGray;
                     sync_Label.TextColor = Color.LightGray;
                     sync_Image.Source = "sync_disabled.png";
@@ -182,12 +187,12 @@ namespace CareWorker.Views.Home.Views_Shifts
             {
                 if (Connectivity.NetworkAccess == NetworkAccess.Internet)
                 {
-                    CallServiceCheckedIn(fac_shiftId);
+                    facillity_CheckInAndCheckOut();
                     sync_frame.GestureRecognizers.Add(syncDetailsShift);
                 }
                 else
                 {
-                    CallCheckedInOffline(fac_shiftId);
+                    Select_FromCalender();
                     sync_frame.BorderColor = Color.LightGray;
                     sync_Label.TextColor = Color.LightGray;
                     sync_Image.Source = "sync_disabled.png";

@@ -9,7 +9,6 @@ using Newtonsoft.Json.Linq;
 using Xamarin.Forms;
 using CareWorker.Models.ResponseJSON;
 using CareWorker.Utils;
-using CareWorker.Views.Chat;
 using CareWorker.Resources;
 using System.Text.RegularExpressions;
 

@@ -1,9 +1,6 @@
 using CareWorker.Data;
-using CareWorker.Models.Request_JSON;
 using CareWorker.Models.ResponseJSON;
 using CareWorker.Utils;
-using CareWorker.Utils.Common;
-using CareWorker.Views.Appointments;
 using Newtonsoft.Json;
 using Segment;
 using Segment.Model;
@@ -179,14 +176,14 @@ namespace CareWorker.Views.Home.Views_Home.Messages
                         else
                         {
                             messagesListInbox.IsVisible = false;
-                            await DisplayAlert(Resources.AppResources.alert_message, Resources.AppResources.alert_inbox_failed, Resources.AppResources.alert_ok);
+                            await DisplayAlert(CareWorker.Resources.AppResources.alert_message, CareWorker.Resources.AppResources.alert_inbox_failed, CareWorker.Resources.AppResources.alert_ok);
                         }
 
 
                     }
                     else
                     {
-                        await DisplayAlert(Resources.AppResources.alert_message, Resources.AppResources.alert_inbox_failed, Resources.AppResources.alert_ok);
+                        await DisplayAlert(CareWorker.Resources.AppResources.alert_message, CareWorker.Resources.AppResources.alert_inbox_failed, CareWorker.Resources.AppResources.alert_ok);
 
                         overlay.IsVisible = false;
                         activity_indicator.IsRunning = false; activity_indicator.IsVisible = false;
@@ -252,7 +249,7 @@ namespace CareWorker.Views.Home.Views_Home.Messages
                     else
                     {
 
-                        await DisplayAlert(Resources.AppResources.alert_message, response.ResponseMessage, Resources.AppResources.alert_ok);
+                        await DisplayAlert(CareWorker.Resources.AppResources.alert_message, response.ResponseMessage, CareWorker.Resources.AppResources.alert_ok);
                     }
                 }
             }
@@ -298,7 +295,7 @@ namespace CareWorker.Views.Home.Views_Home.Messages
                 catch (Exception ee)
                 {
                     var toThrow = ee.GetBaseException();
-                    DisplayAlert(Resources.AppResources.alert_message, Resources.AppResources.alert_inbox_failed, Resources.AppResources.alert_ok);
+                    DisplayAlert(CareWorker.Resources.AppResources.alert_message, CareWorker.Resources.AppResources.alert_inbox_failed, CareWorker.Resources.AppResources.alert_ok);
                 }
             }
             catch (Exception ex)
@@ -477,7 +474,7 @@ namespace CareWorker.Views.Home.Views_Home.Messages
                     // shown.
                     if (delete_msgId.Count <= 0)
                     {
-                        await DisplayAlert(Resources.AppResources.alert_message, Resources.AppResources.alert_inbox_deleteValidation, Resources.AppResources.alert_ok);
+                        await DisplayAlert(CareWorker.Resources.AppResources.alert_message, CareWorker.Resources.AppResources.alert_inbox_deleteValidation, CareWorker.Resources.AppResources.alert_ok);
                     }
                     else
                     {
@@ -517,7 +514,7 @@ namespace CareWorker.Views.Home.Views_Home.Messages
                                 // every case the list is then reloaded.
                                 if (response.ResponseCode.Equals("102"))
                                 {
-                                    await DisplayAlert(Resources.AppResources.alert_message, Resources.AppResources.alert_inbox_deleteSuccess, Resources.AppResources.alert_ok);
+                                    await DisplayAlert(CareWorker.Resources.AppResources.alert_message, CareWorker.Resources.AppResources.alert_inbox_deleteSuccess, CareWorker.Resources.AppResources.alert_ok);
 
                                     //remove delete icon from toolbar
                                     ToolbarItems.Remove(delete_Tool);

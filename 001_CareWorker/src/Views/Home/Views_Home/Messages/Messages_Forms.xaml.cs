@@ -4,7 +4,6 @@ using Xamarin.Forms;
 using Xamarin.Essentials;
 using CareWorker.Utils;
 using Segment;
-using Segment.Model;
 
 
 namespace CareWorker.Views.Home.Views_Home.Messages

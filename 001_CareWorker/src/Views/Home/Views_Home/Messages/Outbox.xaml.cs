@@ -8,7 +8,6 @@ using CareWorker.Models.ResponseJSON;
 using CareWorker.Resources;
 using CareWorker.Data;
 using Newtonsoft.Json;
-using Plugin.Settings;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -8,8 +8,6 @@ using CareWorker.Models.ResponseJSON;
 using CareWorker.Data;
 using CareWorker.Resources;
 using CareWorker.Utils;
-using CareWorker.Persistence.CalendarDB;
-using CareWorker.Persistence.Contacts;
 
 namespace CareWorker.Views.Home.Views_Home.Messages
 {

@@ -1,5 +1,4 @@
 using CareWorker.Data;
-using CareWorker.Interface;
 using CareWorker.Models.ResponseJSON;
 using CareWorker.Models.RequestJSON;
 using CareWorker.Utils;

@@ -4,7 +4,6 @@ using SignaturePad.Forms;
 using System.Threading.Tasks;
 using CareWorker.Views.Login;
 using CareWorker.Models.OtherModels;
-using CareWorker.Views_Common;
 using CareWorker.Views.Home;
 using CareWorker.Views.Home.Views_Shifts.ShiftOptions;
 using CareWorker.Models.ResponseJSON;

@@ -6,7 +6,6 @@ using System.Net.Http;
 using System.Security.Cryptography.X509Certificates;
 using System.Threading.Tasks;
 using CareWorker.Data;
-using CareWorker.Helpers;
 using CareWorker.LocalDB;
 using CareWorker.LocalDB.Tables;
 using CareWorker.Models;
@@ -17,7 +16,6 @@ using CareWorker.Views.Home;
 
 using Newtonsoft.Json;
 using Segment;
-using Segment.Model;
 using SignaturePad.Forms;
 
 using Xamarin.Essentials;

@@ -2,7 +2,6 @@ using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
 using CareWorker.Data;
-using CareWorker.Data.ProfileData;
 using CareWorker.Interfaces;
 using CareWorker.LocalDB;
 using CareWorker.LocalDB.Tables;

@@ -274,12 +274,12 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions
                             // local-only access, takes the offline path.
                             if (network.Equals(NetworkAccess.Internet))
                             {
-                                var content = "application/json";
+                                var mediaType = "application/json";
                                 // The body is a JSON object with one field, facilityShiftId, sent
                                 // as application/json.
                                 var fac = new JObject();
                                 fac.Add("facilityShiftId", fac_ShiftId);
-                                var response = await client.PostAsync(Constants.baseUrl + Constants.getAllFacilityClients, new StringContent(fac.ToString(), Encoding.UTF8, content));
+                                var response = await client.PostAsync(Constants.baseUrl + Constants.getAllFacilityClients, new StringContent(fac.ToString(), Encoding.UTF8, mediaType));
                                 // A non-success status throws here. The inner catch swallows it,
                                 // so the page shows an empty list with no alert.
                                 response.EnsureSuccessStatusCode();
@@ -914,14 +914,14 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions
                                 // indexValue must be a valid position in
                                 // Shift_Summaries.shiftDetails_List when this runs; otherwise the
                                 // lookup throws and the inner catch leaves the sections empty.
-                                var content = new FormUrlEncodedContent(new[]
+                                var formContent = new FormUrlEncodedContent(new[]
                                         {
                                     new KeyValuePair<string, string>("caregiverUUID", Shift_Summaries.shiftDetails_List[indexValue].caregiverUUID),
                                     new KeyValuePair<string, string>("sessionId", Utils.Settings.SessionId),
                                     new KeyValuePair<string, string>("patientId", Shift_Summaries.shiftDetails_List[indexValue].uuid),
                                     new KeyValuePair<string, string>("appointmentId", Shift_Summaries.shiftDetails_List[indexValue].appointmentId)});
 
-                                var response = await client.PostAsync(Constants.baseUrl + Constants.getPlanofCareApt, content);
+                                var response = await client.PostAsync(Constants.baseUrl + Constants.getPlanofCareApt, formContent);
                                 // A non-success status throws and is swallowed by the inner catch,
                                 // leaving the sections empty. A success status with any response
                                 // code other than "102" shows the alert and closes the page

@@ -6,10 +6,9 @@ using CareWorker.Models.RequestJSON;
 using CareWorker.Models.ResponseJSON;
 using CareWorker.Resources;
 using CareWorker.Utils;
-using CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details.ToDo_Well;
+using static CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details.ToDo_Well;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using Segment;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -341,7 +340,7 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions
         {
             try
             {
-                Navigation.PushAsync(new Notification.Notification_Form());
+                Navigation.PushAsync(new CareWorker.Views.Home.Notification_Form());
             }
             catch (Exception ex)
             {

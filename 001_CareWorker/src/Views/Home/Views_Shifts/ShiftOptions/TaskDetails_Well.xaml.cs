@@ -791,7 +791,7 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions
 
                     // This DELETE request is keyed by caregiverUUID, so the entry is removed for
                     // the caregiver as a whole, not per appointment.
-                    var response2 = await client.DeleteAsync("https://YOUR_FIREBASE_PROJECT_ID.firebaseio.com/cglocation/" + Shift_Summaries.shiftDetails_List[indexValue].caregiverUUID + ".json?auth=" + authToken);
+                    var response2 = await client.DeleteAsync(Constants.liveLocationURI + Shift_Summaries.shiftDetails_List[indexValue].caregiverUUID + ".json?auth=" + authToken);
 
                     response2.EnsureSuccessStatusCode();
 

@@ -1,4 +1,3 @@
-using CareWorker.Behaviors;
 using CareWorker.Data;
 using CareWorker.Interfaces;
 using CareWorker.LocalDB;

@@ -49,7 +49,7 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details
         List<string> PRN_Tasks = new List<string>(),PRN_TasksQueID=new List<string>();
         TapGestureRecognizer tappedRadio;
         StackLayout parentTaskStack = new StackLayout { Padding = 10, };
-        Button btnSaveTask = new Button { Text = Resources.AppResources.btn_Save, VerticalOptions = LayoutOptions.EndAndExpand, Padding = 10, Margin = 10, BackgroundColor = Color.FromHex("#393f4d"), TextColor = Color.White };
+        Button btnSaveTask = new Button { Text = CareWorker.Resources.AppResources.btn_Save, VerticalOptions = LayoutOptions.EndAndExpand, Padding = 10, Margin = 10, BackgroundColor = Color.FromHex("#393f4d"), TextColor = Color.White };
         private DBConnection dbOffline;
         /// <summary>
         /// One entry per task row holding the question label and its button row, in build order;
@@ -400,7 +400,7 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details
                 // strReason starts as "" and is set by any radio tap, including one that unchecks
                 // the choice, so a cleared radio still passes this check.
                 if (strReason.Equals(""))
-                    DisplayAlert(Resources.AppResources.alert_alert, Resources.AppResources.alert_todowell_reasonError, Resources.AppResources.alert_ok);
+                    DisplayAlert(CareWorker.Resources.AppResources.alert_alert, CareWorker.Resources.AppResources.alert_todowell_reasonError, CareWorker.Resources.AppResources.alert_ok);
                 else
                     CallServiceYesNo(noClicked, btnNoClicked);
             }
@@ -484,7 +484,7 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details
                             Margin = new Thickness(0, 0, 0, 10),
                         };
                         StackLayout globalTY = new StackLayout();
-                        Label lblTitle = new Label { Text = Resources.AppResources.lbl_PRN, TextColor = Color.FromHex("#393f4d"), FontAttributes = FontAttributes.Bold };
+                        Label lblTitle = new Label { Text = CareWorker.Resources.AppResources.lbl_PRN, TextColor = Color.FromHex("#393f4d"), FontAttributes = FontAttributes.Bold };
                         lblTitle.FontSize = Device.GetNamedSize(NamedSize.Medium, typeof(Label)) + 2;
                         globalTY.Children.Add(lblTitle);
                         for (int i = 0; i < PRN_Tasks.Count; i++)
@@ -509,7 +509,7 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details
                             StackLayout stkYes = new StackLayout();
                             Button btnYes = new Button
                             {
-                                Text = Resources.AppResources.btn_Yes,
+                                Text = CareWorker.Resources.AppResources.btn_Yes,
                                 ClassId = PRN_TasksQueID[i],
                                 WidthRequest = 100,
                                 HeightRequest = 40,
@@ -599,7 +599,7 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details
                     StackLayout stkYes = new StackLayout();
                     Button btnYes = new Button
                     {
-                        Text = Resources.AppResources.btn_Yes,
+                        Text = CareWorker.Resources.AppResources.btn_Yes,
                         ClassId = task.QueId,
                         WidthRequest = 100,
                         HeightRequest = 40,
@@ -615,7 +615,7 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details
                     StackLayout stkNo = new StackLayout();
                     Button btnNo = new Button
                     {
-                        Text = Resources.AppResources.btn_No,
+                        Text = CareWorker.Resources.AppResources.btn_No,
                         ClassId = task.QueId,
                         WidthRequest = 100,
                         HeightRequest = 40,
@@ -660,7 +660,7 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details
                     StackLayout stkYes = new StackLayout();
                     Button btnYes = new Button
                     {
-                        Text = Resources.AppResources.btn_Yes,
+                        Text = CareWorker.Resources.AppResources.btn_Yes,
                         ClassId = task.QueId,
                         WidthRequest = 100,
                         HeightRequest = 40,
@@ -675,7 +675,7 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details
                     StackLayout stkNo = new StackLayout();
                     Button btnNo = new Button
                     {
-                        Text = Resources.AppResources.btn_No,
+                        Text = CareWorker.Resources.AppResources.btn_No,
                         ClassId = task.QueId,
                         WidthRequest = 100,
                         HeightRequest = 40,
@@ -761,12 +761,12 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details
                                 // told about a non-102 response code.
                                 if (responsecode.Equals("102"))
                                 {
-                                    await DisplayAlert(Resources.AppResources.alert_message, Resources.AppResources.alert_feedingrecords_saveSuccess, Resources.AppResources.alert_ok);
+                                    await DisplayAlert(CareWorker.Resources.AppResources.alert_message, CareWorker.Resources.AppResources.alert_feedingrecords_saveSuccess, CareWorker.Resources.AppResources.alert_ok);
 
                                 }
                                 else
                                 {
-                                    await DisplayAlert(Resources.AppResources.alert_message, Resources.AppResources.alert_feedingrecords_saveSuccess, Resources.AppResources.alert_ok);
+                                    await DisplayAlert(CareWorker.Resources.AppResources.alert_message, CareWorker.Resources.AppResources.alert_feedingrecords_saveSuccess, CareWorker.Resources.AppResources.alert_ok);
                                 }
                                 indicatorLayout.IsVisible = false;
                                 actIndicator2.IsRunning = false;
@@ -791,7 +791,7 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details
                         // details so they can be sent later; tasks.activityList is the same list
                         // as selectedTaskList.
                         await dbOffline.AddYesNoSelectedTask(selectedTask);
-                        await DisplayAlert(Resources.AppResources.alert_message, Resources.AppResources.alert_feedingrecords_saveSuccess, Resources.AppResources.alert_ok);
+                        await DisplayAlert(CareWorker.Resources.AppResources.alert_message, CareWorker.Resources.AppResources.alert_feedingrecords_saveSuccess, CareWorker.Resources.AppResources.alert_ok);
 
                         indicatorLayout.IsVisible = false;
                         actIndicator2.IsRunning = false;
@@ -800,7 +800,7 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details
                 }
                 else
                 {
-                    await DisplayAlert(Resources.AppResources.alert_alert, "Please complete your all tasks.", Resources.AppResources.alert_ok);
+                    await DisplayAlert(CareWorker.Resources.AppResources.alert_alert, "Please complete your all tasks.", CareWorker.Resources.AppResources.alert_ok);
                 }
                 indicatorLayout.IsVisible = false;
                 actIndicator2.IsRunning = false;
@@ -895,7 +895,7 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details
                                 Margin = new Thickness(0, 0, 0, 10),
                             };
                             StackLayout globalTY = new StackLayout();
-                            Label lblTitle = new Label { Text = Resources.AppResources.lbl_PRN, TextColor = Color.FromHex("#393f4d"), FontAttributes = FontAttributes.Bold };
+                            Label lblTitle = new Label { Text = CareWorker.Resources.AppResources.lbl_PRN, TextColor = Color.FromHex("#393f4d"), FontAttributes = FontAttributes.Bold };
                             lblTitle.FontSize = Device.GetNamedSize(NamedSize.Medium, typeof(Label)) + 2;
                             globalTY.Children.Add(lblTitle);
                             for (int i = 0; i < PRN_Tasks.Count; i++)
@@ -921,7 +921,7 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details
                                 StackLayout stkYes = new StackLayout { };
                                 Button btnYes = new Button
                                 {
-                                    Text = Resources.AppResources.btn_Yes,
+                                    Text = CareWorker.Resources.AppResources.btn_Yes,
                                     ClassId = PRN_TasksQueID[i],
                                     WidthRequest = 100,
                                     HeightRequest = 40,
@@ -1005,7 +1005,7 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details
                     StackLayout stkYes = new StackLayout();
                     Button btnYes = new Button
                     {
-                        Text = Resources.AppResources.btn_Yes,
+                        Text = CareWorker.Resources.AppResources.btn_Yes,
                         ClassId = task.queId,
                         WidthRequest = 100,
                         HeightRequest = 40,
@@ -1019,7 +1019,7 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details
                     StackLayout stkNo = new StackLayout();
                     Button btnNo = new Button
                     {
-                        Text = Resources.AppResources.btn_No,
+                        Text = CareWorker.Resources.AppResources.btn_No,
                         ClassId = task.queId,
                         WidthRequest = 100,
                         HeightRequest = 40,
@@ -1064,7 +1064,7 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details
                     StackLayout stkYes = new StackLayout();
                     Button btnYes = new Button
                     {
-                        Text = Resources.AppResources.btn_Yes,
+                        Text = CareWorker.Resources.AppResources.btn_Yes,
                         ClassId = task.queId,
                         WidthRequest = 100,
                         HeightRequest = 40,
@@ -1079,7 +1079,7 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details
                     StackLayout stkNo = new StackLayout();
                     Button btnNo = new Button
                     {
-                        Text = Resources.AppResources.btn_No,
+                        Text = CareWorker.Resources.AppResources.btn_No,
                         ClassId = task.queId,
                         WidthRequest = 100,
                         HeightRequest = 40,
@@ -1276,7 +1276,7 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details
                 // A Yes or No button sits inside its own StackLayout, which sits in the row, so
                 // two Parent steps reach the row whose children are [Yes holder, No holder].
                 StackLayout stk_ = (StackLayout)btn.Parent.Parent;
-                if (btn.Text.Equals(Resources.AppResources.btn_Yes))
+                if (btn.Text.Equals(CareWorker.Resources.AppResources.btn_Yes))
                 {
                     btn.TextColor = Color.White;
                     btn.BackgroundColor = Color.FromHex("#468705");

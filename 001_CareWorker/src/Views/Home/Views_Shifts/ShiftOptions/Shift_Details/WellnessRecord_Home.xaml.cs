@@ -7,8 +7,6 @@ using Xamarin.Forms.Xaml;
 using CareWorker.Resources;
 using CareWorker.Utils;
 using CareWorker.Models.OtherModels;
-using CareWorker.Models.ResponseModels;
-using CareWorker.Models.ServiceModels;
 using System.Diagnostics;
 using Xamarin.Essentials;
 
@@ -169,7 +167,7 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details
         {
             try
             {
-                Navigation.PushAsync(new Shift_Details.Wellness.Record_Activity(indexValue));
+                Navigation.PushAsync(new Shift_Details.Wellness.Normal_Activity(indexValue));
             }
             catch (Exception exception)
             {

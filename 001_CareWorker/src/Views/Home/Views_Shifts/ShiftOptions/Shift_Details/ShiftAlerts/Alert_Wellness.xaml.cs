@@ -3,7 +3,6 @@ using CareWorker.Utils;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Segment;
-using Segment.Model;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -11,7 +11,6 @@ using CareWorker.Data;
 using CareWorker.LocalDB.Tables;
 using CareWorker.Resources;
 using CareWorker.Utils;
-using CareWorker.View_Models;
 using Newtonsoft.Json;
 using CareWorker.LocalDB;
 

@@ -3,9 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http;
 using Newtonsoft.Json;
-using CareWorker.Views.Home.Views_Messages.Groups;
-using Plugin.Settings;
-using Plugin.Settings.Abstractions;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Segment;
@@ -412,7 +409,7 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details.Wellness
         {
             try
             {
-                Navigation.PushAsync(new CareWorker.Views.Home.Views_Messages.Notification_Form());
+                Navigation.PushAsync(new CareWorker.Views.Home.Notification_Form());
             }
             catch (Exception ex)
             {

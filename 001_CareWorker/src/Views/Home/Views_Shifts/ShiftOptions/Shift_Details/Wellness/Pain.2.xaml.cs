@@ -1,8 +1,6 @@
 using System;
 using System.Diagnostics;
-using CareWorker.Migrations;
 using CareWorker.Utils;
-using Syncfusion.SfSchedule.XForms;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,7 +1,5 @@
 using System;
 
-using CareWorker.Model;
-using CareWorker.WebServiceClient;
 
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -14,7 +12,6 @@ using Segment;
 using Segment.Model;
 
 using Newtonsoft.Json;
-using Xamarin.Forms.Maps;
 using CareWorker.Resources;
 
 namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details.Wellness

@@ -5,18 +5,16 @@ using System.Net.Http;
 using System.Threading.Tasks;
 using CareWorker.Data;
 using CareWorker.LocalDB.Tables;
-using CareWorker.LocalDB.Tables.TableDatabase;
 using CareWorker.Models.ResponseJSON;
 using CareWorker.Resources;
 using CareWorker.Utils;
-using CareWorker.Views.Profile;
 using Newtonsoft.Json;
 using Segment;
 using Segment.Model;
-using Syncfusion.SfSchedule.XForms;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+using static CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details.Wellness.Normal_Activity;
 
 namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details.Wellness
 {
@@ -914,5 +912,15 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details.Wellness
 
         }
 
+        /// <summary>
+        /// Reply from the pain lookup. dataList holds the stored ratings and is read only when
+        /// ResponseCode is "102".
+        /// </summary>
+        class JsonResponsegetPain
+        {
+            public string ResponseCode { get; set; }
+            public string ResponseMessage { get; set; }
+            public JsonResponseGetPain[] dataList { get; set; }
+        }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using CareWorker.LocalDB;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -6,6 +7,262 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details.Wellness
 {
     public partial class Pain : ContentPage
     {
+        /// <summary>
+        /// Position of this shift in Shift_Summaries.shiftDetails_List; the load and the save
+        /// index that list with it.
+        /// </summary>
+        int indexValue;
+        DBConnection dbOffline;
+        /// <summary>
+        /// The rating of each body area (rows 1 to 14), set by the face handlers and sent on save.
+        /// They start empty, as on the sibling pages.
+        /// </summary>
+        string strShoulderRight = "", strShoulderLeft = "", strElbowRight = "", strElbowLeft = "", strChest = "",
+            strHandRight = "", strHandLeft = "", strKneeRight = "", strKneeLeft = "", strFootRight = "", strFootLeft = "",
+            strBack = "", strHipsRight = "", strHipsLeft = "";
+
+        public Pain(int indexValue)
+        {
+            this.indexValue = indexValue;
+            InitializeComponent();
+            dbOffline = DBConnection.DefaultManager;
+            // Not awaited, like the sibling pages: the page shows while the saved ratings load.
+            CallServicegetPain();
+        }
+
+        /// <summary>
+        /// Smile handler for row 1, stored in strShoulderRight.
+        /// </summary>
+        private void MoodSmile1(object sender, System.EventArgs args)
+        {
+            try
+            {
+                strShoulderRight = CareWorker.Resources.AppResources.lbl_Rad;
+                icon_smile_mood1.Source = "smile.png";
+                icon_good_mood1.Source = "good_first.png";
+                icon_meh_mood1.Source = "meh_first.png";
+                icon_bad_mood1.Source = "Bad_first.png";
+                icon_awful_mood1.Source = "awful_first.png";
+            }
+            catch (Exception ex)
+            {
+                Segment.Analytics.Client.Track(CareWorker.Utils.Settings.EmployeUUID, "Exception", new Segment.Model.Properties()
+                {
+                    { "Exception " , ex.StackTrace},
+                    { "Exception Message ", ex.Message},
+                    { "Exception Class ", "Pain" }
+                });
+                ex.GetBaseException();
+            }
+        }
+
+        /// <summary>
+        /// Smile handler for row 2, stored in strShoulderLeft.
+        /// </summary>
+        private void MoodSmile2(object sender, System.EventArgs args)
+        {
+            try
+            {
+                strShoulderLeft = CareWorker.Resources.AppResources.lbl_Rad;
+                icon_smile_mood2.Source = "smile.png";
+                icon_good_mood2.Source = "good_first.png";
+                icon_meh_mood2.Source = "meh_first.png";
+                icon_bad_mood2.Source = "Bad_first.png";
+                icon_awful_mood2.Source = "awful_first.png";
+            }
+            catch (Exception ex)
+            {
+                Segment.Analytics.Client.Track(CareWorker.Utils.Settings.EmployeUUID, "Exception", new Segment.Model.Properties()
+                {
+                    { "Exception " , ex.StackTrace},
+                    { "Exception Message ", ex.Message},
+                    { "Exception Class ", "Pain" }
+                });
+                ex.GetBaseException();
+            }
+        }
+
+        /// <summary>
+        /// Smile handler for row 3, stored in strElbowRight.
+        /// </summary>
+        private void MoodSmile3(object sender, System.EventArgs args)
+        {
+            try
+            {
+                strElbowRight = CareWorker.Resources.AppResources.lbl_Rad;
+                icon_smile_mood3.Source = "smile.png";
+                icon_good_mood3.Source = "good_first.png";
+                icon_meh_mood3.Source = "meh_first.png";
+                icon_bad_mood3.Source = "Bad_first.png";
+                icon_awful_mood3.Source = "awful_first.png";
+            }
+            catch (Exception ex)
+            {
+                Segment.Analytics.Client.Track(CareWorker.Utils.Settings.EmployeUUID, "Exception", new Segment.Model.Properties()
+                {
+                    { "Exception " , ex.StackTrace},
+                    { "Exception Message ", ex.Message},
+                    { "Exception Class ", "Pain" }
+                });
+                ex.GetBaseException();
+            }
+        }
+
+        /// <summary>
+        /// Smile handler for row 4, stored in strElbowLeft.
+        /// </summary>
+        private void MoodSmile4(object sender, System.EventArgs args)
+        {
+            try
+            {
+                strElbowLeft = CareWorker.Resources.AppResources.lbl_Rad;
+                icon_smile_mood4.Source = "smile.png";
+                icon_good_mood4.Source = "good_first.png";
+                icon_meh_mood4.Source = "meh_first.png";
+                icon_bad_mood4.Source = "Bad_first.png";
+                icon_awful_mood4.Source = "awful_first.png";
+            }
+            catch (Exception ex)
+            {
+                Segment.Analytics.Client.Track(CareWorker.Utils.Settings.EmployeUUID, "Exception", new Segment.Model.Properties()
+                {
+                    { "Exception " , ex.StackTrace},
+                    { "Exception Message ", ex.Message},
+                    { "Exception Class ", "Pain" }
+                });
+                ex.GetBaseException();
+            }
+        }
+
+        /// <summary>
+        /// Smile handler for row 5, stored in strChest.
+        /// </summary>
+        private void MoodSmile5(object sender, System.EventArgs args)
+        {
+            try
+            {
+                strChest = CareWorker.Resources.AppResources.lbl_Rad;
+                icon_smile_mood5.Source = "smile.png";
+                icon_good_mood5.Source = "good_first.png";
+                icon_meh_mood5.Source = "meh_first.png";
+                icon_bad_mood5.Source = "Bad_first.png";
+                icon_awful_mood5.Source = "awful_first.png";
+            }
+            catch (Exception ex)
+            {
+                Segment.Analytics.Client.Track(CareWorker.Utils.Settings.EmployeUUID, "Exception", new Segment.Model.Properties()
+                {
+                    { "Exception " , ex.StackTrace},
+                    { "Exception Message ", ex.Message},
+                    { "Exception Class ", "Pain" }
+                });
+                ex.GetBaseException();
+            }
+        }
+
+        /// <summary>
+        /// Smile handler for row 6, stored in strHandRight.
+        /// </summary>
+        private void MoodSmile6(object sender, System.EventArgs args)
+        {
+            try
+            {
+                strHandRight = CareWorker.Resources.AppResources.lbl_Rad;
+                icon_smile_mood6.Source = "smile.png";
+                icon_good_mood6.Source = "good_first.png";
+                icon_meh_mood6.Source = "meh_first.png";
+                icon_bad_mood6.Source = "Bad_first.png";
+                icon_awful_mood6.Source = "awful_first.png";
+            }
+            catch (Exception ex)
+            {
+                Segment.Analytics.Client.Track(CareWorker.Utils.Settings.EmployeUUID, "Exception", new Segment.Model.Properties()
+                {
+                    { "Exception " , ex.StackTrace},
+                    { "Exception Message ", ex.Message},
+                    { "Exception Class ", "Pain" }
+                });
+                ex.GetBaseException();
+            }
+        }
+
+        /// <summary>
+        /// Smile handler for row 7, stored in strHandLeft.
+        /// </summary>
+        private void MoodSmile7(object sender, System.EventArgs args)
+        {
+            try
+            {
+                strHandLeft = CareWorker.Resources.AppResources.lbl_Rad;
+                icon_smile_mood7.Source = "smile.png";
+                icon_good_mood7.Source = "good_first.png";
+                icon_meh_mood7.Source = "meh_first.png";
+                icon_bad_mood7.Source = "Bad_first.png";
+                icon_awful_mood7.Source = "awful_first.png";
+            }
+            catch (Exception ex)
+            {
+                Segment.Analytics.Client.Track(CareWorker.Utils.Settings.EmployeUUID, "Exception", new Segment.Model.Properties()
+                {
+                    { "Exception " , ex.StackTrace},
+                    { "Exception Message ", ex.Message},
+                    { "Exception Class ", "Pain" }
+                });
+                ex.GetBaseException();
+            }
+        }
+
+        /// <summary>
+        /// Smile handler for row 8, stored in strKneeRight.
+        /// </summary>
+        private void MoodSmile8(object sender, System.EventArgs args)
+        {
+            try
+            {
+                strKneeRight = CareWorker.Resources.AppResources.lbl_Rad;
+                icon_smile_mood8.Source = "smile.png";
+                icon_good_mood8.Source = "good_first.png";
+                icon_meh_mood8.Source = "meh_first.png";
+                icon_bad_mood8.Source = "Bad_first.png";
+                icon_awful_mood8.Source = "awful_first.png";
+            }
+            catch (Exception ex)
+            {
+                Segment.Analytics.Client.Track(CareWorker.Utils.Settings.EmployeUUID, "Exception", new Segment.Model.Properties()
+                {
+                    { "Exception " , ex.StackTrace},
+                    { "Exception Message ", ex.Message},
+                    { "Exception Class ", "Pain" }
+                });
+                ex.GetBaseException();
+            }
+        }
+
+        /// <summary>
+        /// Smile handler for row 9, stored in strKneeLeft.
+        /// </summary>
+        private void MoodSmile9(object sender, System.EventArgs args)
+        {
+            try
+            {
+                strKneeLeft = CareWorker.Resources.AppResources.lbl_Rad;
+                icon_smile_mood9.Source = "smile.png";
+                icon_good_mood9.Source = "good_first.png";
+                icon_meh_mood9.Source = "meh_first.png";
+                icon_bad_mood9.Source = "Bad_first.png";
+                icon_awful_mood9.Source = "awful_first.png";
+            }
+            catch (Exception ex)
+            {
+                Segment.Analytics.Client.Track(CareWorker.Utils.Settings.EmployeUUID, "Exception", new Segment.Model.Properties()
+                {
+                    { "Exception " , ex.StackTrace},
+                    { "Exception Message ", ex.Message},
+                    { "Exception Class ", "Pain" }
+                });
+                ex.GetBaseException();
+            }
+        }
 
 
         /// <summary>

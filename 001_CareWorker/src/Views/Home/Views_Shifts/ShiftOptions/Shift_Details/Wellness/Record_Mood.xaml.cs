@@ -10,7 +10,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Essentials;
 using Xamarin.Forms;
-using static CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details.Normal_Activity;
+using static CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details.Wellness.Normal_Activity;
 using CareWorker.Models.ResponseJSON;
 using CareWorker.Utils;
 using CareWorker.Resources;

@@ -14,8 +14,6 @@ using System.Threading.Tasks;
 using System.Collections.Generic;
 using System.Linq;
 using CareWorker.LocalDB.Tables;
-using Segment.Model;
-using Segment;
 using Color = Xamarin.Forms.Color;
 
 namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details.Wellness

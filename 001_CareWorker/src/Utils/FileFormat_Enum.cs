@@ -1,0 +1,10 @@
+namespace CareWorker.Utils
+{
+    /// <summary>
+    /// Picture file formats; the name is the file extension.
+    /// </summary>
+    public enum FileFormat_Enum
+    {
+        JPEG
+    }
+}

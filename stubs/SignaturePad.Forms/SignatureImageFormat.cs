@@ -1,0 +1,9 @@
+// Stands in for SignaturePad.Forms.SignatureImageFormat.
+namespace SignaturePad.Forms
+{
+    public enum SignatureImageFormat
+    {
+        Png,
+        Jpeg
+    }
+}
