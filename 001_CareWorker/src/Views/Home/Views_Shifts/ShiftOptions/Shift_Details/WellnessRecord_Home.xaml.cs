@@ -167,6 +167,10 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details
         {
             try
             {
+                // A facility client's activities are the facility's daily activities.
+                if (Options_Screen.isFacilityShift)
+                    Navigation.PushAsync(new Shift_Details.Wellness.Facility_Activities(indexValue));
+                else
                 Navigation.PushAsync(new Shift_Details.Wellness.Normal_Activity(indexValue));
             }
             catch (Exception exception)
