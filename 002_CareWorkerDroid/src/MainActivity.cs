@@ -72,7 +72,7 @@ namespace CareWorker.Droid
 
             if ((int)Build.VERSION.SdkInt >= 19)
             {
-                WebView.SetWebContentsDebuggingEnabled(true);
+                Android.Webkit.WebView.SetWebContentsDebuggingEnabled(true);
             }
             var b = new StrictMode.VmPolicy.Builder();
             StrictMode.SetVmPolicy(b.Build());
@@ -103,6 +103,9 @@ namespace CareWorker.Droid
             DependencyService.Register<FetchLocationAndroid>();
             DependencyService.Register<Rating_App>();
             DependencyService.Register<Share>();
+            DependencyService.Register<Check_LocationAccess>();
+            DependencyService.Register<AudioRecorder>();
+            DependencyService.Register<ToolbarItemBadgeService>();
 
             Segment.Analytics.Initialize("YOUR_SEGMENT_WRITE_KEY",
                     new Segment.Config().SetAsync(true)
