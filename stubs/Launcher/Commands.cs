@@ -400,6 +400,13 @@ namespace CareWorker.Launcher
                 throw new CommandError(Label(it) + " takes no text");
             if (!ve.IsEnabled) throw new CommandError(Label(it) + " is disabled");
             if (it.Target is InputView input && input.IsReadOnly) throw new CommandError(Label(it) + " is read-only");
+            if (it.Target is InputView kb && (kb.Keyboard == Keyboard.Numeric || kb.Keyboard == Keyboard.Telephone))
+            {
+                // Android's number / phone keyboards have no letter keys.
+                string allowed = kb.Keyboard == Keyboard.Numeric ? "0123456789.,-" : "0123456789+*#(),.-/N; ";
+                var bad = text.FirstOrDefault(ch => allowed.IndexOf(ch) < 0);
+                if (bad != default(char)) throw new CommandError(Label(it) + " has a " + (kb.Keyboard == Keyboard.Numeric ? "number" : "phone") + " keyboard: no key '" + bad + "'");
+            }
             HeadlessForms.SetFocus(ve);
             int max = it.Target is InputView iv ? iv.MaxLength : int.MaxValue;
             if (max >= 0 && text.Length > max) text = text.Substring(0, max);

@@ -10,6 +10,9 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
 
+// Each test runs the backend and the app as programs; a few at a time keep the machine responsive.
+[assembly: Xunit.CollectionBehavior(MaxParallelThreads = 3)]
+
 namespace CareWorker.Tests
 {
     /// <summary>Finds the repository and the built programs.</summary>
@@ -132,6 +135,30 @@ namespace CareWorker.Tests
 
         /// <summary>The screen printed after the last command.</summary>
         public string Last => Screens[Screens.Count - 1];
+
+        /// <summary>The screen printed after the last run of the command.</summary>
+        public string After(string command)
+        {
+            int at = Transcript.LastIndexOf("> " + command + "\n", StringComparison.Ordinal);
+            if (at < 0) throw new ArgumentException("command not run: " + command + "\n" + Transcript);
+            int start = Transcript.IndexOf('\n', at) + 1;
+            var next = Regex.Match(Transcript.Substring(start), @"^> ", RegexOptions.Multiline);
+            return next.Success ? Transcript.Substring(start, next.Index) : Transcript.Substring(start);
+        }
+
+        /// <summary>The seeded caregiver's sign-in from a fresh install: phone, code, new PIN 1234, unlock;
+        /// it lands on today's shifts.</summary>
+        public static readonly string[] SignIn =
+        {
+            "wait 4", "tap Login", "type phoneEntry 5551234567", "toggle checkBox", "tap Btn_Register",
+            "type otpEntry {otp}", "tap Btn_Confirm", "type Entry_Password 1234", "tap Save", "type pinView 1234",
+        };
+
+        /// <summary>Signs in on a fresh data folder, then runs the commands.</summary>
+        public static AppRun SignedIn(Backend backend, params string[] commands)
+        {
+            return Start(backend, Repo.NewFolder(), SignIn.Concat(commands).ToArray());
+        }
 
         public static AppRun Start(Backend backend, string dataDir, params string[] commands)
         {
