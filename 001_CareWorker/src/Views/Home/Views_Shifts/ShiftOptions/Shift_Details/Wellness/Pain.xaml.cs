@@ -37,7 +37,7 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details.Wellness
         {
             try
             {
-                strShoulderRight = CareWorker.Resources.AppResources.lbl_Rad;
+                strShoulderRight = "Rad";
                 icon_smile_mood1.Source = "smile.png";
                 icon_good_mood1.Source = "good_first.png";
                 icon_meh_mood1.Source = "meh_first.png";
@@ -63,7 +63,7 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details.Wellness
         {
             try
             {
-                strShoulderLeft = CareWorker.Resources.AppResources.lbl_Rad;
+                strShoulderLeft = "Rad";
                 icon_smile_mood2.Source = "smile.png";
                 icon_good_mood2.Source = "good_first.png";
                 icon_meh_mood2.Source = "meh_first.png";
@@ -89,7 +89,7 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details.Wellness
         {
             try
             {
-                strElbowRight = CareWorker.Resources.AppResources.lbl_Rad;
+                strElbowRight = "Rad";
                 icon_smile_mood3.Source = "smile.png";
                 icon_good_mood3.Source = "good_first.png";
                 icon_meh_mood3.Source = "meh_first.png";
@@ -115,7 +115,7 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details.Wellness
         {
             try
             {
-                strElbowLeft = CareWorker.Resources.AppResources.lbl_Rad;
+                strElbowLeft = "Rad";
                 icon_smile_mood4.Source = "smile.png";
                 icon_good_mood4.Source = "good_first.png";
                 icon_meh_mood4.Source = "meh_first.png";
@@ -141,7 +141,7 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details.Wellness
         {
             try
             {
-                strChest = CareWorker.Resources.AppResources.lbl_Rad;
+                strChest = "Rad";
                 icon_smile_mood5.Source = "smile.png";
                 icon_good_mood5.Source = "good_first.png";
                 icon_meh_mood5.Source = "meh_first.png";
@@ -167,7 +167,7 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details.Wellness
         {
             try
             {
-                strHandRight = CareWorker.Resources.AppResources.lbl_Rad;
+                strHandRight = "Rad";
                 icon_smile_mood6.Source = "smile.png";
                 icon_good_mood6.Source = "good_first.png";
                 icon_meh_mood6.Source = "meh_first.png";
@@ -193,7 +193,7 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details.Wellness
         {
             try
             {
-                strHandLeft = CareWorker.Resources.AppResources.lbl_Rad;
+                strHandLeft = "Rad";
                 icon_smile_mood7.Source = "smile.png";
                 icon_good_mood7.Source = "good_first.png";
                 icon_meh_mood7.Source = "meh_first.png";
@@ -219,7 +219,7 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details.Wellness
         {
             try
             {
-                strKneeRight = CareWorker.Resources.AppResources.lbl_Rad;
+                strKneeRight = "Rad";
                 icon_smile_mood8.Source = "smile.png";
                 icon_good_mood8.Source = "good_first.png";
                 icon_meh_mood8.Source = "meh_first.png";
@@ -245,7 +245,7 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details.Wellness
         {
             try
             {
-                strKneeLeft = CareWorker.Resources.AppResources.lbl_Rad;
+                strKneeLeft = "Rad";
                 icon_smile_mood9.Source = "smile.png";
                 icon_good_mood9.Source = "good_first.png";
                 icon_meh_mood9.Source = "meh_first.png";
@@ -275,9 +275,8 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details.Wellness
         {
             try
             {
-                // The stored value is the localized text from AppResources, not a fixed key.
-                // Whatever reads strFootRight therefore gets a string in the current UI language.
-                strFootRight = CareWorker.Resources.AppResources.lbl_Rad;
+                // The stored value is the fixed word "Rad" that the loader compares.
+                strFootRight = "Rad";
                 // Only the tapped icon gets its plain image; the other four get the "_first"
                 // image. Resetting all five on every tap keeps exactly one face highlighted per
                 // row, whichever was chosen before.
@@ -318,7 +317,7 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details.Wellness
 
                 // This assignment runs before the icon updates. If an icon update throws, the
                 // rating is already stored even though the highlight may not show it.
-                strFootLeft = CareWorker.Resources.AppResources.lbl_Rad;
+                strFootLeft = "Rad";
                 icon_smile_mood11.Source = "smile.png";
                 icon_good_mood11.Source = "good_first.png";
                 icon_meh_mood11.Source = "meh_first.png";
@@ -350,7 +349,7 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details.Wellness
         {
             try
             {
-                strBack = CareWorker.Resources.AppResources.lbl_Rad;
+                strBack = "Rad";
                 icon_smile_mood12.Source = "smile.png";
                 icon_good_mood12.Source = "good_first.png";
                 icon_meh_mood12.Source = "meh_first.png";
@@ -380,7 +379,7 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details.Wellness
         {
             try
             {
-                strHipsRight = CareWorker.Resources.AppResources.lbl_Rad;
+                strHipsRight = "Rad";
 
                 icon_smile_mood13.Source = "smile.png";
                 icon_good_mood13.Source = "good_first.png";
@@ -409,7 +408,7 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details.Wellness
         {
             try
             {
-                strHipsLeft = CareWorker.Resources.AppResources.lbl_Rad;
+                strHipsLeft = "Rad";
                 icon_smile_mood14.Source = "smile.png";
                 icon_good_mood14.Source = "good_first.png";
                 icon_meh_mood14.Source = "meh_first.png";
@@ -442,7 +441,7 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details.Wellness
         {
             try
             {
-                // Storing lbl_Good rather than lbl_Rad is the only thing that tells this rating
+                // Storing lbl_Good rather than "Rad" is the only thing that tells this rating
                 // apart from the smile rating for the same row.
                 strShoulderRight = CareWorker.Resources.AppResources.lbl_Good;
                 // The selected icon is set first and the rest are reset to "_first". The order
