@@ -13,8 +13,16 @@ namespace CareWorker.Droid.Dependencies
     {
         static string Folder => Android.App.Application.Context.FilesDir.AbsolutePath;
 
-        /// <summary>The app's files folder.</summary>
-        public string GetFilePath() => Folder;
+        /// <summary>The picture shared with an invitation: the app icon, copied into the files folder.</summary>
+        public string GetFilePath()
+        {
+            var path = Path.Combine(Folder, "careworker_share.png");
+            if (!File.Exists(path))
+                using (var icon = Android.App.Application.Context.Resources.OpenRawResource(CareWorker.Droid.Resource.Mipmap.icon))
+                using (var file = File.Create(path))
+                    icon.CopyTo(file);
+            return path;
+        }
 
         public Task<string> Get_SavePath(string fileName, MemoryStream stream)
         {

@@ -32,6 +32,17 @@ namespace Android.App
         public int Priority { get; set; }
     }
 
+    [AttributeUsage(AttributeTargets.Class)]
+    public sealed class ServiceAttribute : Attribute
+    {
+        public bool Enabled { get; set; } = true;
+        public bool Exported { get; set; }
+        public string Name { get; set; }
+    }
+
+    /// <summary>A service component; the host creates the ones it needs (see Firebase.Messaging).</summary>
+    public class Service : Context { }
+
     public enum Result { Canceled = 0, Ok = -1, FirstUser = 1 }
 
     public class Activity : Context

@@ -266,6 +266,19 @@ namespace Android.Content.Res
             return element.Value;
         }
 
+        /// <summary>The file of a Mipmap, Drawable or Raw resource (e.g. Resources/mipmap/icon.png) as a stream.</summary>
+        public Stream OpenRawResource(int id)
+        {
+            foreach (var kind in new[] { "Mipmap", "Drawable", "Raw" })
+            {
+                var name = ResourceTable.NameOf(kind, id);
+                var dir = Path.Combine(AppContext.BaseDirectory, "Resources", kind.ToLowerInvariant());
+                var file = name != null && Directory.Exists(dir) ? Directory.GetFiles(dir, name + ".*").FirstOrDefault() : null;
+                if (file != null) return File.OpenRead(file);
+            }
+            throw new NotFoundException("Resource ID #0x" + id.ToString("x"));
+        }
+
         public class NotFoundException : Java.Lang.Exception
         {
             public NotFoundException(string message) : base(message) { }

@@ -116,9 +116,12 @@ namespace CareWorker.Host
                 Post(() => callback.OnLocationResult(Android.Gms.Location.LocationResult.Create(new List<Android.Locations.Location> { location })));
         }
 
-        /// <summary>A message from the push service, posted as a notification on the "notification" channel.</summary>
+        /// <summary>A message from the push service: the app's messaging service receives it; without one,
+        /// it is posted as a notification on the "notification" channel.</summary>
         public static void Push(string title, string text)
         {
+            var service = Firebase.Messaging.FirebaseMessagingService.Instance;
+            if (service != null) { Post(() => service.OnMessageReceived(new Firebase.Messaging.RemoteMessage(title, text))); return; }
             Context context = (Context)CurrentActivity ?? Application.Context;
             var manager = (NotificationManager)context.GetSystemService(Context.NotificationService);
             var notification = new Notification.Builder(context, "notification").SetContentTitle(title).SetContentText(text).SetAutoCancel(true).Build();
@@ -170,6 +173,7 @@ namespace CareWorker.Host
             List<Action> early;
             lock (gate) { formsReady = true; early = beforeForms.ToList(); beforeForms.Clear(); }
             foreach (var action in early) Xamarin.Forms.Device.BeginInvokeOnMainThread(action);
+            Firebase.Messaging.FirebaseMessagingService.IssueToken();
         }
 
         internal static void StartForResult(Activity activity, Intent intent, int requestCode)
