@@ -189,7 +189,7 @@ namespace CareWorker.Launcher
             }
             else if (state != null || gestures.Length > 0 || _pendingEntries.Count > 0)
             {
-                string disp = kind + NameOf(e) + (state != null ? ": " + state : "") + gestures + Disabled(e);
+                string disp = kind + NameOf(e) + (state != null ? ": " + state : "") + gestures + Disabled(e) + Shade(e);
                 Add(kind, e, text, disp, depth);
                 FlushLibraryEntries(depth + 1);
                 if (isLayout) depth++;
@@ -443,6 +443,10 @@ namespace CareWorker.Launcher
 
         static string Disabled(Element e) =>
             e is VisualElement v && !v.IsEnabled && (IsActionable(e) || Gestures(e).Length > 0) ? " (disabled)" : "";
+
+        // A button's fill is what tells a chosen answer from an open one (e.g. a task's Yes/No): show it.
+        static string Shade(Element e) =>
+            e is Button b && b.BackgroundColor != Color.Default ? " (background #" + b.BackgroundColor.ToHex().Substring(3) + ")" : "";
 
         static string Gestures(Element e)
         {

@@ -58,7 +58,7 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details
                 // This reaches into the layout built by createCheckboxGroup, first child of the
                 // first child, for the check box image, so changes to that layout break this cast.
                 // The reference is kept so Save and Cancel can untick the box.
-                StackLayout checkLay = (StackLayout)((StackLayout)oneColumn.Children[0]).Children[0];
+                StackLayout checkLay = (StackLayout)oneColumn.Children[0];
                 checkUncheck = (Image)checkLay.Children[0];
                 stackRefused.Children.Add(oneColumn);
 
@@ -351,7 +351,7 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details
                                 weightLBL.Text = strRefused;
                             }
                         }
-                        else if (addTitle.Text.Equals("Add B.P."))
+                        else if (addTitle.Text.Equals("Add BP"))
                         {
 
                             // Blood pressure needs both readings; if either is empty and the box
@@ -377,7 +377,7 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details
 
 
                         }
-                        else if (addTitle.Text.Equals("Add Blood Glucose"))
+                        else if (addTitle.Text.Equals("Add Glucose"))
                         {
                             if (!EnteredRecord.Text.Equals(""))
                             {
@@ -392,7 +392,7 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details
                                 glucoseLBL.Text = strRefused;
                             }
                         }
-                        else if (addTitle.Text.Equals("Add Respirations"))
+                        else if (addTitle.Text.Equals("Add Respiration"))
                         {
                             if (!EnteredRecord.Text.Equals(""))
                             {
@@ -509,7 +509,7 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details
                             overlay.IsVisible = false;
                         }
                     }
-                    else if (addTitle.Text.Equals("Add B.P."))
+                    else if (addTitle.Text.Equals("Add BP"))
                     {
                         if (!EnteredRecord.Text.Equals("") && !EnteredRecord2.Text.Equals(""))
                         {
@@ -543,7 +543,7 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details
                         }
 
                     }
-                    else if (addTitle.Text.Equals("Add Blood Glucose"))
+                    else if (addTitle.Text.Equals("Add Glucose"))
                     {
                         if (!EnteredRecord.Text.Equals(""))
                         {
@@ -575,7 +575,7 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details
                         }
 
                     }
-                    else if (addTitle.Text.Equals("Add Respirations"))
+                    else if (addTitle.Text.Equals("Add Respiration"))
                     {
                         if (!EnteredRecord.Text.Equals(""))
                         {
