@@ -217,7 +217,7 @@ public static class Login
             {
                 var id = S(c, "certificationID"); var url = S(c, "documentUrl");
                 if (Blank(id) || Blank(url) || st.Find("certificates", "certificationID", id) == null) continue;
-                if (Eq(S(docs[id] as JsonObject, "documentUrl"), url)) continue;
+                if (Eq(S(docs[id] as JsonObject, "documentUrl")?.Replace("{base}", q.Base), url)) continue; // seeded urls are kept as {base}/...
                 docs[id] = new JsonObject { ["documentUrl"] = url, ["approvals"] = new JsonObject() }; // a new document waits for approval
             }
             q.Write();

@@ -96,15 +96,13 @@ namespace CareWorker.Views.Home.Views_Home.Messages
         {
             try
             {
-                // A never-edited Editor has null Text, so Equals throws here; the catch then shows
-                // the generic validation alert instead of the subject error.
-                if (messageTitle.Text.Equals(""))
+                if (string.IsNullOrEmpty(messageTitle.Text))
                 {
                     DisplayAlert(AppResources.alert_alert,
                                  AppResources.alert_compose_subError,
                                  AppResources.alert_ok);
                 }
-                else if (messageDesc.Text.Equals(""))
+                else if (string.IsNullOrEmpty(messageDesc.Text))
                 {
                     DisplayAlert(AppResources.alert_alert,
                                  AppResources.alert_compose_descError,
