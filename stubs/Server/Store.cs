@@ -30,6 +30,10 @@ public sealed class Store
         {
             Root = JsonNode.Parse(File.ReadAllText(Path.Combine(seedDir, "seed.json"))).AsObject();
             Root["counter"] = 10000; // generated ids stay clear of the seeded ones
+            // seeded clock-ins (past visits) give HH:mm times on their dayOffset
+            foreach (var ci in Obj("checkIns").Select(kv => kv.Value).OfType<JsonObject>().Where(c => c["dayOffset"] != null))
+                foreach (var k in new[] { "checkInTime", "checkOutTime" })
+                    ci[k] = DT(Day(ci) + Time(S(ci, k)));
             var blobs = Path.Combine(DataDir, "blobs");
             Directory.CreateDirectory(blobs);
             var seedBlobs = Path.Combine(seedDir, "seed-blobs");
