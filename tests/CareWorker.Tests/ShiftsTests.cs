@@ -40,22 +40,29 @@ namespace CareWorker.Tests
             parts.SelectMany(p => p is string s ? new[] { s } : (IEnumerable<string>)p).ToArray();
 
         [Fact]
-        public void TodaysShifts_LandingPageListsSeededShifts_ButtonsOpenOptionsClockInAndCarePlan()
+        public void TodaysShifts_LandingPageListsSeededShifts_ButtonsOpenTasksOptionsClockInAndCarePlan()
         {
             using (var backend = new Backend())
             {
-                var run = AppRun.SignedIn(backend, "tap 8", "back", "tap 10", "back", "tap 7", "quit");
+                // the morning visit already clocked in (as the clock-in page records it): its card offers the tasks
+                backend.Post("/PatientCheckIn/checkIn", "{\"appointmentId\":\"apt-3001\",\"checkInTime\":\"" + DateTime.Today.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture) + " 08:05:00\"}");
+                var run = AppRun.SignedIn(backend, "tap 8", "back", "tap 9", "back", "tap 19", "back", "tap 16", "quit");
                 var landing = run.After("type pinView 1234");
                 Assert.Contains("=== Shift_Summaries ===", landing);
                 Assert.Contains("\"Whitfield, Eleanor\"", landing);
                 Assert.Contains(DateTime.Today.ToString("MM-dd-yyyy", Cur) + ", 08:00 AM 12:00 PM", landing);
                 Assert.Contains("12 Oak Street, Springfield, IL 62701", landing);
-                Assert.Contains("\"Maple Grove Day Center\"", landing);
+                Assert.Contains("You have to complete all sections to complete the shift", landing);
+                Assert.Contains("8.   Button: [Tasks 0/3]", landing);
+                Assert.Contains("12.   Label: \"Maple Grove Day Center\"", landing);
+                Assert.Contains("19.   Button: [Clock-In]", landing);
                 Assert.Contains("\"Jensen, Harold\"", landing);
-                Assert.Contains("10.   Button: [Clock-In]", landing);
-                Assert.Contains("=== Options_Screen ===", run.After("tap 8"));
-                Assert.Contains("=== ClockIn ===", run.After("tap 10"));
-                Assert.Contains("=== Options_CarePlan ===", run.After("tap 7"));
+                Assert.Contains("75 Pine Lane, Springfield, IL 62704", landing);
+                Assert.Contains("=== ToDo_Well ===", run.After("tap 8"));
+                Assert.Contains("Assist with bathing", run.After("tap 8"));
+                Assert.Contains("=== Options_Screen ===", run.After("tap 9"));
+                Assert.Contains("=== ClockIn ===", run.After("tap 19"));
+                Assert.Contains("=== Options_CarePlan ===", run.After("tap 16"));
             }
         }
 
