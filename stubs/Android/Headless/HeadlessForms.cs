@@ -64,15 +64,32 @@ namespace CareWorker.Host
             if (Application != null)
             {
                 Application.PropertyChanged -= OnApplicationPropertyChanged;
+                Application.DescendantAdded -= OnDescendantAdded;
                 Application.PropertyChanging -= OnApplicationPropertyChanging;
             }
             Application = app;
             Application.SetCurrentApplication(app);
             app.PropertyChanging += OnApplicationPropertyChanging;
             app.PropertyChanged += OnApplicationPropertyChanged;
+            app.DescendantAdded += OnDescendantAdded;
             Platform.Clear();
             app.NavigationProxy.Inner = Platform;
             RequestSync();
+        }
+
+        // ScrollView.ScrollToAsync completes when the renderer reports the scroll done: it is done at once here.
+        static void OnDescendantAdded(object sender, ElementEventArgs e)
+        {
+            if (!(e.Element is ScrollView scroll)) return;
+            scroll.ScrollToRequested -= OnScrollToRequested;
+            scroll.ScrollToRequested += OnScrollToRequested;
+        }
+
+        static void OnScrollToRequested(object sender, ScrollToRequestedEventArgs e)
+        {
+            var scroll = (ScrollView)sender;
+            if (e.Mode == ScrollToMode.Position) scroll.SetScrolledPosition(e.ScrollX, e.ScrollY);
+            scroll.SendScrollFinished();
         }
 
         static void OnApplicationPropertyChanging(object sender, Xamarin.Forms.PropertyChangingEventArgs e)

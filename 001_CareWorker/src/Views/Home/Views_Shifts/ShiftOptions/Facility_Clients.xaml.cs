@@ -120,9 +120,9 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions
                     string selected_id = str.ClassId;
                     int index = 0;
                     var shift = shiftDetails_List.Where(arg => arg.appointmentId.Equals(selected_id)).ToList();
-                    // The position in shiftDetails_List is what HomeWellness receives, so it must
-                    // match that page's view of the same shared list.
-                    index = shiftDetails_List.IndexOf(shift[0]);
+                    // HomeWellness reads Shift_Summaries.shiftDetails_List, where the loader
+                    // upserted this client, so it receives the position in that list.
+                    index = Shift_Summaries.shiftDetails_List.IndexOf(shift[0]);
                     Navigation.PushAsync(new HomeWellness(facShiftId, index));
                 }
             }
