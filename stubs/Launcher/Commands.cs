@@ -21,7 +21,7 @@ namespace CareWorker.Launcher
         public const string Help =
             "commands: show | tap REF | swipe [REF] left|right|up|down | type REF TEXT | pick REF ITEM | date REF yyyy-MM-dd | "
             + "time REF HH:mm | toggle REF | sign REF | answer BUTTON [TEXT] | back | pause | resume | wait SECONDS | "
-            + "network on|off | location LAT LON | camera FILE | gallery FILE | contacts | push TITLE TEXT | quit  "
+            + "network on|off | location LAT LON|on|off | camera FILE | gallery FILE | contacts | push TITLE TEXT | quit  "
             + "(REF = number, x:Name or text on the screen)";
 
         public bool IsQuit(string line) => Verb(line, out _) == "quit" || Verb(line, out _) == "exit";
@@ -588,6 +588,9 @@ namespace CareWorker.Launcher
 
         void Location(string rest)
         {
+            // "location off|on": the device's location switch.
+            string v = rest.Trim().ToLowerInvariant();
+            if (v == "on" || v == "off") { AndroidHost.LocationEnabled = v == "on"; return; }
             var parts = rest.Split(new[] { ' ', ',' }, StringSplitOptions.RemoveEmptyEntries);
             if (parts.Length != 2
                 || !double.TryParse(parts[0], NumberStyles.Float, CultureInfo.InvariantCulture, out double lat)
