@@ -143,8 +143,11 @@ namespace CareWorker.Launcher
             return e is View v && v.GestureRecognizers.OfType<TapGestureRecognizer>().Any();
         }
 
+        static string tapRef; // the text a tap named: picks the span of a label it names
+
         void Tap(string reference)
         {
+            tapRef = Unquote(reference);
             var screen = Screen.Capture();
             var it = Resolve(screen, reference, Tappable);
             switch (it.Kind)
@@ -217,7 +220,7 @@ namespace CareWorker.Launcher
             }
             if (e is Label l && l.FormattedText != null)
             {
-                foreach (var span in l.FormattedText.Spans)
+                foreach (var span in l.FormattedText.Spans.Where(s => (s.Text ?? "").IndexOf(tapRef, StringComparison.OrdinalIgnoreCase) >= 0).Concat(l.FormattedText.Spans))
                 {
                     var taps = span.GestureRecognizers.OfType<TapGestureRecognizer>().ToList();
                     if (taps.Count == 0) continue;

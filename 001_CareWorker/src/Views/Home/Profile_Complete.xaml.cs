@@ -210,7 +210,7 @@ namespace CareWorker.Views.Home
                                         Application.Current.MainPage = new NavigationPage(new Shift_Summaries(DateTime.Now.ToString("MM-dd-yyyy"), true))
                                         { BarBackgroundColor = Color.FromHex("#393f4d"), BarTextColor = Color.White }; // we are setting NavigationPage as Application.MainPage
                                     }
-                                    else
+                                    else if (Settings.hasEnteredAgency)
                                     {
                                         Application.Current.MainPage = new NavigationPage(new Caregiver_Profile(false))
                                         { BarBackgroundColor = Color.FromHex("#393f4d"), BarTextColor = Color.White };
@@ -218,15 +218,16 @@ namespace CareWorker.Views.Home
                                     }
 
                                 }
-                                else
+                                else if (Settings.hasEnteredAgency)
                                 {
                                     Application.Current.MainPage = new NavigationPage(new Caregiver_Profile(false))
                                     { BarBackgroundColor = Color.FromHex("#393f4d"), BarTextColor = Color.White };
                                     await DisplayAlert(CareWorker.Resources.AppResources.alert_message, CareWorker.Resources.AppResources.alert_home_noAgencyConnect, CareWorker.Resources.AppResources.alert_ok);
                                 }
 
-                                // These run after MainPage has already been swapped, so they only
-                                // affect this detached page.
+                                // Where MainPage was swapped above, these only affect this
+                                // detached page; otherwise the block after the try shows the
+                                // agency form.
                                 cg_info.IsVisible = true;
                                 agency_info.IsVisible = false;
                             }
