@@ -67,6 +67,18 @@ public static class Login
                 ? Ok("Success", new JsonObject { ["dataList"] = new JsonArray(Pick(v, "version", "appUrl")) })
                 : Fail("No version"));
 
+        // the store publishing a release (stand-in for the store's console): the version the routes above answer
+        app.MapPost("/store/{key}/release", (string key, string version) =>
+        {
+            lock (st)
+            {
+                if (st.Root["appVersion"]?[key] is not JsonObject v || string.IsNullOrWhiteSpace(version)) return Results.NotFound("Unknown store or version");
+                v["version"] = version;
+                st.Save();
+                return Results.Text(key + " version " + version + " released.");
+            }
+        });
+
         // ---- B. profile, email, agencies, summary
         app.Post(st, "/Caregiver/checkEmailVerify", q =>
         {
