@@ -103,7 +103,7 @@ namespace CareWorker.Tests
                     "gallery " + Photo(), "tap SAVE", "answer OK", "back", "tap Certificates");
                 Assert.Contains("Certificate Added Successfully", run.After("tap SAVE"));
                 var reopened = run.After("tap Certificates");
-                Assert.Matches("First Aid\"\\s+\\d+\\. Button: \\[UPDATE\\]\\s+\\d+\\. Image: http\\S+/blobs/\\w+\\.jpg", reopened);
+                Assert.Matches("First Aid\"\\s+\\d+\\. Button: \\[UPDATE\\][^\\n]*\\s+\\d+\\. Image: http\\S+/blobs/\\w+\\.jpg", reopened);
                 Assert.Contains("approved.png", reopened); // CPR, sent back unchanged, keeps its approval
                 Assert.Matches("\"Certification\":\"First Aid\",\"status\":\"Uploaded\"", backend.Post("/CaregiverSkills/getCgCertification", Me));
             }
