@@ -288,6 +288,10 @@ namespace CareWorker.Host
             if (e.Key == "System.Net.Http.Request") Interlocked.Increment(ref _inFlight);
             else if (e.Key == "System.Net.Http.Response")
             {
+                // The answer's body is still read, and the caller's continuation posted, after this event:
+                // the queue counts as busy a little longer so a command doesn't return in between.
+                UiQueue.BeginBusy();
+                System.Threading.Tasks.Task.Delay(500).ContinueWith(_ => UiQueue.EndBusy());
                 if (Interlocked.Decrement(ref _inFlight) < 0) Interlocked.Exchange(ref _inFlight, 0);
                 UiQueue.Post(() => { }); // wake the pump
             }
