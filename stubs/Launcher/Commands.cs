@@ -584,7 +584,11 @@ namespace CareWorker.Launcher
             if (m == null) throw new CommandError("the Xamarin.Essentials stand-in has no Connectivity.SetNetworkAccess");
             var accessType = m.GetParameters()[0].ParameterType;
             m.Invoke(null, new[] { Enum.Parse(accessType, v == "on" ? "Internet" : "None") });
+            // Off, no request leaves the device: each new HttpClient goes through a proxy that refuses it.
+            System.Net.Http.HttpClient.DefaultProxy = v == "on" ? OnlineProxy : new System.Net.WebProxy("http://127.0.0.1:9");
         }
+
+        static readonly System.Net.IWebProxy OnlineProxy = System.Net.Http.HttpClient.DefaultProxy;
 
         void Location(string rest)
         {
