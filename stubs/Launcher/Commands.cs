@@ -585,10 +585,11 @@ namespace CareWorker.Launcher
             var accessType = m.GetParameters()[0].ParameterType;
             m.Invoke(null, new[] { Enum.Parse(accessType, v == "on" ? "Internet" : "None") });
             // Off, no request leaves the device: each new HttpClient goes through a proxy that refuses it.
-            System.Net.Http.HttpClient.DefaultProxy = v == "on" ? OnlineProxy : new System.Net.WebProxy("http://127.0.0.1:9");
+            onlineProxy = onlineProxy ?? System.Net.Http.HttpClient.DefaultProxy;
+            System.Net.Http.HttpClient.DefaultProxy = v == "on" ? onlineProxy : new System.Net.WebProxy("http://127.0.0.1:9");
         }
 
-        static readonly System.Net.IWebProxy OnlineProxy = System.Net.Http.HttpClient.DefaultProxy;
+        static System.Net.IWebProxy onlineProxy;
 
         void Location(string rest)
         {
