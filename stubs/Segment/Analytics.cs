@@ -82,7 +82,6 @@ namespace Segment
                 Timestamp = DateTime.Now
             };
             lock (calls) calls.Add(call);
-            if (name == "Exception" && System.Environment.GetEnvironmentVariable("SEGDBG") != null) System.Console.Error.WriteLine("SEGDBG " + string.Join(" | ", props));
         }
     }
 }
