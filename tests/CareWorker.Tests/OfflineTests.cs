@@ -21,7 +21,7 @@ namespace CareWorker.Tests
             "network off", "back", "tap Whitfield, Eleanor", "tap clockin_frame", "location 39.7990 -89.6440",
             "toggle clockIn_Check", "tap btnClockIn", "answer OK", "back", "back", "tap details_Frame",
             "tap caretask.png", "tap 11", "tap 15", "tap 19", "tap 23", "tap btnSaveTask", "answer OK", "back",
-            "tap vitals_record", "tap 10", "type EnteredRecord 150", "tap Save", "answer OK", "back",
+            "tap vitals_record", "tap 12", "type EnteredRecord 150", "tap Save", "answer OK", "back",
             "tap medic_well.png", "tap 18", "back",
             "tap wellness_well.png", "tap MOOD", "tap icon_meh_mood2", "tap Save", "answer OK", "tap MOOD", "back",
             "tap HYDRATION", "tap 4", "tap 4", "back", "back",
