@@ -587,7 +587,12 @@ namespace CareWorker.Launcher
             if (m == null) throw new CommandError("the Xamarin.Essentials stand-in has no Connectivity.SetNetworkAccess");
             var accessType = m.GetParameters()[0].ParameterType;
             m.Invoke(null, new[] { Enum.Parse(accessType, v == "on" ? "Internet" : "None") });
+            // Off, no request leaves the device: each new HttpClient goes through a proxy that refuses it.
+            onlineProxy = onlineProxy ?? System.Net.Http.HttpClient.DefaultProxy;
+            System.Net.Http.HttpClient.DefaultProxy = v == "on" ? onlineProxy : new System.Net.WebProxy("http://127.0.0.1:9");
         }
+
+        static System.Net.IWebProxy onlineProxy;
 
         void Location(string rest)
         {
