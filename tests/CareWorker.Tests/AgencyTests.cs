@@ -23,8 +23,6 @@ namespace CareWorker.Tests
         /// <summary>The screen after the n-th command that followed the sign-in.</summary>
         static string At(AppRun run, int n) => run.Screens[AppRun.SignIn.Length + n];
 
-        /// <summary>The server's stored state, as one line of JSON.</summary>
-        static string State(Backend backend) => System.Text.Json.Nodes.JsonNode.Parse(File.ReadAllText(Path.Combine(backend.DataDir, "state.json"))).ToJsonString();
 
         [Fact]
         public void Messages_OpenReadReplyWithPhotoThenDeleteFromOutbox()
@@ -46,7 +44,7 @@ namespace CareWorker.Tests
                 Assert.Contains("The selected messages are deleted successfully.", run.After("tap Delete"));
 
                 Assert.Matches("\"messageId\":\"msg-1\".*?\"isView\":\"Read\"", backend.Post("/Messages/showInboxOutboxMsgs", "{\"emailId\":\"maria.lopez@example.com\",\"boxType\":\"Inbox\"}"));
-                var sent = Regex.Match(State(backend), "\\{[^{}]*\"messageTitle\":\"RE: Schedule update\"[^{}]*\\}").Value;
+                var sent = Regex.Match(backend.State.ToJsonString(), "\\{[^{}]*\"messageTitle\":\"RE: Schedule update\"[^{}]*\\}").Value;
                 Assert.Contains("Running late", sent);
                 Assert.Matches("/blobs/\\w+\\.jpg", sent);
                 Assert.Contains("\"deleted\"", sent);
@@ -143,7 +141,7 @@ namespace CareWorker.Tests
                 Assert.Contains("Reason for update", run.After("tap 11"));
                 Assert.Contains("Image: tasknot.png", run.After("tap Save"));
                 Assert.DoesNotContain("reminder_counter", run.After("back"));
-                var state = State(backend);
+                var state = backend.State.ToJsonString();
                 Assert.Matches("\"taskId\":\"r-1\"[^{}]*\"taskStatus\":\"completed\"", state);
                 Assert.Matches("\"taskId\":\"r-2\"[^{}]*\"taskStatus\":\"incompleted\",\"reason\":\"No time yet\"", state);
             }

@@ -12,9 +12,8 @@ namespace CareWorker.Tests
     {
         const string Home = "tap Whitfield, Eleanor", Facility = "tap Maple Grove Day Center";
 
-        static JsonNode State(Backend backend) => JsonNode.Parse(File.ReadAllText(Path.Combine(backend.DataDir, "state.json")));
         static string At(JsonNode node, params string[] path) => path.Aggregate(node, (n, key) => n?[key])?.ToString();
-        static string LastLog(Backend backend) => At(State(backend)["clockLog"].AsArray().Last(), "status");
+        static string LastLog(Backend backend) => At(backend.State["clockLog"].AsArray().Last(), "status");
 
         [Fact]
         public void ShiftCardOpensOptionsWithTheServersCheckInState()
@@ -49,7 +48,7 @@ namespace CareWorker.Tests
                 var live = File.ReadAllText(Path.Combine(backend.DataDir, "cglocation", "cg-1001.json"));
                 Assert.Contains("\"latitude\":39.75,\"longitude\":-89.6", live);
                 Assert.Contains("\"AppointmentID\":\"apt-3001\"", live);
-                Assert.Equal("DriveOut", At(State(backend), "drive", "apt-3001", "status"));
+                Assert.Equal("DriveOut", At(backend.State, "drive", "apt-3001", "status"));
             }
         }
 
@@ -95,7 +94,7 @@ namespace CareWorker.Tests
                 Assert.Contains("=== HomeWellness ===", run.Last);
                 Assert.Contains("Whitfield, Eleanor", run.Last);
                 Assert.Contains("\"ResponseCode\":\"102\"", backend.Post("/PatientCheckIn/isCheckedIn", "{\"appointmentId\":\"apt-3001\"}"));
-                Assert.Equal("no", At(State(backend), "checkIns", "apt-3001", "clockInOverRule"));
+                Assert.Equal("no", At(backend.State, "checkIns", "apt-3001", "clockInOverRule"));
                 Assert.Equal("Clock In Success", LastLog(backend));
             }
         }
@@ -115,7 +114,7 @@ namespace CareWorker.Tests
                 Assert.Contains("=== Options_Screen ===", run.Screens[16]);
                 // Far from the client: clocked in all the same, flagged as an over-rule.
                 Assert.Contains("\"Clocked In Successfully\"", run.Screens[21]);
-                var checkIn = State(backend)["checkIns"]["apt-3001"];
+                var checkIn = backend.State["checkIns"]["apt-3001"];
                 Assert.Equal("40", At(checkIn, "inLatitude"));
                 Assert.Equal("yes", At(checkIn, "clockInOverRule"));
                 Assert.Equal("Clock In Failed", LastLog(backend));

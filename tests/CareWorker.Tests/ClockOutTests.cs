@@ -10,11 +10,10 @@ namespace CareWorker.Tests
     {
         /// <summary>At the client's seeded position, clock in to apt-3001 (it opens HomeWellness), answer its three
         /// tasks Yes, save, and open the clock-out page from ToDo_Well.</summary>
-        static readonly string[] Visit =
+        static readonly string[] Visit = AppRun.ClockInHome.Concat(new[]
         {
-            "location 39.7990 -89.6440", "tap Clock-In", "toggle clockIn_Check", "tap btnClockIn", "answer OK",
             "tap caretask.png", "tap 11", "tap 15", "tap 19", "tap btnSaveTask", "answer OK", "tap stackClockOut",
-        };
+        }).ToArray();
 
         /// <summary>The visit, then miles, expenses, safe shift and comments saved: the summary (TaskDetails_Well).</summary>
         static readonly string[] Summary = Visit.Concat(new[]
@@ -32,8 +31,6 @@ namespace CareWorker.Tests
         static AppRun Run(Backend backend, string data, params string[][] parts) =>
             AppRun.Start(backend, data, AppRun.SignIn.Concat(parts.SelectMany(p => p)).Append("quit").ToArray());
 
-        static JsonNode Settings(string data) => JsonNode.Parse(File.ReadAllText(Path.Combine(data, "settings.json")));
-        static JsonNode State(Backend backend) => JsonNode.Parse(File.ReadAllText(Path.Combine(backend.DataDir, "state.json")));
         static JsonNode FinalList(Backend backend, string id) =>
             JsonNode.Parse(backend.Post("/PatientCheckIn/getClockOutFinalList", "{\"appointmentId\":\"" + id + "\"}"))[0];
 
@@ -84,7 +81,7 @@ namespace CareWorker.Tests
                 var screen = run.After("tap Clock Out");
                 Assert.Contains("=== HomeWellness ===", screen);
                 Assert.Contains("If you have performed this shift, please connect with your office", screen);
-                Assert.Null(State(backend)["closeOut"]);
+                Assert.Null(backend.State["closeOut"]);
             }
         }
 
@@ -106,7 +103,7 @@ namespace CareWorker.Tests
                 Assert.Contains("cl_sign: right.png", summary);
                 Assert.DoesNotContain("cg_stack (tap) (disabled)", summary);
                 Assert.Contains("clockOut_stack (tap) (disabled)", summary);
-                var settings = Settings(data);
+                var settings = AppRun.Settings(data);
                 Assert.Equal("apt-3001", (string)settings["Cl_Sign_Id"]);
                 var url = (string)settings["ClientSign"];
                 Assert.StartsWith(backend.BaseUrl + "/blobs/", url);
@@ -132,7 +129,7 @@ namespace CareWorker.Tests
                 var summary = run.After("answer Ok");
                 Assert.Contains("=== TaskDetails_Well ===", summary);
                 Assert.DoesNotContain("cg_stack (tap) (disabled)", summary);
-                var settings = Settings(data);
+                var settings = AppRun.Settings(data);
                 Assert.Equal("apt-3001", (string)settings["Cl_Voice_Id"]);
                 var url = (string)settings["VoiceRecordURL"];
                 Assert.StartsWith(backend.BaseUrl + "/blobs/", url);
@@ -153,14 +150,14 @@ namespace CareWorker.Tests
                 var summary = run.After("answer OK");
                 Assert.Contains("cg_sign: right.png", summary);
                 Assert.DoesNotContain("clockOut_stack (tap) (disabled)", summary);
-                var settings = Settings(data);
+                var settings = AppRun.Settings(data);
                 Assert.Equal("No Sign", (string)settings["ClientSign"]);
                 Assert.Equal("apt-3001", (string)settings["Cg_Sign_Id"]);
                 var url = (string)settings["CaregiverSign"];
                 Assert.Equal(url, (string)FinalList(backend, "apt-3001")["signatureUrl"]);
                 Assert.True(Blob(backend, url).Length > 0);
                 // "No Sign" is not a client signature URL.
-                Assert.Null(State(backend)["closeOut"]["apt-3001"]["clientSignatureUrl"]);
+                Assert.Null(backend.State["closeOut"]["apt-3001"]["clientSignatureUrl"]);
             }
         }
 
@@ -183,11 +180,11 @@ namespace CareWorker.Tests
                 Assert.DoesNotContain("Clock", card);
                 var status = JsonNode.Parse(backend.Post("/PatientCheckIn/isCheckedIn", "{\"appointmentId\":\"apt-3001\"}"));
                 Assert.False(string.IsNullOrEmpty((string)status["checkOutTime"]));
-                var state = State(backend);
+                var state = backend.State;
                 Assert.Equal("no", (string)state["checkIns"]["apt-3001"]["clockOutOverRule"]);
                 Assert.Contains(state["clockLog"].AsArray(), l => (string)l["status"] == "Clock Out Success" && (string)l["appointmentId"] == "apt-3001");
                 Assert.False(File.Exists(live));
-                var settings = Settings(data);
+                var settings = AppRun.Settings(data);
                 foreach (var key in new[] { "ClientSign", "Cl_Sign_Id", "CaregiverSign", "Cg_Sign_Id", "VoiceRecordURL" })
                     Assert.Equal("", (string)settings[key]);
             }
@@ -200,7 +197,7 @@ namespace CareWorker.Tests
             {
                 var run = Run(backend, Repo.NewFolder(), Summary, Signed, new[] { "location 39.9000 -89.9000", "tap CLOCK-OUT", "answer Ok" });
                 Assert.Contains("=== HomePage ===", run.After("answer Ok"));
-                var state = State(backend);
+                var state = backend.State;
                 Assert.Equal("yes", (string)state["checkIns"]["apt-3001"]["clockOutOverRule"]);
                 Assert.Contains(state["clockLog"].AsArray(), l => (string)l["status"] == "Clock Out Failed" && (string)l["latitude"] == "39.9");
             }
@@ -222,7 +219,7 @@ namespace CareWorker.Tests
                 Assert.Contains("lblReason: \"Reason: Client fell\"", summary);
                 Assert.DoesNotContain("completeTask", summary);
                 Assert.Contains("=== HomePage ===", run.After("answer Ok"));
-                var state = State(backend);
+                var state = backend.State;
                 var closeOut = state["closeOut"]["fac-4001"];
                 Assert.Equal("3", (string)closeOut["miles"]);
                 Assert.Equal("No", (string)closeOut["workSafe"]);

@@ -6,6 +6,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Net.Sockets;
+using System.Text.Json.Nodes;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
@@ -89,6 +90,13 @@ namespace CareWorker.Tests
 
         public string Output { get { lock (output) return output.ToString(); } }
 
+        /// <summary>The server's stored state (state.json in its data folder).</summary>
+        public JsonNode State => JsonNode.Parse(File.ReadAllText(Path.Combine(DataDir, "state.json")));
+
+        /// <summary>A caregiver as the server stores it.</summary>
+        public JsonObject Caregiver(string uuid) =>
+            State["caregivers"].AsArray().OfType<JsonObject>().Single(c => (string)c["uuid"] == uuid);
+
         /// <summary>The last one-time code the SMS gateway stand-in printed, waiting for it.</summary>
         public string Otp(string phone = "\\d+")
         {
@@ -153,6 +161,19 @@ namespace CareWorker.Tests
             "wait 4", "tap Login", "type phoneEntry 5551234567", "toggle checkBox", "tap Btn_Register",
             "type otpEntry {otp}", "tap Btn_Confirm", "type Entry_Password 1234", "tap Save", "type pinView 1234",
         };
+
+        /// <summary>From today's shifts: clock in to apt-3001 (Whitfield, Eleanor) at the client's seeded
+        /// position; lands on HomeWellness.</summary>
+        public static readonly string[] ClockInHome =
+            { "location 39.7990 -89.6440", "tap Clock-In", "toggle clockIn_Check", "tap btnClockIn", "answer OK" };
+
+        /// <summary>From today's shifts: clock in to the facility shift fac-4001 (Maple Grove); lands on its clients.</summary>
+        public static readonly string[] ClockInFacility =
+            { "location 39.7680 -89.6810", "tap 19", "toggle clockIn_Check", "tap btnClockIn", "answer OK" };
+
+        /// <summary>The app's stored settings (settings.json in its data folder).</summary>
+        public static JsonObject Settings(string dataDir) =>
+            JsonNode.Parse(File.ReadAllText(Path.Combine(dataDir, "settings.json"))).AsObject();
 
         /// <summary>Signs in on a fresh data folder, then runs the commands.</summary>
         public static AppRun SignedIn(Backend backend, params string[] commands)

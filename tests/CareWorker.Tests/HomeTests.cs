@@ -10,11 +10,6 @@ namespace CareWorker.Tests
     /// <summary>Home dashboard, profile page, language, tour and training, rate and share, notifications and badges.</summary>
     public class HomeTests
     {
-        static JsonNode Settings(string dataDir) => JsonNode.Parse(File.ReadAllText(Path.Combine(dataDir, "settings.json")));
-
-        static JsonNode Caregiver(Backend backend, string uuid) =>
-            JsonNode.Parse(File.ReadAllText(Path.Combine(backend.DataDir, "state.json")))["caregivers"].AsArray().First(c => (string)c["uuid"] == uuid);
-
         [Fact]
         public void HomeShowsTheServersCountsAndEachTileOpensItsPage()
         {
@@ -157,11 +152,11 @@ namespace CareWorker.Tests
                 var run = AppRun.Start(backend, data, AppRun.SignIn.Concat(new[] {
                     "push Shift update|Your 6 PM visit moved to 7 PM", "push Timesheet|Submit your timesheet", "quit" }).ToArray());
                 Assert.Contains(">> notification: Shift update | Your 6 PM visit moved to 7 PM", run.After("push Shift update|Your 6 PM visit moved to 7 PM"));
-                var settings = Settings(data);
+                var settings = AppRun.Settings(data);
                 Assert.Equal(2, (int)settings["badgeCount"]);
                 // The token the messaging service received is the one the login sent to the backend.
                 Assert.StartsWith("fcm-", (string)settings["DeviceToken"]);
-                Assert.Equal((string)settings["DeviceToken"], (string)Caregiver(backend, "cg-1001")["deviceRegistrationId"]);
+                Assert.Equal((string)settings["DeviceToken"], (string)backend.Caregiver("cg-1001")["deviceRegistrationId"]);
 
                 // A second start: the messages were stored in the local database.
                 run = AppRun.Start(backend, data, "wait 4", "type pinView 1234", "tap Home", "tap MenuItem1", "tap 3",
@@ -170,7 +165,7 @@ namespace CareWorker.Tests
                 Assert.Contains("=== Notification_Form ===", list);
                 Assert.Contains("Your 6 PM visit moved to 7 PM", list);
                 Assert.Contains("Submit your timesheet", list);
-                Assert.Equal(0, (int)Settings(data)["badgeCount"]);
+                Assert.Equal(0, (int)AppRun.Settings(data)["badgeCount"]);
                 var afterOne = run.After("tap 3");
                 Assert.DoesNotContain("Your 6 PM visit moved to 7 PM", afterOne);
                 Assert.Contains("Submit your timesheet", afterOne);

@@ -20,13 +20,6 @@ namespace CareWorker.Tests
         /// <summary>The screen after the first run of cmd in cmds (AppRun.After gives the last run).</summary>
         static string AfterFirst(AppRun run, string[] cmds, string cmd) => run.Screens[Array.IndexOf(cmds, cmd) + 1];
 
-        static JsonObject AppSettings(string dataDir) =>
-            JsonNode.Parse(File.ReadAllText(Path.Combine(dataDir, "settings.json"))).AsObject();
-
-        static JsonObject ServerCaregiver(Backend backend, string uuid) =>
-            JsonNode.Parse(File.ReadAllText(Path.Combine(backend.DataDir, "state.json")))["caregivers"].AsArray()
-                .OfType<JsonObject>().Single(c => (string)c["uuid"] == uuid);
-
         /// <summary>Width and height from a JPEG's frame header.</summary>
         static (int W, int H) JpegSize(byte[] b)
         {
@@ -60,7 +53,7 @@ namespace CareWorker.Tests
                 var run = AppRun.Start(backend, dir, AppRun.SignIn.Take(7).Append("quit").ToArray());
                 Assert.Contains("Entry otpEntry", run.After("tap Btn_Register"));
                 Assert.Contains("=== App_PinLock ===", run.After("tap Btn_Confirm"));
-                var s = AppSettings(dir);
+                var s = AppRun.Settings(dir);
                 Assert.Equal("5551234567", (string)s["mobilePhone"]);
                 Assert.Equal("cg-1001", (string)s["EmployeUUID"]);
                 Assert.Equal("Lopez, Maria", (string)s["Name"]);
@@ -104,7 +97,7 @@ namespace CareWorker.Tests
                 Assert.Contains("=== Shift_Summaries ===", landed);
                 Assert.Contains("Whitfield, Eleanor", landed);
                 Assert.DoesNotContain("New version", landed);
-                Assert.Equal("1234", (string)AppSettings(dir)["LockPassword"]);
+                Assert.Equal("1234", (string)AppRun.Settings(dir)["LockPassword"]);
             }
         }
 
@@ -115,13 +108,13 @@ namespace CareWorker.Tests
             {
                 var dir = Repo.NewFolder();
                 AppRun.Start(backend, dir, AppRun.SignIn.Append("quit").ToArray());
-                var s = AppSettings(dir);
+                var s = AppRun.Settings(dir);
                 s["DeviceToken"] = "fcm-token-42"; // as the push registration leaves it
                 File.WriteAllText(Path.Combine(dir, "settings.json"), s.ToJsonString());
                 var run = AppRun.Start(backend, dir, "wait 4", "type pinView 1234", "quit");
                 Assert.Contains("=== PinAuthPage ===", run.After("wait 4"));
                 Assert.Contains("=== Shift_Summaries ===", run.After("type pinView 1234"));
-                Assert.Equal("fcm-token-42", (string)ServerCaregiver(backend, "cg-1001")["deviceRegistrationId"]);
+                Assert.Equal("fcm-token-42", (string)backend.Caregiver("cg-1001")["deviceRegistrationId"]);
             }
         }
 
@@ -154,10 +147,10 @@ namespace CareWorker.Tests
                     "tap Save", "quit" }).ToArray());
                 Assert.Contains("Email is not verified.", run.After("type pinView 1234"));
                 Assert.Contains("Your email is not verified.", run.After("tap Save"));
-                var s = AppSettings(dir);
+                var s = AppRun.Settings(dir);
                 Assert.Equal("Thomas Baker", (string)s["Name"]);
                 Assert.StartsWith(backend.BaseUrl + "/blobs/", (string)s["ProfileImage"]);
-                var cg = ServerCaregiver(backend, "cg-1002");
+                var cg = backend.Caregiver("cg-1002");
                 Assert.Equal("Thomas", (string)cg["firstName"]);
                 Assert.Equal((string)s["ProfileImage"], (string)cg["imgURL"]);
                 var uploads = Directory.GetFiles(Path.Combine(backend.DataDir, "blobs"), "*.jpg");
@@ -182,7 +175,7 @@ namespace CareWorker.Tests
                 Assert.Contains("entry_agency_contact: \"0895678901\"", run.After("tap Save"));
                 Assert.Contains("Invitation Request sent successfully.", run.After("tap Save"));
                 Assert.Contains("=== Caregiver_Profile ===", run.After("answer OK"));
-                Assert.True((bool)AppSettings(dir)["hasEnteredAgency"]);
+                Assert.True((bool)AppRun.Settings(dir)["hasEnteredAgency"]);
                 var invite = JsonNode.Parse(File.ReadAllText(Path.Combine(backend.DataDir, "state.json")))["agencyInvites"][0];
                 Assert.Equal("cg-1004", (string)invite["caregiver"]);
                 Assert.Equal("Sunnyside Care", (string)invite["agencyName"]);
@@ -205,7 +198,7 @@ namespace CareWorker.Tests
                 Assert.Contains("Current Passcode is wrong", run.Screens[save + 1]);
                 Assert.Contains("Passcode is updated successfully", run.After("tap Save"));
                 Assert.Contains("=== Login_GuideScreen ===", run.After("tap \"Sign Out\""));
-                var s = AppSettings(dir);
+                var s = AppRun.Settings(dir);
                 Assert.Equal(new[] { "DeviceToken" }, s.Select(p => p.Key).ToArray());
             }
         }

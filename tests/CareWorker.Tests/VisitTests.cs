@@ -8,12 +8,10 @@ namespace CareWorker.Tests
     public class VisitTests
     {
         /// <summary>From today's shifts: clock in to apt-3001 (Whitfield, Eleanor) at the client's seeded position; lands on HomeWellness.</summary>
-        static readonly string[] IntoHomeVisit =
-            { "location 39.7990 -89.6440", "tap Clock-In", "toggle clockIn_Check", "tap btnClockIn", "answer OK" };
+        static readonly string[] IntoHomeVisit = AppRun.ClockInHome;
 
         /// <summary>From today's shifts: clock in to fac-4001 (Maple Grove) and open the first client, Chen, Margaret.</summary>
-        static readonly string[] IntoFacilityClient =
-            { "location 39.7680 -89.6810", "tap 19", "toggle clockIn_Check", "tap btnClockIn", "answer OK", "tap Chen, Margaret" };
+        static readonly string[] IntoFacilityClient = AppRun.ClockInFacility.Append("tap Chen, Margaret").ToArray();
 
         static AppRun Visit(Backend backend, string[] into, params string[] commands) =>
             AppRun.SignedIn(backend, into.Concat(commands).Concat(new[] { "quit" }).ToArray());

@@ -9,16 +9,10 @@ namespace CareWorker.Tests
     {
         /// <summary>Clocks in to today's home shift apt-3001 (Whitfield) at the client's address and opens the
         /// Wellness tiles.</summary>
-        static readonly string[] HomeWellness =
-        {
-            "location 39.7990 -89.6440", "tap 10", "toggle clockIn_Check", "tap btnClockIn", "answer OK", "tap Wellness",
-        };
+        static readonly string[] HomeWellness = AppRun.ClockInHome.Append("tap Wellness").ToArray();
 
         /// <summary>Clocks in to today's facility shift fac-4001, opens client Chen (apt-4101) and its Wellness tiles.</summary>
-        static readonly string[] FacilityWellness =
-        {
-            "location 39.7680 -89.6810", "tap 19", "toggle clockIn_Check", "tap btnClockIn", "answer OK", "tap Chen, Margaret", "tap Wellness",
-        };
+        static readonly string[] FacilityWellness = AppRun.ClockInFacility.Concat(new[] { "tap Chen, Margaret", "tap Wellness" }).ToArray();
 
         static AppRun Visit(Backend backend, string[] start, params string[] commands) =>
             AppRun.SignedIn(backend, start.Concat(commands).ToArray());
