@@ -235,8 +235,17 @@ namespace CareWorker.Launcher
 
         void WalkRow(ListView lv, int group, int index, Cell cell, int depth)
         {
+            var row = WalkCell(cell, index, depth);
+            row.List = lv; row.Group = group;
+            row.Display = "row " + (index + 1) + ": " + row.Text + (cell.IsEnabled ? "" : " (disabled)")
+                + (lv.SelectedItem != null && Equals(lv.SelectedItem, cell.BindingContext) ? " (selected)" : "");
+        }
+
+        /// <summary>Adds a list or table row for the cell, with the texts of the cell and of its view.</summary>
+        ScreenItem WalkCell(Cell cell, int index, int depth)
+        {
             var row = Add("row", cell, "", null, depth);
-            row.List = lv; row.Group = group; row.Index = index;
+            row.Index = index;
             RowOf[cell] = row;
             var texts = new List<string>();
             CellTexts(cell, texts);
@@ -248,8 +257,7 @@ namespace CareWorker.Launcher
                 _row = saveRow; _rowTexts = saveTexts;
             }
             row.Text = OneLine(string.Join(" | ", texts));
-            row.Display = "row " + (index + 1) + ": " + row.Text + (cell.IsEnabled ? "" : " (disabled)")
-                + (lv.SelectedItem != null && Equals(lv.SelectedItem, cell.BindingContext) ? " (selected)" : "");
+            return row;
         }
 
         void CellTexts(Cell cell, List<string> texts)
@@ -278,19 +286,7 @@ namespace CareWorker.Launcher
                 int i = 0;
                 foreach (var cell in section)
                 {
-                    var row = Add("row", cell, "", null, depth + 1);
-                    row.Index = i++;
-                    RowOf[cell] = row;
-                    var texts = new List<string>();
-                    CellTexts(cell, texts);
-                    if (cell is ViewCell vc && vc.View != null)
-                    {
-                        var saveRow = _row; var saveTexts = _rowTexts;
-                        _row = row; _rowTexts = texts;
-                        Walk(vc.View, depth + 2);
-                        _row = saveRow; _rowTexts = saveTexts;
-                    }
-                    row.Text = OneLine(string.Join(" | ", texts));
+                    var row = WalkCell(cell, i++, depth + 1);
                     row.Display = "row: " + row.Text;
                 }
             }
