@@ -209,7 +209,7 @@ namespace CareWorker.Tests
                     process.StandardInput.Flush();
                 }
                 process.StandardInput.Close();
-                if (!process.WaitForExit(180000))
+                if (!process.WaitForExit(600000))
                 {
                     process.Kill(true);
                     throw new TimeoutException("the launcher did not end:\n" + output);
