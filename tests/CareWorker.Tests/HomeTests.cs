@@ -150,7 +150,7 @@ namespace CareWorker.Tests
             {
                 var data = Repo.NewFolder();
                 var run = AppRun.Start(backend, data, AppRun.SignIn.Concat(new[] {
-                    "push Shift update|Your 6 PM visit moved to 7 PM", "push Timesheet|Submit your timesheet", "quit" }).ToArray());
+                    "push Shift update|Your 6 PM visit moved to 7 PM", "wait 1", "push Timesheet|Submit your timesheet", "quit" }).ToArray());
                 Assert.Contains(">> notification: Shift update | Your 6 PM visit moved to 7 PM", run.After("push Shift update|Your 6 PM visit moved to 7 PM"));
                 var settings = AppRun.Settings(data);
                 Assert.Equal(2, (int)settings["badgeCount"]);
@@ -166,12 +166,13 @@ namespace CareWorker.Tests
                 Assert.Contains("Your 6 PM visit moved to 7 PM", list);
                 Assert.Contains("Submit your timesheet", list);
                 Assert.Equal(0, (int)AppRun.Settings(data)["badgeCount"]);
+                // Newest first: the first row is the later message.
                 var afterOne = run.After("tap 3");
-                Assert.DoesNotContain("Your 6 PM visit moved to 7 PM", afterOne);
-                Assert.Contains("Submit your timesheet", afterOne);
-                Assert.Contains("Submit your timesheet", run.After("answer No"));
+                Assert.DoesNotContain("Submit your timesheet", afterOne);
+                Assert.Contains("Your 6 PM visit moved to 7 PM", afterOne);
+                Assert.Contains("Your 6 PM visit moved to 7 PM", run.After("answer No"));
                 Assert.Contains("No Notifications.", run.After("answer Yes"));
-                Assert.DoesNotContain("Submit your timesheet", run.After("answer Yes"));
+                Assert.DoesNotContain("Your 6 PM visit moved to 7 PM", run.After("answer Yes"));
             }
         }
 
