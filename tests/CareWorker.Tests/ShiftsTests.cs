@@ -130,7 +130,8 @@ namespace CareWorker.Tests
                 var run = AppRun.SignedIn(backend, "tap Home", "tap Calendar", "tap Editor_Button", "answer AVAILABILITY", "tap Sunrise Home Care",
                     "tap ADD AVAILABILITY", "time start_Time 09:00", "time end_Time 17:00", "toggle checkMonday", "tap Wednesday", "tap Save", "answer OK",
                     "tap ADD AVAILABILITY", "time start_Time 10:00", "time end_Time 12:00", "toggle checkMonday", "answer OK", "back",
-                    "tap trash.png", "answer OK", "answer OK", "quit");
+                    "tap trash.png", "answer OK", "answer OK",
+                    "back", "tap Editor_Button", "answer AVAILABILITY", "tap Riverside Care Partners", "tap ADD AVAILABILITY", "toggle checkWed", "quit");
                 Assert.Contains("Availability Added.", run.After("tap Save"));
                 var list = run.After("tap trash.png");
                 Assert.Contains("Label: \"Monday\"", list);
@@ -146,6 +147,7 @@ namespace CareWorker.Tests
                 Assert.DoesNotContain("Monday", stored);
                 Assert.Contains("\"Wednesday\"", stored);
                 Assert.Contains("09:00:00", stored);
+                Assert.Contains("CheckBox checkWed: [x]", run.After("toggle checkWed")); // Riverside has no Wednesday
             }
         }
 
@@ -184,6 +186,7 @@ namespace CareWorker.Tests
                 Assert.Contains("allergiesText: \"Latex\"", details);
                 Assert.Contains("bonusText: \"$25\"", details);
                 Assert.Contains("VisibleRegion=39.812, -89.63", details);
+                Assert.Contains("pin 1: Ruth Okafor | 39.812,-89.63", details);
                 Assert.Contains("You have Successfully requested", run.After("tap APPLY"));
                 Assert.Contains("[APPLIED] (disabled)", run.After("answer OK"));
                 var stored = backend.Post("/OpenShift/getOpenShiftByEmail", "{\"emailId\":\"maria.lopez@example.com\"}");

@@ -115,6 +115,7 @@ namespace CareWorker.Views.Home.Views_Home.OpenShifts
 
                 // The handler does nothing; it is attached only so the pin has a click handler.
                 pins.Clicked += Pin_Clicked;
+                address_map.Pins.Add(pins);
 
 
                 //Moving to the specified position region with some distance. 
@@ -153,6 +154,7 @@ namespace CareWorker.Views.Home.Views_Home.OpenShifts
                     Label = clientName
                 };
                 pins.Clicked += Pin_Clicked;
+                address_map.Pins.Add(pins);
 
                 //Moving to the specified position region with some distance.  
                 address_map.MoveToRegion(MapSpan.FromCenterAndRadius(new Position(lats, longs), Distance.FromMiles(0.3)));

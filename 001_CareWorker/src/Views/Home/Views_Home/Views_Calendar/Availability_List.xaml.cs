@@ -195,8 +195,8 @@ namespace CareWorker.Views.Home.Views_Home.Views_Calendar
         }
 
         /// <summary>
-        /// This list is static, so every instance of the page shares it. It is cleared only when a
-        /// "102" response arrives, so earlier entries survive any other outcome.
+        /// This list is static, so every instance of the page shares it. It is cleared with the
+        /// cards before each request, so it holds only the agency shown.
         /// </summary>
         public static List<Availability_Model> availability_Models = new List<Availability_Model>();
 
@@ -214,6 +214,7 @@ namespace CareWorker.Views.Home.Views_Home.Views_Calendar
                 // Clearing happens before the request, so old cards disappear even when the call
                 // fails or returns nothing.
                 stackUI.Children.Clear();
+                availability_Models.Clear();
                 using (var client = new HttpClient())
                 {
                     var contentType = "application/json";
@@ -236,7 +237,6 @@ namespace CareWorker.Views.Home.Views_Home.Views_Calendar
                         // stackUI empty and shows no message.
                         if (goc.responseCode.Equals("102"))
                         {
-                            availability_Models.Clear();
                             foreach (GetAvailabilityList x in goc.dataList)
                             {
                                 // ClassId holds the day name. deleteSchedule uses it to drop this
