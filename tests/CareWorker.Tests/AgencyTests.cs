@@ -84,11 +84,13 @@ namespace CareWorker.Tests
         {
             using (var backend = new Backend())
             {
-                var run = AppRun.SignedIn(backend, "tap Home", "tap Agency Documents", "tap Riverside Care Partners", "tap Code of Conduct");
+                var run = AppRun.SignedIn(backend, "tap Home", "tap Agency Documents", "tap Riverside Care Partners", "tap Code of Conduct",
+                    "tap btn_switch", "tap Sunrise Home Care", "tap Safety Policy");
                 var docs = run.After("tap Riverside Care Partners");
                 Assert.Contains("AGENCYRiverside Care Partners", docs);
                 Assert.DoesNotContain("Employee Handbook", docs);
                 Assert.Contains(">> browser: " + backend.BaseUrl + "/blobs/handbook.pdf", run.After("tap Code of Conduct"));
+                Assert.Contains(">> browser: " + backend.BaseUrl + "/blobs/policy.png", run.After("tap Safety Policy"));
             }
         }
 
@@ -152,6 +154,7 @@ namespace CareWorker.Tests
         {
             using (var backend = new Backend())
             {
+                backend.Post("/CareCircle/sendCgRequest", "{\"emailId\":\"tom.baker@example.com\",\"requestPersonFirstName\":\"Maria\",\"requestPersonEmailId\":\"maria.lopez@example.com\"}");
                 var run = AppRun.SignedIn(backend, "tap Home", "tap Care Circle", "tap Invite", "tap 4", "answer Ok",
                     "tap Create An Invitation", "type entry_firstName Tom", "type entry_lastName Baker",
                     "type entry_email tom@example.com", "tap Send Invite", "answer Ok", "back",
@@ -166,6 +169,7 @@ namespace CareWorker.Tests
                 Assert.Contains("2 rows", sent);
                 Assert.DoesNotContain("Grace Miller", sent);
                 Assert.Contains("David Kim | Pending", run.After("tap Recieved"));
+                Assert.Contains("Tom Baker | Pending", run.After("tap Recieved"));
                 var stored = backend.Post("/CareCircle/getCgSentRequests", Me);
                 Assert.Contains("\"RequestPersonFirstName\":\"Tom\"", stored);
                 Assert.Contains("\"RequestPersonFirstName\":\"Samuel\"", stored);

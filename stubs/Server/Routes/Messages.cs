@@ -214,7 +214,13 @@ public static class Messages
             {
                 ["RequestId"] = r["RequestId"].GetValue<int>(), ["FirstName"] = S(r, "FirstName"), ["LastName"] = S(r, "LastName"),
                 ["RequestStatus"] = S(r, "RequestStatus"), ["RequestReceiveDate"] = D(st.Day(r))
-            }).ToArray();
+            }).Concat(st.All("sentRequests").Where(r => cg != null && Names(r, cg)).Select(r => (JsonNode)new JsonObject
+            {
+                // a request another caregiver sent naming the caller's phone or email, with the sender's name
+                ["RequestId"] = r["RequestId"].GetValue<int>(), ["FirstName"] = S(st.Caregiver(S(r, "caregiver")), "firstName"),
+                ["LastName"] = S(st.Caregiver(S(r, "caregiver")), "lastName"), ["RequestStatus"] = S(r, "RequestStatus"),
+                ["RequestReceiveDate"] = r["dayOffset"] != null ? D(st.Day(r)) : S(r, "RequestDate")
+            })).ToArray();
             if (rows.Length == 0) q.Status = 404;
             return new JsonObject { ["responseMessage"] = rows.Length > 0 ? "Success" : "No requests", ["dataList"] = new JsonArray(rows) };
         });
@@ -261,6 +267,11 @@ public static class Messages
             return new JsonObject { ["responseMessage"] = rows.Length > 0 ? "Success" : "No caregiver available", ["dataList"] = new JsonArray(rows) };
         });
     }
+
+    /// <summary>Whether a sent request names the caregiver by phone or email.</summary>
+    static bool Names(JsonObject r, JsonObject cg) =>
+        (!Blank(S(r, "RequestPersonMobileNo")) && Eq(Req.Digits(S(r, "RequestPersonMobileNo")), S(cg, "mobilePhone")))
+        || (!Blank(S(r, "RequestPersonEmailId")) && Eq(S(r, "RequestPersonEmailId"), S(cg, "email")));
 
     static DateTime Sent(Store st, JsonObject m) => ParseDateTime(S(m, "sentOn")) ?? st.Day(m) + Time(S(m, "time"));
 

@@ -269,6 +269,7 @@ namespace CareWorker.Views.Home.Views_Home
                 // the agency name and switch button stay on top of the rebuilt list.
                 stack_docs.Children.Clear();
                 stack_docs.Children.Add(stack_top_agency);
+                doc_url.Clear();
                 // The documents call is keyed by the caregiverId of the chosen agency, held in
                 // uuid.
                 JObject response = new JObject { { "jwtToken", Settings.SessionId }, { "uuid", uuid } };
