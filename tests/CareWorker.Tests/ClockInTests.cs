@@ -12,6 +12,8 @@ namespace CareWorker.Tests
     {
         const string Home = "tap Whitfield, Eleanor", Facility = "tap Maple Grove Day Center";
 
+        static readonly DateTime Tomorrow = DateTime.Today.AddDays(1);
+
         static string At(JsonNode node, params string[] path) => path.Aggregate(node, (n, key) => n?[key])?.ToString();
         static string LastLog(Backend backend) => At(backend.State["clockLog"].AsArray().Last(), "status");
 
@@ -107,8 +109,9 @@ namespace CareWorker.Tests
                 var run = AppRun.SignedIn(backend, "location off", Home, "tap clockin_frame", "toggle clockIn_Check",
                     "tap btnClockIn", "answer OK",
                     "location on", "location 40.0 -89.0", "tap clockin_frame", "toggle clockIn_Check", "tap btnClockIn",
-                    "answer OK", "back", "back", "back", "tap Jensen, Harold", "tap clockin_frame", "toggle clockIn_Check",
-                    "tap btnClockIn");
+                    "answer OK", "tap Home", "tap Calendar", Tomorrow.Month != DateTime.Today.Month ? "swipe schedule left" : "show",
+                    "date schedule " + Tomorrow.ToString("yyyy-MM-dd"), "tap " + Tomorrow.ToString("MMM dd") + ", 09:00 AM",
+                    "tap 2", "tap clockin_frame", "toggle clockIn_Check", "tap btnClockIn");
                 // Location off: the app's message, back to the options, nothing sent.
                 Assert.Contains("alert: \"Message :\"  \" !\"", run.Screens[15]);
                 Assert.Contains("=== Options_Screen ===", run.Screens[16]);
@@ -118,11 +121,8 @@ namespace CareWorker.Tests
                 Assert.Equal("40", At(checkIn, "inLatitude"));
                 Assert.Equal("yes", At(checkIn, "clockInOverRule"));
                 Assert.Equal("Clock In Failed", LastLog(backend));
-                // Jensen starts at 18:00 with a 30-minute window.
-                if (DateTime.Now.TimeOfDay < new TimeSpan(17, 29, 0))
-                    Assert.Contains("Please contact Admin for permission", run.Last);
-                else
-                    Assert.Contains("Clocked In Successfully", run.Last);
+                // Tomorrow's shift (apt-3003) from the calendar: too early, whatever the hour.
+                Assert.Contains("Please contact Admin for permission", run.Last);
             }
         }
 

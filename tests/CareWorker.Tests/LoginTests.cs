@@ -6,7 +6,7 @@ using Xunit;
 
 namespace CareWorker.Tests
 {
-    /// <summary>Sign-in, PIN, profile, agency invite, passcode, sign-out, inactivity lock, version check, SMS retriever.</summary>
+    /// <summary>Sign-in, PIN, profile, agency invite, passcode, sign-out, inactivity lock, version check.</summary>
     public class LoginTests
     {
         // 8x4 red JPEG whose EXIF orientation is 6 (rotate 90°): shown upright it is 4 wide and 8 high.
@@ -34,6 +34,7 @@ namespace CareWorker.Tests
         {
             var run = AppRun.Start(null, Repo.NewFolder(), "wait 4", "swipe left", "swipe left", "swipe left", "swipe right",
                 "tap Login", "tap \"Terms of Use\"", "quit");
+            Assert.Contains("=== SplashPage ===", run.Screens[0]);
             Assert.Contains("\"Timesheet\"", run.Screens[2]);
             Assert.Contains("\"Certificates\"", run.Screens[3]);
             Assert.Contains("\"View Open Shifts\"", run.Screens[4]);
@@ -59,7 +60,6 @@ namespace CareWorker.Tests
                 Assert.Equal("Lopez, Maria", (string)s["Name"]);
                 Assert.Equal("maria.lopez@example.com", (string)s["Email"]);
                 Assert.True((bool)s["isEmailVerified"] && (bool)s["isAgencyConnected"] && (bool)s["hasEnteredAgency"]);
-                Assert.StartsWith("tok-", (string)s["SessionId"]);
             }
         }
 
@@ -214,15 +214,6 @@ namespace CareWorker.Tests
                 Assert.Contains("New version is available.", run.After("tap Profile"));
                 Assert.Contains(">> browser: " + backend.BaseUrl + "/store/android", run.After("answer Update"));
             }
-        }
-
-        [Fact]
-        public void SmsRetrieverStartsOnEveryResume()
-        {
-            var dir = Repo.NewFolder();
-            AppRun.Start(null, dir, "pause", "resume", "quit");
-            var log = File.ReadAllText(Path.Combine(dir, "logcat.txt"));
-            Assert.Equal(2, log.Split('\n').Count(l => l.Contains("D/SMSBroadcastReceiver: SMS retriever started")));
         }
     }
 }

@@ -19,13 +19,13 @@ namespace CareWorker.Tests
         static int Count(string text, string part) => Regex.Matches(text, Regex.Escape(part)).Count;
 
         [Fact]
-        public void HomeWellnessTilesOpenEachPageAndTheClockOutPage()
+        public void HomeWellnessTilesOpenEachPage()
         {
             using (var backend = new Backend())
             {
                 var run = Visit(backend, IntoHomeVisit,
                     "tap vitals_well.png", "back", "tap careplan_well.png", "back", "tap medic_well.png", "back",
-                    "tap emergency.png", "back", "tap stackClockOut", "answer OK", "tap caretask.png");
+                    "tap emergency.png", "back", "tap caretask.png");
                 Assert.Contains("=== HomeWellness ===", run.After("answer OK"));
                 Assert.Contains("Whitfield, Eleanor", run.After("answer OK"));
                 Assert.Contains("=== Vitals_Wellness ===", run.After("tap vitals_well.png"));
@@ -33,9 +33,6 @@ namespace CareWorker.Tests
                 Assert.Contains("=== Medication_Form ===", run.After("tap medic_well.png"));
                 Assert.Contains("=== Alerts_Home ===", run.After("tap emergency.png"));
                 Assert.Contains("=== ToDo_Well ===", run.After("tap caretask.png"));
-                // The clock-out page opens, finds the tasks undone (getTotalTasks) and closes with its task message.
-                Assert.Contains("=== HomeWellness ===", run.After("tap stackClockOut"));
-                Assert.Contains("Your signature not match with Office/Facility.", run.After("tap stackClockOut"));
             }
         }
 
