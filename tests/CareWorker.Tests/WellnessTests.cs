@@ -112,11 +112,11 @@ namespace CareWorker.Tests
             using (var backend = new Backend())
             {
                 var run = Visit(backend, HomeWellness, "tap NUTRTION", "tap 4", "tap 4", "tap 5", "tap 1", "tap 4", "tap 4",
-                    "back", "back", "tap NUTRTION");
+                    "back", "tap 4", "back", "tap NUTRTION");
                 Assert.Contains("=== Record_Meal ===", run.After("tap 1"));
                 Assert.Contains("LblMeal: \"1\"", run.After("tap 1"));
-                Assert.Contains("LblMeal: \"3\"", run.After("tap NUTRTION"));
-                Assert.Contains("\"meal\":\"3\"", Read(backend, "/Wellness/getClockOutWater"));
+                Assert.Contains("LblMeal: \"4\"", run.After("tap NUTRTION"));
+                Assert.Contains("\"meal\":\"4\"", Read(backend, "/Wellness/getClockOutWater"));
             }
         }
 

@@ -47,15 +47,19 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details.Wellness
         /// <summary>
         /// indexValue selects the shift in Shift_Summaries.shiftDetails_List. It must be a valid
         /// index, because every network and database call reads the appointmentId from it. The
-        /// parameterless constructor leaves dbOffline null and loads nothing.
+        /// parameterless constructor leaves dbOffline null.
         /// </summary>
         public Nutritions_Home(int indexValue)
         {
             this.indexValue = indexValue;
             InitializeComponent();
             dbOffline = DBConnection.DefaultManager;
-            // Loading starts from the constructor without being awaited. The page may show "0"
-            // until the stored or server value arrives.
+        }
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            // Loading starts each time the page appears, so a count stored by Record_Meal shows on
+            // return. It is not awaited; the page may show the old value until the new one arrives.
             GetDoneData();
         }
         void Meal_Clicked(object sender, EventArgs ex)
