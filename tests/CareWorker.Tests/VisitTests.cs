@@ -91,6 +91,7 @@ namespace CareWorker.Tests
                 var stored = backend.Post("/CareTask/getSelectedCareTask", "{\"clientUUID\":\"cl-2001\",\"appointmentIds\":\"apt-3001\"}");
                 Assert.Contains("\"activityName\":\"Prepare breakfast\",\"queId\":\"102\",\"activityStatus\":\"no\",\"activityReason\":\"Client refused\"", stored);
                 Assert.Contains("\"activityName\":\"Assist with bathing\",\"queId\":\"101\",\"activityStatus\":\"yes\"", stored);
+                Assert.Contains("\"queId\":\"103\",\"activityStatus\":\"yes\",\"activityReason\":\"\"", stored);
             }
         }
 

@@ -1305,9 +1305,8 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details
                 // strStatus is a page-wide field set by btnYes or OnOKButtonClicked right before
                 // this call, so the order of those assignments matters.
                 request_AddTask.activityStatus = strStatus;
-                // strReason is also page-wide and never cleared after a "no", so a later "yes"
-                // carries the last chosen reason unless the radio is changed.
-                if (!String.IsNullOrWhiteSpace(strReason))
+                // strReason is also page-wide and never cleared, so only a "no" carries it.
+                if (strStatus.Equals("no") && !String.IsNullOrWhiteSpace(strReason))
                     request_AddTask.activityReason = strReason;
                 else                   
                     request_AddTask.activityReason = "";
