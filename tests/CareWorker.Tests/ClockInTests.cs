@@ -147,12 +147,14 @@ namespace CareWorker.Tests
             {
                 backend.Post("/PatientCheckIn/facilityCheckIn", "{\"facilityId\":\"fac-4001\"}");
                 var run = AppRun.SignedIn(backend, Facility, "tap details_Frame", "tap Mark Absent", "tap Home Illness",
-                    "tap Btn_Save_Cl_Presence", "answer OK", "tap Brooks, Walter", "tap Add",
+                    "tap Btn_Save_Cl_Presence", "answer OK", "network off", "tap Mark Absent", "answer OK",
+                    "tap Chen, Margaret", "network on", "back", "tap Brooks, Walter", "tap Add",
                     "type fac_notes_text Ate well today", "tap Save", "answer OK", "back", "tap Brooks, Walter", "tap Add");
                 Assert.Contains("\"Attendance Successfully Updated\"", run.After("tap Btn_Save_Cl_Presence"));
                 var clients = backend.Post("/Shift/getAllFacilityClients", "{\"facilityShiftId\":\"fac-4001\"}");
                 Assert.Matches("\"appointmentId\":\"apt-4101\".*\"isAttend\":\"no\",\"isAttendReason\":\"Home Illness\"", clients);
-                var wellness = run.Screens[17];
+                Assert.Contains("=== HomeWellness ===", run.After("tap Chen, Margaret"));
+                var wellness = run.Screens[23];
                 Assert.Contains("=== HomeWellness ===", wellness);
                 Assert.Contains("Brooks, Walter", wellness);
                 Assert.Contains("\"Care Wellness Check Added Successfully\"", run.After("tap Save"));

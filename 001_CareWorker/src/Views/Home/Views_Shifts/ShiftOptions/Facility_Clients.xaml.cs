@@ -842,8 +842,7 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions
                             {
                                 absent_Reason = "";
                                 // Removing the tap handler means the absent card no longer opens
-                                // the task page, even though the card is rebuilt on the next
-                                // appearance.
+                                // the task page; Mark_Client_As_Present gives it back.
                                 rootLayout.Children[index].GestureRecognizers.Clear();
                                 ((Frame)rootLayout.Children[index]).BackgroundColor = Color.FromHex("#FFE7F4");
                                 var grid_temp = (Grid)((Frame)rootLayout.Children[index]).Content;
@@ -982,6 +981,8 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions
                             if (jsonResponse.ResponseCode.Equals("102"))
                             {
                                 ((Frame)rootLayout.Children[index]).BackgroundColor = Color.White;
+                                rootLayout.Children[index].GestureRecognizers.Clear();
+                                rootLayout.Children[index].GestureRecognizers.Add(tap);
                                 btn.Text = AppResources.btn_MarkAbsent;
                                 btn.BorderColor = Color.Red;
                                 btn.TextColor = Color.Red;
@@ -1026,6 +1027,8 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions
                         };
                         await dbOffline.Add_Fac_CL_Attendance(tab);
                         ((Frame)rootLayout.Children[index]).BackgroundColor = Color.White;
+                        rootLayout.Children[index].GestureRecognizers.Clear();
+                        rootLayout.Children[index].GestureRecognizers.Add(tap);
                         btn.Text = AppResources.btn_MarkAbsent;
                         btn.BorderColor = Color.Red;
                         btn.TextColor = Color.Red;
