@@ -62,9 +62,11 @@ namespace CareWorker.Tests
             using (var backend = new Backend())
             {
                 var dir = Repo.NewFolder();
-                var visit = new Visit(backend, dir, DownloadHome, new[] { "back", "tap Maple Grove Day Center", "tap sync_frame", "answer OK", "back" });
+                var visit = new Visit(backend, dir, DownloadHome, new[] { "tap Care Plan", "back", "tap sync_frame", "answer OK",
+                    "back", "tap Maple Grove Day Center", "tap sync_frame", "answer OK", "back" });
                 Assert.Contains("Sync succefully completed", visit.At("tap sync_frame", 1));
-                Assert.Contains("Sync succefully completed", visit.At("tap sync_frame", 2));
+                Assert.DoesNotContain("alert:", visit.At("answer OK", 2)); // back on the page, one tap downloads once
+                Assert.Contains("Sync succefully completed", visit.At("tap sync_frame", 3));
                 Assert.Contains("/Shift/getAllFacilityClients", backend.Output);
                 var db = LocalDb(dir);
                 // Home shift: the appointment, its plan and tasks, medication, activities and contacts.

@@ -158,13 +158,15 @@ namespace CareWorker.Views.Home.Views_Shifts
                 if (Connectivity.NetworkAccess == NetworkAccess.Internet)
                 {
                     txtCheck_ClockIn_And_ClockOut();
-                    // The sync tap is attached only while online. Offline, sync_frame gets no
-                    // handler and is only greyed out.
+                    // The sync tap is attached once, only while online. Offline, sync_frame loses
+                    // its handler and is greyed out.
+                    sync_frame.GestureRecognizers.Remove(syncDetailsShift);
                     sync_frame.GestureRecognizers.Add(syncDetailsShift);
                 }
                 else
                 {
                     GetCheckedInStatus();
+                    sync_frame.GestureRecognizers.Remove(syncDetailsShift);
                     sync_frame.BorderColor = Color.LightGray;
                     sync_Label.TextColor = Color.LightGray;
                     sync_Image.Source = "sync_disabled.png";
@@ -188,11 +190,13 @@ namespace CareWorker.Views.Home.Views_Shifts
                 if (Connectivity.NetworkAccess == NetworkAccess.Internet)
                 {
                     facillity_CheckInAndCheckOut();
+                    sync_frame.GestureRecognizers.Remove(syncDetailsShift);
                     sync_frame.GestureRecognizers.Add(syncDetailsShift);
                 }
                 else
                 {
                     Select_FromCalender();
+                    sync_frame.GestureRecognizers.Remove(syncDetailsShift);
                     sync_frame.BorderColor = Color.LightGray;
                     sync_Label.TextColor = Color.LightGray;
                     sync_Image.Source = "sync_disabled.png";
