@@ -2,7 +2,8 @@
 // Constants.baseUrl + Constants.<route> (the real one, "stagingapi", cannot be had here). It also
 // stands in for the blob store that BlobContainer uploads to (Constants.blobImgURI = base + "/blobs/"),
 // for the live-location database (base + "/cglocation/UUID.json", a Firebase Realtime Database in the
-// original) and for the geocoding service that the Xamarin.Essentials stand-in asks (GET /geocode).
+// original) with its sign-in (Firebase Auth), for the geocoding service that the Xamarin.Essentials
+// stand-in asks (GET /geocode) and for the distance matrix (Google's) the live-location posts ask.
 // Every app route is a POST taking JSON or form bodies and answering in the app's conventions
 // ("ResponseCode" "102" success, "104" failure / nothing found, business failures with HTTP 200).
 // State: one JSON document (seed.json on first start, then every write) in CAREWORKER_SERVER_DATA,

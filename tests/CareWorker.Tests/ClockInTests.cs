@@ -48,6 +48,8 @@ namespace CareWorker.Tests
                 var live = File.ReadAllText(Path.Combine(backend.DataDir, "cglocation", "cg-1001.json"));
                 Assert.Contains("\"latitude\":39.75,\"longitude\":-89.6", live);
                 Assert.Contains("\"AppointmentID\":\"apt-3001\"", live);
+                Assert.Contains("\"ETA\":", live);
+                Assert.Contains("\"ShiftDelay\":", live);
                 Assert.Equal("DriveOut", At(backend.State, "drive", "apt-3001", "status"));
             }
         }

@@ -3,12 +3,15 @@ using System;
 namespace CareWorker.Data
 {
     // The backend routes the pages post to, each appended to baseUrl. The backend root comes from the
-    // setting CAREWORKER_BASE_URL; the blob store and the live-location store live under it.
+    // setting CAREWORKER_BASE_URL; the blob store, the live-location store with its sign-in and the
+    // distance matrix live under it.
     public static class Constants
     {
         public static string baseUrl = (Environment.GetEnvironmentVariable("CAREWORKER_BASE_URL") ?? "https://stagingapi.example").TrimEnd('/');
         public static string blobImgURI = baseUrl + "/blobs/";
         public static string liveLocationURI = baseUrl + "/cglocation/";
+        public static string distanceMatrixHost = baseUrl;
+        public static string identityHost = baseUrl;
         public static string colorPrimary = "#393f4d";
 
         public static string add_InviteAgency = "/Caregiver/inviteAgency";

@@ -1,6 +1,7 @@
 // Stand-in backend (see Program.cs): the blob store (what BlobContainer uploads to and
 // Constants.blobImgURI points at), the live-location store (a Firebase Realtime Database under
-// /cglocation/UUID.json in the original) and the geocoder the Xamarin.Essentials stand-in asks.
+// /cglocation/UUID.json in the original) with its sign-in, the geocoder the Xamarin.Essentials stand-in
+// asks, and the distance matrix the live-location posts ask for their ETA.
 using System.Text.Json.Nodes;
 using static CareWorker.Server.Store;
 
@@ -95,8 +96,47 @@ public static class Files
             Console.WriteLine($"GET /geocode?address={address} -> {hits.Count}");
             return Results.Text(hits.ToJsonString(), "application/json");
         });
+
+        // ---- distance matrix (Google's Distance Matrix API in the original): the straight-line distance
+        // between each origin and destination ("lat,lon", '|' between points), driven at 30 mph
+        app.MapGet("/maps/api/distancematrix/json", (string origins, string destinations, string units) =>
+        {
+            var rows = new JsonArray();
+            foreach (var from in (origins ?? "").Split('|'))
+            {
+                var elements = new JsonArray();
+                foreach (var to in (destinations ?? "").Split('|'))
+                {
+                    if (!(LatLon(from) is double[] a) || !(LatLon(to) is double[] b)) { elements.Add(new JsonObject { ["status"] = "NOT_FOUND" }); continue; }
+                    double rad = Math.PI / 180, h = Math.Pow(Math.Sin((b[0] - a[0]) * rad / 2), 2) + Math.Cos(a[0] * rad) * Math.Cos(b[0] * rad) * Math.Pow(Math.Sin((b[1] - a[1]) * rad / 2), 2);
+                    double metres = 2 * 6371000 * Math.Asin(Math.Sqrt(h)); int seconds = (int)Math.Round(metres / 13.4112);
+                    int mins = Math.Max(1, (int)Math.Round(seconds / 60.0)), hrs = mins / 60, m = mins % 60;
+                    string time = (hrs > 0 ? hrs + (hrs == 1 ? " hour " : " hours ") : "") + (m > 0 || hrs == 0 ? m + (m == 1 ? " min" : " mins") : "");
+                    string dist = units == "imperial" ? (metres / 1609.344).ToString("0.0", Inv) + " mi" : (metres / 1000).ToString("0.0", Inv) + " km";
+                    elements.Add(new JsonObject { ["distance"] = new JsonObject { ["text"] = dist, ["value"] = (int)Math.Round(metres) },
+                        ["duration"] = new JsonObject { ["text"] = time.Trim(), ["value"] = seconds }, ["status"] = "OK" });
+                }
+                rows.Add(new JsonObject { ["elements"] = elements });
+            }
+            Console.WriteLine($"GET /maps/api/distancematrix/json?origins={origins}&destinations={destinations}");
+            return Results.Text(new JsonObject { ["rows"] = rows, ["status"] = origins == null || destinations == null ? "INVALID_REQUEST" : "OK" }.ToJsonString(), "application/json");
+        });
+
+        // ---- sign-in to the live-location store (Firebase Auth's verifyPassword in the original): a new token
+        app.MapPost("/identitytoolkit/v3/relyingparty/verifyPassword", async (HttpRequest req) =>
+        {
+            var body = await JsonNode.ParseAsync(req.Body);
+            var email = S(body?["email"]);
+            Console.WriteLine($"POST /identitytoolkit/v3/relyingparty/verifyPassword ({email})");
+            if (string.IsNullOrWhiteSpace(email) || string.IsNullOrWhiteSpace(S(body?["password"])))
+                return Results.BadRequest(new { error = new { code = 400, message = "INVALID_PASSWORD" } });
+            return Results.Json(new { kind = "identitytoolkit#VerifyPasswordResponse", email, registered = true,
+                idToken = Convert.ToBase64String(Guid.NewGuid().ToByteArray()), expiresIn = "3600" });
+        });
     }
 
+    static double[] LatLon(string s) => s?.Split(',') is { Length: 2 } p && double.TryParse(p[0], System.Globalization.NumberStyles.Float, Inv, out var lat)
+        && double.TryParse(p[1], System.Globalization.NumberStyles.Float, Inv, out var lon) ? new[] { lat, lon } : null;
     static bool SafeName(string name) => !string.IsNullOrWhiteSpace(name) && name.IndexOfAny(Path.GetInvalidFileNameChars()) < 0 && name != "." && name != "..";
     static string Normalize(string s) => string.Join(" ", (s ?? "").ToLowerInvariant().Replace(",", " ").Split(' ', StringSplitOptions.RemoveEmptyEntries));
 }

@@ -481,7 +481,7 @@ namespace CareWorker.Views.Home
                         authRequest.Add("returnSecureToken", true);
                         authRequest.Add("password", "YOUR_PASSWORD");
 
-                        var authResponse = await httpClient.PostAsync("https://www.googleapis.com/identitytoolkit/v3/relyingparty/verifyPassword?key=YOUR_GOOGLE_API_KEY", new StringContent(authRequest.ToString(), System.Text.Encoding.UTF8, sContentType));
+                        var authResponse = await httpClient.PostAsync(Constants.identityHost + "/identitytoolkit/v3/relyingparty/verifyPassword?key=YOUR_GOOGLE_API_KEY", new StringContent(authRequest.ToString(), System.Text.Encoding.UTF8, sContentType));
                         authResponse.EnsureSuccessStatusCode();
                         var tokenResponse = JsonConvert.DeserializeObject<Options_Screen.GetAuthenticatedToken>(await authResponse.Content.ReadAsStringAsync());
                         if (!String.IsNullOrWhiteSpace(tokenResponse.idToken))
@@ -498,7 +498,7 @@ namespace CareWorker.Views.Home
                     // without ETA and ShiftDelay.
                     try
                     {
-                        var etaResponse = await httpClient.GetAsync("https://maps.googleapis.com/maps/api/distancematrix/json?units=imperial&origins=" + latitude.ToString(CultureInfo.InvariantCulture) + "," + longitude.ToString(CultureInfo.InvariantCulture) + "&destinations=" + shiftDetails_List[indexValue].latitude + "," + shiftDetails_List[indexValue].longitude + "&key=YOUR_GOOGLE_API_KEY");
+                        var etaResponse = await httpClient.GetAsync(Constants.distanceMatrixHost + "/maps/api/distancematrix/json?units=imperial&origins=" + latitude.ToString(CultureInfo.InvariantCulture) + "," + longitude.ToString(CultureInfo.InvariantCulture) + "&destinations=" + shiftDetails_List[indexValue].latitude + "," + shiftDetails_List[indexValue].longitude + "&key=YOUR_GOOGLE_API_KEY");
                         etaResponse.EnsureSuccessStatusCode();
                         var etaResult = JsonConvert.DeserializeObject<Options_Screen.GoogleETA_Custom>(await etaResponse.Content.ReadAsStringAsync());
                         // ETA and delay are added only when the Distance Matrix status is "OK".

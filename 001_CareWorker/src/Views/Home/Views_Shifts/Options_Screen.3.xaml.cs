@@ -67,7 +67,7 @@ namespace CareWorker.Views.Home.Views_Shifts
                         // string.
                         if (string.IsNullOrWhiteSpace(authToken))
                         {
-                            HttpResponseMessage response = await cl.PostAsync("https://www.googleapis.com/identitytoolkit/v3/relyingparty/verifyPassword?key=YOUR_GOOGLE_API_KEY", new StringContent(jObject.ToString(), System.Text.Encoding.UTF8, sContentType));
+                            HttpResponseMessage response = await cl.PostAsync(Constants.identityHost + "/identitytoolkit/v3/relyingparty/verifyPassword?key=YOUR_GOOGLE_API_KEY", new StringContent(jObject.ToString(), System.Text.Encoding.UTF8, sContentType));
                             response.EnsureSuccessStatusCode();
                             GetAuthenticatedToken responseModel = JsonConvert.DeserializeObject<GetAuthenticatedToken>(await response.Content.ReadAsStringAsync());
                             if (!string.IsNullOrWhiteSpace(responseModel.idToken))
@@ -88,7 +88,7 @@ namespace CareWorker.Views.Home.Views_Shifts
                     try
                     {
 
-                        var responsemaps = await cl.GetAsync("https://maps.googleapis.com/maps/api/distancematrix/json?units=imperial&origins=" + latitude.ToString() + "," + longitude.ToString() + "&destinations=" + Shift_Summaries.shiftDetails_List[indexValue].latitude + "," + Shift_Summaries.shiftDetails_List[indexValue].longitude + "&key=YOUR_GOOGLE_API_KEY");
+                        var responsemaps = await cl.GetAsync(Constants.distanceMatrixHost + "/maps/api/distancematrix/json?units=imperial&origins=" + latitude.ToString() + "," + longitude.ToString() + "&destinations=" + Shift_Summaries.shiftDetails_List[indexValue].latitude + "," + Shift_Summaries.shiftDetails_List[indexValue].longitude + "&key=YOUR_GOOGLE_API_KEY");
                         responsemaps.EnsureSuccessStatusCode();
                         GoogleETA_Custom value = JsonConvert.DeserializeObject<GoogleETA_Custom>(await responsemaps.Content.ReadAsStringAsync());
                         // ETA and ShiftDelay are added only when the distance lookup succeeds with

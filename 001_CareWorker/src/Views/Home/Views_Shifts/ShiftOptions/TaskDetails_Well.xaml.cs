@@ -775,7 +775,7 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions
 
                         if (string.IsNullOrWhiteSpace(authToken))
                         {
-                            var response = await client.PostAsync("https://www.googleapis.com/identitytoolkit/v3/relyingparty/verifyPassword?key=YOUR_FIREBASE_API_KEY", new StringContent(jsonValues.ToString(), Encoding.UTF8, contentType));
+                            var response = await client.PostAsync(Constants.identityHost + "/identitytoolkit/v3/relyingparty/verifyPassword?key=YOUR_FIREBASE_API_KEY", new StringContent(jsonValues.ToString(), Encoding.UTF8, contentType));
                             response.EnsureSuccessStatusCode();
 
                             string userJson = await response.Content.ReadAsStringAsync();
