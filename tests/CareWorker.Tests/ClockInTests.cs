@@ -38,7 +38,7 @@ namespace CareWorker.Tests
             using (var backend = new Backend())
             {
                 var run = AppRun.SignedIn(backend, "location 39.7500 -89.6000", Home, "tap drive_frame", "answer Yes",
-                    "answer OK", "tap drive_frame", "answer Yes");
+                    "answer OK", "tap drive_frame", "answer Yes", "answer OK", "wait 31");
                 Assert.Contains("\"Start driving to continue\"", run.Screens[13]);
                 Assert.Contains("drive_Label: \"STOP\\nDRIVING\"", run.Screens[15]);
                 Assert.Contains("\"Stop driving to continue\"", run.Screens[16]);
@@ -50,6 +50,8 @@ namespace CareWorker.Tests
                 Assert.Contains("\"AppointmentID\":\"apt-3001\"", live);
                 Assert.Contains("\"ETA\":", live);
                 Assert.Contains("\"ShiftDelay\":", live);
+                // No position reaches the store after STOP.
+                Assert.DoesNotContain("/cglocation/", backend.Output.Split("/Drive/updateDriveStatus").Last());
                 Assert.Equal("DriveOut", At(backend.State, "drive", "apt-3001", "status"));
             }
         }

@@ -343,11 +343,11 @@ namespace CareWorker.Views.Home.Views_Shifts
                             overlay.IsVisible = false;
                         }
                     }
-                    // This runs after both start and stop, but only while the worker is not
-                    // clocked in. It keeps the tracking loop off the UI thread.
+                    // This runs after a confirmed start, while the worker is not clocked in. It
+                    // keeps the tracking loop off the UI thread.
                     await Task.Run(() =>
                     {
-                        if (!Shift_Summaries.shiftDetails_List[indexValue].isClockedIn)
+                        if (!Shift_Summaries.shiftDetails_List[indexValue].isClockedIn && Shift_Summaries.shiftDetails_List[indexValue].readyTodriveStatus == "DriveIn")
                         {
                             ReadyToDrive();
                         }
@@ -469,9 +469,9 @@ namespace CareWorker.Views.Home.Views_Shifts
                 // km, which is 804.672 m.
                 distanceBetweenLocations = distanceBetweenLocations * 1.609344;
                 distanceBetweenLocations = distanceBetweenLocations * 1000;
-                // Repeats while the worker is 30 m or more from the client. Each pass uploads the
-                // position and then waits 30 s before measuring again.
-                while (distanceBetweenLocations >= 30)
+                // Repeats while the worker is 30 m or more from the client and still driving. Each
+                // pass uploads the position and then waits 30 s before measuring again.
+                while (distanceBetweenLocations >= 30 && Shift_Summaries.shiftDetails_List[indexValue].readyTodriveStatus == "DriveIn")
                 {
                     using (var client = new HttpClient())
                     {
