@@ -40,7 +40,7 @@ namespace CareWorker.Tests
             using (var backend = new Backend())
             {
                 var run = AppRun.SignedIn(backend, "location 39.7500 -89.6000", Home, "tap drive_frame", "answer Yes",
-                    "answer OK", "tap drive_frame", "answer Yes");
+                    "answer OK", "tap drive_frame", "answer Yes", "answer OK", "wait 31");
                 Assert.Contains("\"Start driving to continue\"", run.Screens[13]);
                 Assert.Contains("drive_Label: \"STOP\\nDRIVING\"", run.Screens[15]);
                 Assert.Contains("\"Stop driving to continue\"", run.Screens[16]);
@@ -50,6 +50,10 @@ namespace CareWorker.Tests
                 var live = File.ReadAllText(Path.Combine(backend.DataDir, "cglocation", "cg-1001.json"));
                 Assert.Contains("\"latitude\":39.75,\"longitude\":-89.6", live);
                 Assert.Contains("\"AppointmentID\":\"apt-3001\"", live);
+                Assert.Contains("\"ETA\":", live);
+                Assert.Contains("\"ShiftDelay\":", live);
+                // No position reaches the store after STOP.
+                Assert.DoesNotContain("/cglocation/", backend.Output.Split("/Drive/updateDriveStatus").Last());
                 Assert.Equal("DriveOut", At(backend.State, "drive", "apt-3001", "status"));
             }
         }
