@@ -142,11 +142,12 @@ namespace CareWorker.Tests
                 File.WriteAllBytes(jpeg, Convert.FromBase64String(RotatedJpeg));
                 var run = AppRun.Start(backend, dir, SignInAs("5559876543").Concat(new[] {
                     "answer OK", "tap profile_upload.png", "answer Camera", "camera " + jpeg, "wait 1",
-                    "tap profile_upload.png", "answer Gallery", "gallery " + jpeg, "wait 1",
+                    "tap profile_upload.png", "answer Gallery", "gallery " + jpeg, "wait 1", "tap Save",
                     "type entry_first_name Thomas", "type entry_last_name Baker", "type entry_email tom.baker@example.com",
                     "tap Save", "quit" }).ToArray());
                 Assert.Contains("Email is not verified.", run.After("type pinView 1234"));
                 Assert.Contains("Your email is not verified.", run.After("tap Save"));
+                Assert.Contains("entry_first_name: \"\" placeholder \"First Name\" (focused)", run.Transcript);
                 var s = AppRun.Settings(dir);
                 Assert.Equal("Thomas Baker", (string)s["Name"]);
                 Assert.StartsWith(backend.BaseUrl + "/blobs/", (string)s["ProfileImage"]);

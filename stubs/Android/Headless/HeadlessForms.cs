@@ -74,12 +74,27 @@ namespace CareWorker.Host
             app.DescendantAdded += OnDescendantAdded;
             Platform.Clear();
             app.NavigationProxy.Inner = Platform;
+            WatchTree(app.MainPage);
             RequestSync();
         }
 
+        // A page set as MainPage comes with its tree already built: no DescendantAdded is raised for it.
+        static void WatchTree(Element element)
+        {
+            if (element == null) return;
+            OnDescendantAdded(null, new ElementEventArgs(element));
+            foreach (var child in ((IElementController)element).LogicalChildren) WatchTree(child);
+        }
+
         // ScrollView.ScrollToAsync completes when the renderer reports the scroll done: it is done at once here.
+        // VisualElement.Focus()/Unfocus() ask the renderer through FocusChangeRequested: the focus moves here.
         static void OnDescendantAdded(object sender, ElementEventArgs e)
         {
+            if (e.Element is VisualElement ve)
+            {
+                ve.FocusChangeRequested -= OnFocusChangeRequested;
+                ve.FocusChangeRequested += OnFocusChangeRequested;
+            }
             if (!(e.Element is ScrollView scroll)) return;
             scroll.ScrollToRequested -= OnScrollToRequested;
             scroll.ScrollToRequested += OnScrollToRequested;
@@ -90,6 +105,13 @@ namespace CareWorker.Host
             var scroll = (ScrollView)sender;
             if (e.Mode == ScrollToMode.Position) scroll.SetScrolledPosition(e.ScrollX, e.ScrollY);
             scroll.SendScrollFinished();
+        }
+
+        static void OnFocusChangeRequested(object sender, VisualElement.FocusRequestArgs e)
+        {
+            if (e.Focus) SetFocus((VisualElement)sender);
+            else if (_focused == sender) SetFocus(null);
+            e.Result = true;
         }
 
         static void OnApplicationPropertyChanging(object sender, Xamarin.Forms.PropertyChangingEventArgs e)
@@ -103,6 +125,7 @@ namespace CareWorker.Host
                 // A new root page: the platform starts a new page stack (modal pages go away).
                 Platform.Clear();
                 Application.NavigationProxy.Inner = Platform;
+                WatchTree(Application.MainPage);
                 RequestSync();
             }
         }
@@ -286,7 +309,7 @@ namespace CareWorker.Host
 
         // ---------------------------------------------------------------- focus
 
-        /// <summary>The element that has the (soft keyboard) focus, as the launcher's typing set it.</summary>
+        /// <summary>The element that has the (soft keyboard) focus, as the launcher's typing or the app's Focus() set it.</summary>
         public static VisualElement Focused => _focused;
 
         /// <summary>Moves the focus to an element (null clears it), raising Unfocused/Focused as Android's focus change does.</summary>
