@@ -14,7 +14,7 @@ namespace CareWorker.Tests
         static readonly string[] DownloadHome = { "tap Whitfield, Eleanor", "tap sync_frame", "answer OK" };
 
         /// <summary>After the download, with the network off: clock in at the client's address, answer the four
-        /// tasks, weight 150, the first medication, mood Meh and two waters, a fall with notes, the contacts and the
+        /// tasks, weight 150, both medications, mood Meh and two waters, a fall with notes, the contacts and the
         /// care plan read back, miles 12, expenses 5, both signatures and clock-out; it ends on HomePage.</summary>
         static readonly string[] OfflineVisit =
         {
@@ -22,7 +22,7 @@ namespace CareWorker.Tests
             "toggle clockIn_Check", "tap btnClockIn", "answer OK", "back", "back", "tap details_Frame",
             "tap caretask.png", "tap 11", "tap 15", "tap 19", "tap 23", "tap btnSaveTask", "answer OK", "back",
             "tap vitals_record", "tap 12", "type EnteredRecord 150", "tap Save", "answer OK", "back",
-            "tap medic_well.png", "tap 18", "back",
+            "tap medic_well.png", "tap 18", "tap 26", "back",
             "tap wellness_well.png", "tap MOOD", "tap icon_meh_mood2", "tap Save", "answer OK", "tap MOOD", "back",
             "tap HYDRATION", "tap 4", "tap 4", "back", "back",
             "tap emergency.png", "tap Record", "toggle switch1", "type entryBox Slipped in the kitchen", "tap Save", "answer OK",
@@ -161,7 +161,7 @@ namespace CareWorker.Tests
                 Assert.Contains("\"activityName\":\"Light housekeeping\",\"queId\":\"104\",\"activityStatus\":\"yes\"", Read("/CareTask/getSelectedCareTask"));
                 Assert.Contains("\"weight\":\"150\"", Read("/VitalsWS/getShiftVitals"));
                 Assert.Contains("\"medicationId\":\"m-2001-1\"", Read("/Medication/getGivenMedication"));
-                Assert.DoesNotContain("m-2001-2", Read("/Medication/getGivenMedication"));
+                Assert.Contains("\"medicationId\":\"m-2001-2\"", Read("/Medication/getGivenMedication"));
                 Assert.Contains("\"waterValue\":\"2\"", Read("/Wellness/getClockOutWater"));
                 Assert.Contains("\"overAllMood\":\"Meh\"", Read("/Wellness/getWellnessByAppointment"));
                 Assert.Contains("\"notes\":\"Slipped in the kitchen\",\"clientFellNoInjury\":\"yes\"", Read("/Alerts/getClientsShiftAlerts"));

@@ -26,24 +26,22 @@ namespace CareWorker.Views.Home
       {
          try
          {
-            // Only the first stored medication row for the appointment is sent; any further rows
-            // for the same appointment are never uploaded here.
             var list_medication = (await dbOffline.GetMedications(aptId)).ToList();
 
-            if (list_medication.Count > 0)
+            foreach (var medication in list_medication)
             {
                using (var httpClient = new HttpClient())
                {
                   var applicationJson = "application/json";
 
                   var jsonObject = new JObject();
-                  jsonObject.Add("appointmentId", list_medication[0].AppointmentId);
-                  jsonObject.Add("medicationId", list_medication[0].MedicationId);
-                  jsonObject.Add("TypeOfMedication", list_medication[0].TypeOfMedication);
-                  jsonObject.Add("jwtToken", list_medication[0].JwtToken);
+                  jsonObject.Add("appointmentId", medication.AppointmentId);
+                  jsonObject.Add("medicationId", medication.MedicationId);
+                  jsonObject.Add("TypeOfMedication", medication.TypeOfMedication);
+                  jsonObject.Add("jwtToken", medication.JwtToken);
                   // The Status column goes out under the key "medicineGivenTime", so the server
                   // reads the stored status as the time the medicine was given.
-                  jsonObject.Add("medicineGivenTime", list_medication[0].Status);
+                  jsonObject.Add("medicineGivenTime", medication.Status);
 
                   // A non-success status makes EnsureSuccessStatusCode throw. The catch below then
                   // logs it, and the progress ring is not advanced.
