@@ -30,7 +30,7 @@ namespace CareWorker.Tests
             "tap careplan_well.png", "back",
             "tap stackClockOut", "type Entry_Miles 12", "type Entry_Expenses 5", "tap taskyes.png", "type Entry_Comments All good",
             "tap Save", "tap CLIENT E-SIGN", "toggle checkReview", "sign signaturePadView", "tap buttonAccept", "answer OK",
-            "tap cg_stack", "sign signaturePadView", "tap buttonAccept", "tap clockOut_stack", "answer OK", "answer OK",
+            "tap cg_stack", "sign signaturePadView", "tap buttonAccept", "tap clockOut_stack", "answer OK",
         };
 
         /// <summary>A run from sign-in; At(cmd, n) is the screen after the n-th time the command was given.</summary>
@@ -118,6 +118,7 @@ namespace CareWorker.Tests
                 Assert.Contains("\"comments\":\"All good\",\"workSafe\":\"Yes\",\"miles\":\"12\"", db);
                 Assert.Contains("\"clientSignature\":\"ClientSignature_apt-3001.png\",\"caregiverSignature\":\"CaregiverSignature_apt-3001.png\"", db);
                 Assert.Contains("\"outLatitude\":\"39.799\"", db);
+                Assert.DoesNotContain("\"clockOutOverRule\":\"yes\"", db);
                 Assert.True(File.Exists(Path.Combine(dir, "files", "CaregiverSignature_apt-3001.png")));
                 // Nothing reached the server after the download's last request.
                 var log = backend.Output;
@@ -158,6 +159,7 @@ namespace CareWorker.Tests
                 Assert.Contains("\"checkInTime\"", status);
                 Assert.DoesNotContain("\"checkOutTime\":null", status);
                 Assert.Contains("\"isCaregiverSign\":\"yes\"", status);
+                Assert.Equal("no", (string)backend.State["checkIns"]["apt-3001"]["clockOutOverRule"]);
                 Assert.Contains("\"activityName\":\"Light housekeeping\",\"queId\":\"104\",\"activityStatus\":\"yes\"", Read("/CareTask/getSelectedCareTask"));
                 Assert.Contains("\"weight\":\"150\"", Read("/VitalsWS/getShiftVitals"));
                 Assert.Contains("\"medicationId\":\"m-2001-1\"", Read("/Medication/getGivenMedication"));

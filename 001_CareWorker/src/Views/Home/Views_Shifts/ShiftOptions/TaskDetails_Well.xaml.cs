@@ -435,6 +435,7 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions
                         // method keeps running.
                         await CallServiceFinalClockOut("no");
 
+                        if (Connectivity.NetworkAccess.Equals(NetworkAccess.Internet))
                         using (HttpClient client = new HttpClient())
                         {
 
@@ -447,9 +448,6 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions
                             new KeyValuePair<string, string>("clockInStatus", "Clock Out Success"),
                         });
 
-                            // The log request is posted without a connectivity check on this
-                            // branch. Any failure falls into the outer catch, which calls
-                            // CallServiceFinalClockOut("yes") a second time.
                             var response1 = await client.PostAsync(Constants.baseUrl + Constants.logClockOut, values1);
 
                             response1.EnsureSuccessStatusCode();
@@ -469,8 +467,6 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions
                             { "DistanceMeasured", distanceKM },
                             { "DistanceAgency", distance}
                         });
-                        // Only this branch checks connectivity before logging the failed-geofence
-                        // attempt.
                         if (Connectivity.NetworkAccess.Equals(NetworkAccess.Internet))
                         {
                             using (HttpClient client = new HttpClient())
