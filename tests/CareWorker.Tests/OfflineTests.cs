@@ -14,7 +14,7 @@ namespace CareWorker.Tests
         static readonly string[] DownloadHome = { "tap Whitfield, Eleanor", "tap sync_frame", "answer OK" };
 
         /// <summary>After the download, with the network off: clock in at the client's address, answer the four
-        /// tasks, weight 150, the first medication, mood Meh and two waters, a fall with notes, the contacts and the
+        /// tasks, weight 150, both medications, mood Meh and two waters, a fall with notes, the contacts and the
         /// care plan read back, miles 12, expenses 5, both signatures and clock-out; it ends on HomePage.</summary>
         static readonly string[] OfflineVisit =
         {
@@ -22,7 +22,7 @@ namespace CareWorker.Tests
             "toggle clockIn_Check", "tap btnClockIn", "answer OK", "back", "back", "tap details_Frame",
             "tap caretask.png", "tap 11", "tap 15", "tap 19", "tap 23", "tap btnSaveTask", "answer OK", "back",
             "tap vitals_record", "tap 12", "type EnteredRecord 150", "tap Save", "answer OK", "back",
-            "tap medic_well.png", "tap 18", "back",
+            "tap medic_well.png", "tap 18", "tap 26", "back",
             "tap wellness_well.png", "tap MOOD", "tap icon_meh_mood2", "tap Save", "answer OK", "tap MOOD", "back",
             "tap HYDRATION", "tap 4", "tap 4", "back", "back",
             "tap emergency.png", "tap Record", "toggle switch1", "type entryBox Slipped in the kitchen", "tap Save", "answer OK",
@@ -30,7 +30,7 @@ namespace CareWorker.Tests
             "tap careplan_well.png", "back",
             "tap stackClockOut", "type Entry_Miles 12", "type Entry_Expenses 5", "tap taskyes.png", "type Entry_Comments All good",
             "tap Save", "tap CLIENT E-SIGN", "toggle checkReview", "sign signaturePadView", "tap buttonAccept", "answer OK",
-            "tap cg_stack", "sign signaturePadView", "tap buttonAccept", "tap clockOut_stack", "answer OK", "answer OK",
+            "tap cg_stack", "sign signaturePadView", "tap buttonAccept", "tap clockOut_stack", "answer OK",
         };
 
         /// <summary>A run from sign-in; At(cmd, n) is the screen after the n-th time the command was given.</summary>
@@ -120,6 +120,7 @@ namespace CareWorker.Tests
                 Assert.Contains("\"comments\":\"All good\",\"workSafe\":\"Yes\",\"miles\":\"12\"", db);
                 Assert.Contains("\"clientSignature\":\"ClientSignature_apt-3001.png\",\"caregiverSignature\":\"CaregiverSignature_apt-3001.png\"", db);
                 Assert.Contains("\"outLatitude\":\"39.799\"", db);
+                Assert.DoesNotContain("\"clockOutOverRule\":\"yes\"", db);
                 Assert.True(File.Exists(Path.Combine(dir, "files", "CaregiverSignature_apt-3001.png")));
                 // Nothing reached the server after the download's last request.
                 var log = backend.Output;
@@ -160,10 +161,11 @@ namespace CareWorker.Tests
                 Assert.Contains("\"checkInTime\"", status);
                 Assert.DoesNotContain("\"checkOutTime\":null", status);
                 Assert.Contains("\"isCaregiverSign\":\"yes\"", status);
+                Assert.Equal("no", (string)backend.State["checkIns"]["apt-3001"]["clockOutOverRule"]);
                 Assert.Contains("\"activityName\":\"Light housekeeping\",\"queId\":\"104\",\"activityStatus\":\"yes\"", Read("/CareTask/getSelectedCareTask"));
                 Assert.Contains("\"weight\":\"150\"", Read("/VitalsWS/getShiftVitals"));
                 Assert.Contains("\"medicationId\":\"m-2001-1\"", Read("/Medication/getGivenMedication"));
-                Assert.DoesNotContain("m-2001-2", Read("/Medication/getGivenMedication"));
+                Assert.Contains("\"medicationId\":\"m-2001-2\"", Read("/Medication/getGivenMedication"));
                 Assert.Contains("\"waterValue\":\"2\"", Read("/Wellness/getClockOutWater"));
                 Assert.Contains("\"overAllMood\":\"Meh\"", Read("/Wellness/getWellnessByAppointment"));
                 Assert.Contains("\"notes\":\"Slipped in the kitchen\",\"clientFellNoInjury\":\"yes\"", Read("/Alerts/getClientsShiftAlerts"));
