@@ -249,7 +249,7 @@ namespace CareWorker.Views.Home
       {
          try
          {
-            // Unlike the other data types, every feeding record for the appointment is posted, one
+            // As with medications, every feeding record for the appointment is posted, one
             // request per record. A failing record stops the loop, so records after it are not
             // sent in this run.
             var feedingRecords = (await dbOffline.Get_Clients_FeedingRecords(aptId)).ToList();
