@@ -6,6 +6,8 @@ using System.Text;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+using Plugin.Settings;
+using Plugin.Settings.Abstractions;
 using CareWorker.Interfaces;
 using CareWorker.Models.ResponseJSON;
 using CareWorker.Views.Home.Views_Home.Messages;
@@ -16,6 +18,8 @@ using CareWorker.Models.RequestJSON;
 using Newtonsoft.Json;
 using CareWorker.Utils;
 using Newtonsoft.Json.Linq;
+using Segment;
+using Segment.Model;
 
 namespace CareWorker.Views.Home
 {

@@ -7,6 +7,7 @@ using CareWorker.Utils;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Segment;
+using Syncfusion.XForms.ProgressBar;
 using System;
 using System.Collections.Generic;
 using System.Linq;

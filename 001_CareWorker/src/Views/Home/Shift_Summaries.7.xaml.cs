@@ -15,6 +15,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using static CareWorker.Utils.Settings;
 using Segment;
+using Syncfusion.SfSchedule.XForms;
 using Xamarin.Essentials;
 
 namespace CareWorker.Views.Home

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using CareWorker.Utils;
 using CareWorker.Views.Home;
 using Segment;
+using Segment.Model;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -1,3 +1,4 @@
+using FormsPinView.Core;
 using CareWorker.Utils;
 using CareWorker.Views.Home;
 using System;

@@ -17,6 +17,7 @@ using Segment;
 using Syncfusion.SfSchedule.XForms;
 using Xamarin.Essentials;
 using Xamarin.Forms;
+using Xamarin.Forms.Maps;
 using Xamarin.Forms.Xaml;
 using static CareWorker.Data.Constants;
 

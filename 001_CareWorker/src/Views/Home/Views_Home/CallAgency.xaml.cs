@@ -5,6 +5,7 @@ using CareWorker.Resources;
 using CareWorker.Utils;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using Plugin.Settings;
 using Segment;
 using Segment.Model;
 using System;

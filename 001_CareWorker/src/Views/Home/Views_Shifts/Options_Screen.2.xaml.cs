@@ -12,6 +12,7 @@ using CareWorker.LocalDB.Tables;
 using CareWorker.Models.RequestJSON;
 using CareWorker.Models.ResponseJSON;
 using CareWorker.Utils;
+using Syncfusion.XForms.ProgressBar;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Segment;

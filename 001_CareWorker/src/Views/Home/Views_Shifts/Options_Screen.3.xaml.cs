@@ -12,6 +12,7 @@ using System.Net.Http.Headers;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Segment;
+using Syncfusion.SfSchedule.XForms;
 using CareWorker.Views.Home.Views_Shifts.ShiftOptions;
 using CareWorker.Utils;
 

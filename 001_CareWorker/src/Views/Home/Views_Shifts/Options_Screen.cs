@@ -4,8 +4,11 @@ using CareWorker.LocalDB;
 using CareWorker.LocalDB.Tables;
 using CareWorker.Views;
 using CareWorker.Views.Home.Views_Shifts.ShiftOptions;
+using FormsPinView;
 using Newtonsoft.Json.Linq;
+using Plugin.Settings;
 using Segment;
+using Syncfusion.SfSchedule.XForms;
 using System;
 using System.Collections.Generic;
 using System.Data.SqlTypes;
@@ -13,6 +16,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Essentials;
 using Xamarin.Forms;
+using Xamarin.Forms.Maps;
 
 namespace CareWorker.Views.Home.Views_Shifts
 {

@@ -11,6 +11,7 @@ using CareWorker.Views.Home.Views_Shifts.ShiftOptions;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Segment;
+using Segment.Model;
 using Syncfusion.XForms.ProgressBar;
 using System;
 using System.Collections.Generic;

@@ -4,6 +4,7 @@ using CareWorker.Utils;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using SignaturePad.Forms;
+using Syncfusion.XForms.ProgressBar;
 using System;
 using System.Collections.Generic;
 using System.Linq;

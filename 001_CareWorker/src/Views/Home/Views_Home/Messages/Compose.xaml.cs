@@ -8,6 +8,7 @@ using System.Collections.Generic;using System.Linq;
 using CareWorker.Models.ResponseJSON;
 using Newtonsoft.Json;
 using Xamarin.Forms.Xaml;
+using Plugin.Settings;
 using Newtonsoft.Json.Linq;
 using System.IO;
 using CareWorker.Interfaces;

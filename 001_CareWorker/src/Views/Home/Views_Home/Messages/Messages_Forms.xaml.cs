@@ -4,6 +4,7 @@ using Xamarin.Forms;
 using Xamarin.Essentials;
 using CareWorker.Utils;
 using Segment;
+using Segment.Model;
 
 
 namespace CareWorker.Views.Home.Views_Home.Messages

@@ -8,6 +8,7 @@ using CareWorker.Models.ResponseJSON;
 using CareWorker.Resources;
 using CareWorker.Data;
 using Newtonsoft.Json;
+using Plugin.Settings;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -9,6 +9,7 @@ using Newtonsoft.Json;
 using System.Text;
 using System.Net.Http;
 using Xamarin.Essentials;
+using Segment;
 using CareWorker.Resources;
 using System.Net;
 using CareWorker.Data;

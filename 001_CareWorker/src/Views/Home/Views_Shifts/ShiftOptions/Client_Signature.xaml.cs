@@ -16,6 +16,7 @@ using CareWorker.Views.Home;
 
 using Newtonsoft.Json;
 using Segment;
+using Segment.Model;
 using SignaturePad.Forms;
 
 using Xamarin.Essentials;

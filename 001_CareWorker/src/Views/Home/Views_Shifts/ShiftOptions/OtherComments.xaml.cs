@@ -9,6 +9,7 @@ using CareWorker.Utils;
 using static CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details.ToDo_Well;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using Segment;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -3,6 +3,7 @@ using CareWorker.Utils;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Segment;
+using Segment.Model;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using CareWorker.Utils;
+using Syncfusion.SfSchedule.XForms;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

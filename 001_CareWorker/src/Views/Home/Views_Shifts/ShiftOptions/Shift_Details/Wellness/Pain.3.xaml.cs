@@ -12,6 +12,7 @@ using Segment;
 using Segment.Model;
 
 using Newtonsoft.Json;
+using Xamarin.Forms.Maps;
 using CareWorker.Resources;
 
 namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details.Wellness

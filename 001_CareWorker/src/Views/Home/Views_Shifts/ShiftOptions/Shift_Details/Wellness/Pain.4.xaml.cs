@@ -11,6 +11,7 @@ using CareWorker.Utils;
 using Newtonsoft.Json;
 using Segment;
 using Segment.Model;
+using Syncfusion.SfSchedule.XForms;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -14,6 +14,8 @@ using System.Threading.Tasks;
 using System.Collections.Generic;
 using System.Linq;
 using CareWorker.LocalDB.Tables;
+using Segment.Model;
+using Segment;
 using Color = Xamarin.Forms.Color;
 
 namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details.Wellness

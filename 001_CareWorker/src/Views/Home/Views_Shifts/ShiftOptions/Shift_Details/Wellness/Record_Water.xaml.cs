@@ -7,7 +7,9 @@ using CareWorker.Resources;
 using CareWorker.Utils;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using Plugin.Settings;
 using Segment;
+using SignaturePad.Forms;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -19,6 +21,7 @@ using System.Threading.Tasks;
 using Xamarin.Essentials;
 
 using Xamarin.Forms;
+using Xamarin.Forms.Maps;
 using Xamarin.Forms.Xaml;
 
 namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details.Wellness
