@@ -37,8 +37,8 @@ public static class Files
         });
 
         // ---- live locations: POST adds a child under a generated key (answer {"name": key}),
-        // PUT replaces the document, GET returns it (null when none), DELETE removes it.
-        app.MapMethods("/cglocation/{file}", new[] { "GET", "POST", "PUT", "DELETE" }, async (string file, HttpContext ctx) =>
+        // DELETE removes the document.
+        app.MapMethods("/cglocation/{file}", new[] { "POST", "DELETE" }, async (string file, HttpContext ctx) =>
         {
             var id = file.EndsWith(".json", StringComparison.OrdinalIgnoreCase) ? file[..^5] : file;
             if (!SafeName(id)) return Results.BadRequest();
@@ -50,22 +50,14 @@ public static class Files
             lock (st)
             {
                 JsonNode doc = File.Exists(path) ? JsonNode.Parse(File.ReadAllText(path)) : null;
-                switch (method)
+                if (method == "DELETE")
                 {
-                    case "GET":
-                        return Results.Text(doc?.ToJsonString() ?? "null", "application/json");
-                    case "DELETE":
-                        File.Delete(path);
-                        return Results.Text("null", "application/json");
+                    File.Delete(path);
+                    return Results.Text("null", "application/json");
                 }
                 JsonNode sent;
                 try { sent = JsonNode.Parse(string.IsNullOrWhiteSpace(body) ? "null" : body); }
                 catch (System.Text.Json.JsonException) { return Results.BadRequest(new { error = "Invalid data; couldn't parse JSON object." }); }
-                if (method == "PUT")
-                {
-                    File.WriteAllText(path, sent?.ToJsonString() ?? "null");
-                    return Results.Text(sent?.ToJsonString() ?? "null", "application/json");
-                }
                 var obj = doc as JsonObject ?? new JsonObject();
                 var key = "-" + DateTime.UtcNow.Ticks.ToString("x") + st.NextId();
                 obj[key] = sent;
