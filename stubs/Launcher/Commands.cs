@@ -19,12 +19,12 @@ namespace CareWorker.Launcher
         public Commands(Launcher launcher) { _launcher = launcher; }
 
         public const string Help =
-            "commands: show | tap REF | swipe [REF] left|right|up|down | type REF TEXT | pick REF ITEM | date REF yyyy-MM-dd | "
+            "commands: show | tap REF | swipe [REF] left|right | type REF TEXT | pick REF ITEM | date REF yyyy-MM-dd | "
             + "time REF HH:mm | toggle REF | sign REF | answer BUTTON [TEXT] | back | pause | resume | wait SECONDS | "
             + "network on|off | location LAT LON|on|off | camera FILE | gallery FILE | contacts | push TITLE TEXT | quit  "
             + "(REF = number, x:Name or text on the screen)";
 
-        public bool IsQuit(string line) => Verb(line, out _) == "quit" || Verb(line, out _) == "exit";
+        public bool IsQuit(string line) => Verb(line, out _) == "quit";
 
         static string Verb(string line, out string rest)
         {
@@ -39,8 +39,7 @@ namespace CareWorker.Launcher
             string verb = Verb(line, out string rest);
             switch (verb)
             {
-                case "show": case "screen": break;
-                case "help": Console.WriteLine(Help); break;
+                case "show": break;
                 case "tap": NoDialog(); Tap(Need(rest, "tap REF")); break;
                 case "swipe": NoDialog(); Swipe(Need(rest, "swipe [REF] left|right")); break;
                 case "type": NoDialog(); TypeText(Need(rest, "type REF TEXT")); break;
@@ -324,9 +323,7 @@ namespace CareWorker.Launcher
             {
                 case "left": dir = SwipeDirection.Left; break;
                 case "right": dir = SwipeDirection.Right; break;
-                case "up": dir = SwipeDirection.Up; break;
-                case "down": dir = SwipeDirection.Down; break;
-                default: throw new CommandError("usage: swipe [REF] left|right|up|down");
+                default: throw new CommandError("usage: swipe [REF] left|right");
             }
             var screen = Screen.Capture();
             if (reference.Length == 0)
@@ -358,10 +355,9 @@ namespace CareWorker.Launcher
                         return true;
                     }
                 }
-                if (cur is CarouselView cv && (dir == SwipeDirection.Left || dir == SwipeDirection.Right)) { SwipeCarousel(cv, dir); return true; }
+                if (cur is CarouselView cv) { SwipeCarousel(cv, dir); return true; }
                 // a library view that pages by month (the schedule stand-in)
-                if ((dir == SwipeDirection.Left || dir == SwipeDirection.Right)
-                    && InvokeLibrary(cur, new[] { dir == SwipeDirection.Left ? "NextMonth" : "PreviousMonth" })) return true;
+                if (InvokeLibrary(cur, new[] { dir == SwipeDirection.Left ? "NextMonth" : "PreviousMonth" })) return true;
                 if (onlyOwn) return false;
             }
             return false;
@@ -379,7 +375,7 @@ namespace CareWorker.Launcher
         static bool SwipeCarouselPage(SwipeDirection dir)
         {
             var cp = HeadlessForms.VisibleChain.OfType<CarouselPage>().LastOrDefault();
-            if (cp == null || (dir != SwipeDirection.Left && dir != SwipeDirection.Right)) return false;
+            if (cp == null) return false;
             int i = cp.Children.IndexOf(cp.CurrentPage) + (dir == SwipeDirection.Left ? 1 : -1);
             if (i < 0 || i >= cp.Children.Count) throw new CommandError("the carousel page is at its " + (i < 0 ? "first" : "last") + " page");
             cp.CurrentPage = cp.Children[i];

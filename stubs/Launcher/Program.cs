@@ -33,7 +33,6 @@ namespace CareWorker.Launcher
     sealed class Launcher
     {
         Android.App.Activity _activity;
-        bool _reportLifecycle;      // true when the activity stand-in does not tell HeadlessForms its lifecycle
         bool _inBackground;
         readonly TimeSpan _idleMax;
         readonly Commands _commands;
@@ -47,7 +46,6 @@ namespace CareWorker.Launcher
             _commands = new Commands(this);
         }
 
-        public Android.App.Activity Activity => _activity;
         public bool InBackground => _inBackground;
 
         public int Run(TextReader input)
@@ -56,12 +54,8 @@ namespace CareWorker.Launcher
             {
                 _activity = new CareWorker.Droid.MainActivity();
                 _activity.PerformCreate(null);
-                _reportLifecycle = HeadlessForms.ActivityState == "Uninitialized";
-                if (_reportLifecycle) HeadlessForms.OnActivityCreate();
                 _activity.PerformStart();
-                if (_reportLifecycle) HeadlessForms.OnActivityStart();
                 _activity.PerformResume();
-                if (_reportLifecycle) HeadlessForms.OnActivityResume();
             });
             Show();
 
@@ -151,9 +145,7 @@ namespace CareWorker.Launcher
         {
             if (_inBackground) throw new CommandError("the app is already in the background (use resume)");
             _activity.PerformPause();
-            if (_reportLifecycle) HeadlessForms.OnActivityPause();
             _activity.PerformStop();
-            if (_reportLifecycle) HeadlessForms.OnActivityStop();
             _inBackground = true;
         }
 
@@ -162,11 +154,8 @@ namespace CareWorker.Launcher
         {
             if (!_inBackground) throw new CommandError("the app is already in the foreground (use pause first)");
             _inBackground = false;
-            if (_reportLifecycle) HeadlessForms.OnActivityRestart();
             _activity.PerformStart();
-            if (_reportLifecycle) HeadlessForms.OnActivityStart();
             _activity.PerformResume();
-            if (_reportLifecycle) HeadlessForms.OnActivityResume();
         }
     }
 }
