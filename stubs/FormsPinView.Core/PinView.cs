@@ -63,13 +63,5 @@ namespace FormsPinView.Core
                 Error?.Invoke(this, EventArgs.Empty);
             return valid;
         }
-
-        public void Backspace()
-        {
-            if (entered.Count == 0)
-                return;
-            entered.RemoveAt(entered.Count - 1);
-            OnPropertyChanged(nameof(EnteredCount));
-        }
     }
 }

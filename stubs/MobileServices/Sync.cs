@@ -54,8 +54,6 @@ namespace Microsoft.WindowsAzure.MobileServices.Sync
     {
         string TableName { get; }
         IMobileServiceTableQuery<T> Where(Expression<Func<T, bool>> predicate);
-        Task<IEnumerable<T>> ToEnumerableAsync();
-        Task<T> LookupAsync(string id);
         Task InsertAsync(T instance);
         Task UpdateAsync(T instance);
         Task DeleteAsync(T instance);
@@ -91,14 +89,6 @@ namespace Microsoft.WindowsAzure.MobileServices.Sync
 
         public IMobileServiceTableQuery<T> Where(Expression<Func<T, bool>> predicate) =>
             new Query(this, new List<Func<T, bool>>()).Where(predicate);
-
-        public Task<IEnumerable<T>> ToEnumerableAsync() => Run(() => ReadAll());
-
-        public Task<T> LookupAsync(string id) => Run(() =>
-        {
-            var json = Store.Lookup(TableName, id);
-            return json == null ? default(T) : JsonConvert.DeserializeObject<T>(json);
-        });
 
         public Task InsertAsync(T instance) => Run(() =>
         {

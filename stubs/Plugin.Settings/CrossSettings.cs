@@ -37,8 +37,6 @@ namespace Plugin.Settings
             this.path = path;
         }
 
-        public string FilePath => path;
-
         JObject Values
         {
             get
@@ -99,8 +97,6 @@ namespace Plugin.Settings
         public bool AddOrUpdateValue(string key, string value) => Set(key, value == null ? null : new JValue(value));
         public bool AddOrUpdateValue(string key, int value) => Set(key, new JValue(value));
         public bool AddOrUpdateValue(string key, bool value) => Set(key, new JValue(value));
-
-        public void Remove(string key) => Set(key, null);
 
         public void Clear()
         {

@@ -12,7 +12,6 @@ namespace Plugin.Settings.Abstractions
         bool AddOrUpdateValue(string key, int value);
         bool AddOrUpdateValue(string key, bool value);
 
-        void Remove(string key);
         void Clear();
     }
 }

@@ -60,8 +60,6 @@ namespace SignaturePad.Forms
 
         public bool IsBlank => strokes.Count == 0;
 
-        public IEnumerable<IEnumerable<Point>> Strokes => strokes.Select(s => (IEnumerable<Point>)s.ToArray()).ToList();
-
         /// <summary>All points of all strokes; strokes are separated by Point.Zero, as in the library.</summary>
         public IEnumerable<Point> Points
         {

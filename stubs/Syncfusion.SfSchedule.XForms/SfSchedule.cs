@@ -56,8 +56,9 @@ namespace Syncfusion.SfSchedule.XForms
         public event EventHandler<VisibleDatesChangedEventArgs> VisibleDatesChangedEvent;
         public event EventHandler<MonthInlineAppointmentTappedEventArgs> MonthInlineAppointmentTapped;
         public event EventHandler<CellTappedEventArgs> CellTapped;
-        public event EventHandler<CellTappedEventArgs> CellLongPressed;
-        public event EventHandler<AppointmentLoadedEventArgs> OnAppointmentLoadedEvent;
+        // A long press and a month cell's own appointment view never happen on this screen: these two are never raised.
+        public event EventHandler<CellTappedEventArgs> CellLongPressed { add { } remove { } }
+        public event EventHandler<AppointmentLoadedEventArgs> OnAppointmentLoadedEvent { add { } remove { } }
         public event EventHandler<MonthInlineAppointmentLoadedEventArgs> OnMonthInlineAppointmentLoadedEvent;
         public event EventHandler<MonthInlineLoadedEventArgs> OnMonthInlineLoadedEvent;
 
@@ -141,11 +142,6 @@ namespace Syncfusion.SfSchedule.XForms
             return list;
         }
 
-        public void LongPressDate(DateTime day)
-        {
-            CellLongPressed?.Invoke(this, new CellTappedEventArgs { Datetime = day.Date, Appointments = AppointmentsOn(day) });
-        }
-
         /// <summary>Taps an appointment of the inline list: raises MonthInlineAppointmentTapped.</summary>
         public void TapAppointment(ScheduleAppointment appointment)
         {
@@ -154,14 +150,6 @@ namespace Syncfusion.SfSchedule.XForms
                 Appointment = appointment,
                 selectedDate = SelectedDate ?? appointment?.StartTime.Date
             });
-        }
-
-        /// <summary>Lets the app build the view of one appointment (OnAppointmentLoadedEvent); returns it or null.</summary>
-        public View LoadAppointmentView(object appointment)
-        {
-            var args = new AppointmentLoadedEventArgs { appointment = appointment };
-            OnAppointmentLoadedEvent?.Invoke(this, args);
-            return args.view;
         }
 
         // The real control raises its first VisibleDatesChangedEvent when it is first laid out.

@@ -26,8 +26,6 @@ namespace Xamarin.Essentials
         public override bool Equals(object obj) => obj is DevicePlatform p && Equals(p);
         public override int GetHashCode() => name == null ? 0 : name.GetHashCode();
         public override string ToString() => name ?? string.Empty;
-        public static bool operator ==(DevicePlatform left, DevicePlatform right) => left.Equals(right);
-        public static bool operator !=(DevicePlatform left, DevicePlatform right) => !left.Equals(right);
     }
 
     public static class DeviceInfo

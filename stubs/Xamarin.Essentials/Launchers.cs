@@ -1,8 +1,6 @@
-// Stands in for Xamarin.Essentials.Browser, PhoneDialer, Map and MapLaunchOptions: what would
-// be opened outside the app is printed on the screen (">> browser: URL", ">> dial: NUMBER",
-// ">> map: TEXT").
+// Stands in for Xamarin.Essentials.Browser: what would be opened outside the app is printed on
+// the screen (">> browser: URL").
 using System;
-using System.Globalization;
 using System.Threading.Tasks;
 
 namespace Xamarin.Essentials
@@ -17,35 +15,6 @@ namespace Xamarin.Essentials
             if (uri == null)
                 throw new ArgumentNullException(nameof(uri));
             Console.WriteLine(">> browser: " + uri.AbsoluteUri);
-            return Task.FromResult(true);
-        }
-    }
-
-    public static class PhoneDialer
-    {
-        public static void Open(string number)
-        {
-            if (string.IsNullOrWhiteSpace(number))
-                throw new ArgumentNullException(nameof(number));
-            Console.WriteLine(">> dial: " + number);
-        }
-    }
-
-    public class MapLaunchOptions
-    {
-        public string Name { get; set; }
-    }
-
-    public static class Map
-    {
-        public static Task OpenAsync(Location location, MapLaunchOptions options = null)
-        {
-            if (location == null)
-                throw new ArgumentNullException(nameof(location));
-            var text = string.Format(CultureInfo.InvariantCulture, "{0},{1}", location.Latitude, location.Longitude);
-            if (!string.IsNullOrEmpty(options?.Name))
-                text += " (" + options.Name + ")";
-            Console.WriteLine(">> map: " + text);
             return Task.FromResult(true);
         }
     }

@@ -15,10 +15,6 @@ namespace Xamarin.Essentials
         const double EarthRadiusKm = 6371.0;
         const double KmPerMile = 1.609344;
 
-        public Location()
-        {
-        }
-
         public Location(double latitude, double longitude)
         {
             Latitude = latitude;

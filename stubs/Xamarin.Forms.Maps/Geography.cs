@@ -17,8 +17,6 @@ namespace Xamarin.Forms.Maps
         public bool Equals(Position other) => Latitude == other.Latitude && Longitude == other.Longitude;
         public override bool Equals(object obj) => obj is Position p && Equals(p);
         public override int GetHashCode() => Latitude.GetHashCode() * 397 ^ Longitude.GetHashCode();
-        public static bool operator ==(Position a, Position b) => a.Equals(b);
-        public static bool operator !=(Position a, Position b) => !a.Equals(b);
         public override string ToString() => $"{Latitude}, {Longitude}";
     }
 
@@ -33,10 +31,7 @@ namespace Xamarin.Forms.Maps
 
         public double Meters { get; }
         public double Kilometers => Meters / 1000.0;
-        public double Miles => Meters / MetersPerMile;
 
-        public static Distance FromMeters(double meters) => new Distance(meters);
-        public static Distance FromKilometers(double kilometers) => new Distance(kilometers * 1000.0);
         public static Distance FromMiles(double miles) => new Distance(miles * MetersPerMile);
     }
 
@@ -54,9 +49,6 @@ namespace Xamarin.Forms.Maps
         public Position Center { get; }
         public double LatitudeDegrees { get; }
         public double LongitudeDegrees { get; }
-
-        /// <summary>Half the span's height as a distance.</summary>
-        public Distance Radius => Distance.FromKilometers(Math.Min(LatitudeDegrees, LongitudeDegrees * Math.Cos(Center.Latitude * Math.PI / 180)) / 2 / 360 * EarthCircumferenceKm);
 
         public static MapSpan FromCenterAndRadius(Position center, Distance radius)
         {

@@ -18,7 +18,6 @@ namespace Android.App
         public string Label { get; set; }
         public string Icon { get; set; }
         public string Theme { get; set; }
-        public string Name { get; set; }
         public bool MainLauncher { get; set; }
         public ConfigChanges ConfigurationChanges { get; set; }
     }
@@ -28,16 +27,12 @@ namespace Android.App
     {
         public IntentFilterAttribute(string[] actions) { Actions = actions; }
         public string[] Actions { get; }
-        public string[] Categories { get; set; }
-        public int Priority { get; set; }
     }
 
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class ServiceAttribute : Attribute
     {
-        public bool Enabled { get; set; } = true;
         public bool Exported { get; set; }
-        public string Name { get; set; }
     }
 
     /// <summary>A service component; the host creates the ones it needs (see Firebase.Messaging).</summary>
@@ -51,7 +46,6 @@ namespace Android.App
         bool stopped;
 
         public Intent Intent { get; set; } = new Intent(Intent.ActionMain);
-        public Application Application => (Application)Application.Context;
 
         protected virtual void OnCreate(Bundle savedInstanceState) { }
         protected virtual void OnStart() { }
@@ -69,7 +63,6 @@ namespace Android.App
         public void PerformResume() { AndroidHost.CurrentActivity = this; OnResume(); }
         public void PerformPause() => OnPause();
         public void PerformStop() { OnStop(); stopped = true; }
-        public void PerformDestroy() => OnDestroy();
 
         internal void DispatchActivityResult(int requestCode, Result resultCode, Intent data) => OnActivityResult(requestCode, resultCode, data);
         internal void DispatchPermissionsResult(int requestCode, string[] permissions, Permission[] grantResults) => OnRequestPermissionsResult(requestCode, permissions, grantResults);
@@ -77,13 +70,10 @@ namespace Android.App
         public virtual void StartActivityForResult(Intent intent, int requestCode) => AndroidHost.StartForResult(this, intent, requestCode);
         public void RequestPermissions(string[] permissions, int requestCode) => AndroidHost.RequestPermissions(this, permissions, requestCode);
         public bool ShouldShowRequestPermissionRationale(string permission) => false;
-        public void RunOnUiThread(Action action) => AndroidHost.Post(action);
-        public virtual void Finish() { }
 
         public ICursor ManagedQuery(Android.Net.Uri uri, string[] projection, string selection, string[] selectionArgs, string sortOrder)
             => ContentResolver.Query(uri, projection, selection, selectionArgs, sortOrder);
 
-        public void SetContentView(View view) { contentViews.Clear(); contentViews.Add(view); }
         internal void AddContentView(View view) => contentViews.Add(view);
 
         public View FindViewById(int id)
@@ -133,13 +123,11 @@ namespace Android.App
         public class Builder
         {
             readonly Notification n = new Notification();
-            public Builder(Context context) { }
             public Builder(Context context, string channelId) { n.ChannelId = channelId; }
             public Builder SetContentTitle(string title) { n.Title = title; return this; }
             public Builder SetContentText(string text) { n.Text = text; return this; }
             public Builder SetSmallIcon(int icon) => this;
             public Builder SetAutoCancel(bool autoCancel) => this;
-            public Builder SetChannelId(string channelId) { n.ChannelId = channelId; return this; }
             public Notification Build() => n;
         }
     }
@@ -150,8 +138,6 @@ namespace Android.App
         internal NotificationManager() { }
 
         public void CreateNotificationChannel(NotificationChannel channel) { lock (channels) { if (!channels.ContainsKey(channel.Id)) channels[channel.Id] = channel; } }
-        public NotificationChannel GetNotificationChannel(string id) { lock (channels) return channels.TryGetValue(id, out var c) ? c : null; }
         public void Notify(int id, Notification notification) => AndroidHost.Print("notification", notification.Title + " | " + notification.Text);
-        public void Cancel(int id) { }
     }
 }

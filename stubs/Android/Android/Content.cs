@@ -30,7 +30,6 @@ namespace Android.Content
         public virtual PackageManager PackageManager => DevicePackageManager.Instance;
         public virtual Resources Resources => Resources.Instance;
         public virtual ContentResolver ContentResolver => ContentResolver.Instance;
-        public virtual Context ApplicationContext => Android.App.Application.Context;
 
         public string GetString(int resId) => Resources.GetString(resId);
         public virtual void SetTheme(int resId) { }
@@ -45,7 +44,6 @@ namespace Android.Content
         public virtual Permission CheckSelfPermission(string permission) => AndroidHost.IsGranted(permission) ? Permission.Granted : Permission.Denied;
 
         public virtual Java.IO.File FilesDir => Dir("files");
-        public virtual Java.IO.File CacheDir => Dir("cache");
         public virtual Java.IO.File GetExternalFilesDir(string type) => Dir(type == null ? "external" : Path.Combine("external", type));
 
         static Java.IO.File Dir(string relative)
@@ -114,14 +112,11 @@ namespace Android.Content
         public ActivityFlags Flags { get; private set; }
         public Bundle Extras => extras == null ? null : new Bundle(extras);
 
-        public Intent SetAction(string action) { Action = action; return this; }
         public Intent SetData(Android.Net.Uri data) { Data = data; return this; }
         public Intent SetType(string type) { Type = type; return this; }
         public Intent AddFlags(ActivityFlags flags) { Flags |= flags; return this; }
 
         public Intent PutExtra(string name, string value) { Put(name, value); return this; }
-        public Intent PutExtra(string name, bool value) { Put(name, value); return this; }
-        public Intent PutExtra(string name, int value) { Put(name, value); return this; }
         public Intent PutExtra(string name, IParcelable value) { Put(name, value); return this; }
         void Put(string name, object value) => (extras ?? (extras = new Bundle())).Put(name, value);
 
@@ -134,10 +129,7 @@ namespace Android.Content
 
     public class IntentFilter : Java.Lang.Object
     {
-        readonly List<string> actions = new List<string>();
-        public IntentFilter(string action) { actions.Add(action); }
-        public void AddAction(string action) => actions.Add(action);
-        public bool HasAction(string action) => actions.Contains(action);
+        public IntentFilter(string action) { }
     }
 
     public abstract class BroadcastReceiver : Java.Lang.Object
@@ -150,7 +142,6 @@ namespace Android.Content
     {
         public bool Enabled { get; set; }
         public bool Exported { get; set; }
-        public string Name { get; set; }
     }
 
     public class ActivityNotFoundException : Java.Lang.Exception
@@ -169,13 +160,6 @@ namespace Android.Content
                 : uri.Authority == Android.Provider.ContactsContract.Authority ? Android.Provider.ContactsContract.Query(uri)
                 : null;
             return cursor?.Select(projection, selection, selectionArgs);
-        }
-
-        public Stream OpenInputStream(Android.Net.Uri uri)
-        {
-            var path = PathOf(uri);
-            if (path == null) throw new FileNotFoundException(uri.ToString());
-            return File.OpenRead(path);
         }
 
         internal string PathOf(Android.Net.Uri uri)

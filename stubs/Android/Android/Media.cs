@@ -25,7 +25,6 @@ namespace Android.Media
         }
 
         public int GetAttributeInt(string tag, int defaultValue) => tag == TagOrientation && orientation > 0 ? orientation : defaultValue;
-        public string GetAttribute(string tag) => tag == TagOrientation && orientation > 0 ? orientation.ToString() : null;
     }
 
     public enum AudioSource { Default = 0, Mic = 1 }
@@ -96,7 +95,6 @@ namespace Android.Media
 
         public void Prepare() { if (source == null) throw new Java.Lang.IllegalStateException("no data source"); }
         public void Start() { AndroidHost.Print("play", source); IsPlaying = true; }
-        public void Pause() => IsPlaying = false;
         public void Stop() => IsPlaying = false;
         public void Reset() { IsPlaying = false; source = null; }
         public void Release() => Reset();

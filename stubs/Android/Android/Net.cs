@@ -13,7 +13,6 @@ namespace Android.Net
         public abstract string Authority { get; }
         public abstract string Path { get; }
         public abstract string LastPathSegment { get; }
-        public abstract string GetQueryParameter(string key);
 
         public override bool Equals(object obj) => obj is Uri other && other.ToString() == ToString();
         public override int GetHashCode() => ToString().GetHashCode();
@@ -40,17 +39,6 @@ namespace Android.Net
                 var path = Path?.TrimEnd('/');
                 return string.IsNullOrEmpty(path) ? null : path.Substring(path.LastIndexOf('/') + 1);
             }
-        }
-
-        public override string GetQueryParameter(string key)
-        {
-            var query = parsed?.Query.TrimStart('?') ?? "";
-            foreach (var pair in query.Split('&'))
-            {
-                var kv = pair.Split(new[] { '=' }, 2);
-                if (System.Uri.UnescapeDataString(kv[0]) == key) return kv.Length > 1 ? System.Uri.UnescapeDataString(kv[1]) : "";
-            }
-            return null;
         }
 
         public override string ToString() => text;

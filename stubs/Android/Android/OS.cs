@@ -18,19 +18,10 @@ namespace Android.OS
         public Bundle(Bundle other) { values = new Dictionary<string, object>(other.values); }
 
         internal void Put(string key, object value) => values[key] = value;
-        public void PutString(string key, string value) => values[key] = value;
-        public void PutInt(string key, int value) => values[key] = value;
-        public void PutBoolean(string key, bool value) => values[key] = value;
-        public void PutParcelable(string key, IParcelable value) => values[key] = value;
 
         public ICollection<string> KeySet() => values.Keys;
-        public bool ContainsKey(string key) => values.ContainsKey(key);
-        public bool IsEmpty => values.Count == 0;
-        public int Size() => values.Count;
         public Java.Lang.Object Get(string key) => values.TryGetValue(key, out var v) ? v as Java.Lang.Object : null;
         public string GetString(string key) => values.TryGetValue(key, out var v) ? v as string : null;
-        public int GetInt(string key) => values.TryGetValue(key, out var v) && v is int i ? i : 0;
-        public bool GetBoolean(string key) => values.TryGetValue(key, out var v) && v is bool b && b;
     }
 
     public enum BuildVersionCodes { Kitkat = 19, Lollipop = 21, M = 23, N = 24, O = 26, P = 28, Q = 29 }
@@ -40,10 +31,7 @@ namespace Android.OS
         public static class VERSION
         {
             public static BuildVersionCodes SdkInt => BuildVersionCodes.Q;
-            public static string Release => "10";
         }
-        public static string Manufacturer => "CareWorker";
-        public static string Model => "Headless";
     }
 
     public sealed class StrictMode
@@ -62,19 +50,11 @@ namespace Android.OS
     public static class Environment
     {
         public const string DirectoryPictures = "Pictures";
-        public const string DirectoryDcim = "DCIM";
-        public const string DirectoryDownloads = "Download";
-        public const string DirectoryMusic = "Music";
-        public static Java.IO.File ExternalStorageDirectory
-        {
-            get { var f = new Java.IO.File(Path.Combine(AndroidHost.DataDir, "sdcard")); f.Mkdirs(); return f; }
-        }
     }
 
     public class Looper : Java.Lang.Object
     {
         public static Looper MainLooper { get; } = new Looper();
-        public static Looper MyLooper() => MainLooper;
     }
 }
 
@@ -100,9 +80,6 @@ namespace Android.Util
 
         public static int Debug(string tag, string msg) => Write("D", tag, msg);
         public static int Debug(string tag, string format, params object[] args) => Write("D", tag, string.Format(format, args));
-        public static int Info(string tag, string msg) => Write("I", tag, msg);
-        public static int Warn(string tag, string msg) => Write("W", tag, msg);
-        public static int Error(string tag, string msg) => Write("E", tag, msg);
     }
 }
 
@@ -137,9 +114,7 @@ namespace Android
             public const string AccessCoarseLocation = "android.permission.ACCESS_COARSE_LOCATION";
             public const string AccessFineLocation = "android.permission.ACCESS_FINE_LOCATION";
             public const string Camera = "android.permission.CAMERA";
-            public const string Internet = "android.permission.INTERNET";
             public const string ReadContacts = "android.permission.READ_CONTACTS";
-            public const string ReadExternalStorage = "android.permission.READ_EXTERNAL_STORAGE";
             public const string RecordAudio = "android.permission.RECORD_AUDIO";
             public const string WriteExternalStorage = "android.permission.WRITE_EXTERNAL_STORAGE";
         }

@@ -17,16 +17,12 @@ namespace Android.Database
 {
     public interface ICursor : IDisposable
     {
-        int Count { get; }
         int Position { get; }
-        string[] GetColumnNames();
         bool MoveToFirst();
         bool MoveToNext();
-        bool IsAfterLast { get; }
         int GetColumnIndex(string columnName);
         int GetColumnIndexOrThrow(string columnName);
         string GetString(int columnIndex);
-        int GetInt(int columnIndex);
         long GetLong(int columnIndex);
         void Close();
     }
@@ -39,12 +35,9 @@ namespace Android.Database
         public MatrixCursor(string[] columnNames) { columns = columnNames; }
         public void AddRow(object[] columnValues) => rows.Add(columnValues);
 
-        public int Count => rows.Count;
         public int Position { get; private set; } = -1;
-        public string[] GetColumnNames() => columns.ToArray();
         public bool MoveToFirst() { Position = 0; return rows.Count > 0; }
         public bool MoveToNext() { if (Position < rows.Count) Position++; return Position < rows.Count; }
-        public bool IsAfterLast => Position >= rows.Count;
         public int GetColumnIndex(string columnName) => Array.IndexOf(columns, columnName);
         public int GetColumnIndexOrThrow(string columnName)
         {
@@ -58,7 +51,6 @@ namespace Android.Database
             return rows[Position][column];
         }
         public string GetString(int columnIndex) => Value(columnIndex)?.ToString();
-        public int GetInt(int columnIndex) => Convert.ToInt32(Value(columnIndex) ?? 0);
         public long GetLong(int columnIndex) => Convert.ToInt64(Value(columnIndex) ?? 0L);
         public void Close() { }
         public override void Dispose() => Close();
@@ -105,8 +97,6 @@ namespace Android.Provider
                 {
                     public const string Id = "_id";
                     public const string Data = "_data";
-                    public const string DisplayName = "_display_name";
-                    public const string MimeType = "mime_type";
                 }
             }
         }
@@ -135,20 +125,12 @@ namespace Android.Provider
     {
         public const string Authority = "com.android.contacts";
 
-        public sealed class Contacts
-        {
-            public static readonly Uri ContentUri = Uri.Parse("content://com.android.contacts/contacts");
-            public static class InterfaceConsts { public const string Id = "_id"; public const string DisplayName = "display_name"; }
-        }
-
         public sealed class Data
         {
             public static readonly Uri ContentUri = Uri.Parse("content://com.android.contacts/data");
             public static class InterfaceConsts
             {
-                public const string Id = "_id";
                 public const string ContactId = "contact_id";
-                public const string DisplayName = "display_name";
                 public const string Mimetype = "mimetype";
                 public const string Data1 = "data1";
                 public const string Data2 = "data2";
@@ -161,23 +143,16 @@ namespace Android.Provider
             public sealed class StructuredName
             {
                 public const string ContentItemType = "vnd.android.cursor.item/name";
-                public const string DisplayName = "data1";
-                public const string GivenName = "data2";
-                public const string FamilyName = "data3";
             }
 
             public sealed class Phone
             {
                 public const string ContentItemType = "vnd.android.cursor.item/phone_v2";
-                public static readonly Uri ContentUri = Uri.Parse("content://com.android.contacts/data/phones");
-                public const string Number = "data1";
             }
 
             public sealed class Email
             {
                 public const string ContentItemType = "vnd.android.cursor.item/email_v2";
-                public static readonly Uri ContentUri = Uri.Parse("content://com.android.contacts/data/emails");
-                public const string Address = "data1";
             }
         }
 

@@ -28,8 +28,6 @@ namespace Android.Views
         readonly List<View> children = new List<View>();
         public ViewGroup(Context context) : base(context) { }
         public void AddView(View child) => children.Add(child);
-        public int ChildCount => children.Count;
-        public View GetChildAt(int index) => children[index];
 
         internal override View Find(Predicate<View> match) => base.Find(match) ?? children.Select(c => c.Find(match)).FirstOrDefault(v => v != null);
     }
@@ -95,7 +93,6 @@ namespace Android.Views
 
         internal string IconFile { get; }
         internal Xamarin.Forms.ToolbarItem Source { get; }
-        internal string Key => string.IsNullOrEmpty(Title) ? IconFile ?? "" : Title;
     }
 
     class Menu : Java.Lang.Object, IMenu
@@ -114,7 +111,6 @@ namespace Android.Locations
         public string Provider { get; }
         public double Latitude { get; set; }
         public double Longitude { get; set; }
-        public float Accuracy { get; set; } = 5;
         public long Time { get; set; }
     }
 
@@ -125,6 +121,5 @@ namespace Android.Locations
         internal LocationManager() { }
 
         public bool IsProviderEnabled(string provider) => AndroidHost.LocationEnabled;
-        public Location GetLastKnownLocation(string provider) => AndroidHost.LocationEnabled ? AndroidHost.LastLocation : null;
     }
 }

@@ -9,7 +9,6 @@ namespace Xamarin.Essentials
     public static class Platform
     {
         public static Activity CurrentActivity { get; private set; }
-        public static Android.Content.Context AppContext => Application.Context;
 
         public static void Init(Activity activity, Bundle bundle) => CurrentActivity = activity;
         public static void OnRequestPermissionsResult(int requestCode, string[] permissions, [Android.Runtime.GeneratedEnum] Permission[] grantResults) { }

@@ -12,29 +12,19 @@ using CareWorker.Host;
 namespace Android.Gms.Tasks
 {
     public interface IOnCompleteListener { void OnComplete(Task task); }
-    public interface IOnSuccessListener { void OnSuccess(Java.Lang.Object result); }
 
     public abstract class Task : Java.Lang.Object
     {
-        public abstract bool IsComplete { get; }
         public abstract bool IsSuccessful { get; }
-        public abstract bool IsCanceled { get; }
-        public abstract Java.Lang.Object Result { get; }
         public abstract System.Exception Exception { get; }
 
         public Task AddOnCompleteListener(Activity activity, IOnCompleteListener listener) => AddOnCompleteListener(listener);
         public Task AddOnCompleteListener(IOnCompleteListener listener) { AndroidHost.Post(() => listener.OnComplete(this)); return this; }
-        public Task AddOnSuccessListener(IOnSuccessListener listener) { if (IsSuccessful) AndroidHost.Post(() => listener.OnSuccess(Result)); return this; }
     }
 
     sealed class CompletedTask : Task
     {
-        readonly Java.Lang.Object result;
-        internal CompletedTask(Java.Lang.Object result = null) { this.result = result; }
-        public override bool IsComplete => true;
         public override bool IsSuccessful => true;
-        public override bool IsCanceled => false;
-        public override Java.Lang.Object Result => result;
         public override System.Exception Exception => null;
     }
 }
@@ -46,8 +36,6 @@ namespace Android.Gms.Common.Apis
     public abstract class GoogleApiClient : Java.Lang.Object
     {
         public abstract void Connect();
-        public abstract void Disconnect();
-        public abstract bool IsConnected { get; }
 
         public class Builder
         {
@@ -58,18 +46,13 @@ namespace Android.Gms.Common.Apis
 
         sealed class Client : GoogleApiClient
         {
-            bool connected;
-            public override void Connect() => connected = true;
-            public override void Disconnect() => connected = false;
-            public override bool IsConnected => connected;
+            public override void Connect() { }
         }
     }
 
     public class CommonStatusCodes
     {
         public const int Success = 0;
-        public const int ResolutionRequired = 6;
-        public const int Error = 13;
         public const int Timeout = 15;
     }
 
@@ -77,7 +60,6 @@ namespace Android.Gms.Common.Apis
     {
         public Statuses(int statusCode) { StatusCode = statusCode; }
         public int StatusCode { get; }
-        public bool IsSuccess => StatusCode == CommonStatusCodes.Success;
         public void StartResolutionForResult(Activity activity, int requestCode) => AndroidHost.Print("intent", "com.google.android.gms.location.settings.CHECK_SETTINGS");
     }
 }
@@ -92,7 +74,6 @@ namespace Android.Gms.Location
         public static readonly Api API = new Api();
         public static readonly ISettingsApi SettingsApi = new SettingsApiImpl();
         public static FusedLocationProviderClient GetFusedLocationProviderClient(Activity activity) => new FusedLocationProviderClient();
-        public static FusedLocationProviderClient GetFusedLocationProviderClient(Context context) => new FusedLocationProviderClient();
 
         sealed class SettingsApiImpl : Java.Lang.Object, ISettingsApi { }
     }
@@ -107,34 +88,17 @@ namespace Android.Gms.Location
             return new Android.Gms.Tasks.CompletedTask();
         }
 
-        public System.Threading.Tasks.Task RequestLocationUpdatesAsync(LocationRequest request, LocationCallback callback, Looper looper = null)
-        {
-            RequestLocationUpdates(request, callback, looper);
-            return System.Threading.Tasks.Task.CompletedTask;
-        }
-
         public Android.Gms.Tasks.Task RemoveLocationUpdates(LocationCallback callback)
         {
             AndroidHost.RemoveLocationCallback(callback);
             return new Android.Gms.Tasks.CompletedTask();
         }
-
-        public System.Threading.Tasks.Task RemoveLocationUpdatesAsync(LocationCallback callback)
-        {
-            RemoveLocationUpdates(callback);
-            return System.Threading.Tasks.Task.CompletedTask;
-        }
-
-        public System.Threading.Tasks.Task<Location> GetLastLocationAsync() =>
-            System.Threading.Tasks.Task.FromResult(AndroidHost.LocationEnabled ? AndroidHost.LastLocation : null);
     }
 
     public class LocationRequest : Java.Lang.Object
     {
         public const int PriorityHighAccuracy = 100;
         public const int PriorityBalancedPowerAccuracy = 102;
-        public const int PriorityLowPower = 104;
-        public const int PriorityNoPower = 105;
 
         public static LocationRequest Create() => new LocationRequest();
         public int Priority { get; private set; } = PriorityBalancedPowerAccuracy;
@@ -148,12 +112,6 @@ namespace Android.Gms.Location
     public class LocationCallback : Java.Lang.Object
     {
         public virtual void OnLocationResult(LocationResult result) { }
-        public virtual void OnLocationAvailability(LocationAvailability locationAvailability) { }
-    }
-
-    public class LocationAvailability : Java.Lang.Object
-    {
-        public bool IsLocationAvailable => AndroidHost.LocationEnabled;
     }
 
     public class LocationResult : Java.Lang.Object
@@ -192,7 +150,6 @@ namespace Android.Gms.Location
     {
         public const int Success = 0;
         public const int ResolutionRequired = 6;
-        public const int SettingsChangeUnavailable = 8502;
     }
 }
 
@@ -204,7 +161,6 @@ namespace Android.Gms.Auth.Api.Phone
         public const string ExtraStatus = "com.google.android.gms.auth.api.phone.EXTRA_STATUS";
         public const string ExtraSmsMessage = "com.google.android.gms.auth.api.phone.EXTRA_SMS_MESSAGE";
         public static SmsRetrieverClient GetClient(Activity activity) => new SmsRetrieverClient();
-        public static SmsRetrieverClient GetClient(Context context) => new SmsRetrieverClient();
     }
 
     public class SmsRetrieverClient : Java.Lang.Object

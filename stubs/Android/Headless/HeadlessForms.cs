@@ -24,8 +24,6 @@ namespace CareWorker.Host
         static State _current = State.Uninitialized, _previous = State.Uninitialized;
         static VisualElement _focused;
 
-        public static bool IsInitialized => _initialized;
-
         /// <summary>The application given to LoadApplication.</summary>
         public static Application Application { get; private set; }
 
@@ -119,9 +117,6 @@ namespace CareWorker.Host
         public static void OnActivityStop() => SetState(State.Stop);
         public static void OnActivityDestroy() => SetState(State.Destroy);
 
-        /// <summary>The activity state as last reported ("Uninitialized" when nobody reports it).</summary>
-        public static string ActivityState => _current.ToString();
-
         static void SetState(State s)
         {
             if (_current == s) return;
@@ -159,16 +154,6 @@ namespace CareWorker.Host
                 var chain = new List<Page>();
                 AddChain(chain, TopPage);
                 return chain;
-            }
-        }
-
-        /// <summary>The innermost shown page (the one whose content the screen shows).</summary>
-        public static Page CurrentPage
-        {
-            get
-            {
-                var chain = VisibleChain;
-                return chain.Count == 0 ? null : chain[chain.Count - 1];
             }
         }
 
@@ -270,13 +255,9 @@ namespace CareWorker.Host
         /// <summary>The dialog on top, or null.</summary>
         public static HeadlessDialog TopDialog { get { lock (OpenDialogs) return OpenDialogs.Count == 0 ? null : OpenDialogs[OpenDialogs.Count - 1]; } }
 
-        /// <summary>Raised (on the thread that opened it) when an alert, action sheet or prompt opens.</summary>
-        public static event Action<HeadlessDialog> DialogOpened;
-
         static void AddDialog(HeadlessDialog dialog)
         {
             lock (OpenDialogs) OpenDialogs.Add(dialog);
-            DialogOpened?.Invoke(dialog);
         }
 
         internal static void RemoveDialog(HeadlessDialog dialog)

@@ -31,9 +31,6 @@ namespace CareWorker.Host
 
         public static bool IsUiThread => Thread == null || System.Threading.Thread.CurrentThread == Thread;
 
-        /// <summary>The UI thread's SynchronizationContext (posts to this queue).</summary>
-        public static SynchronizationContext Context => _context;
-
         /// <summary>Called after every work item the pump runs (HeadlessForms hooks its page bookkeeping here).</summary>
         public static event Action AfterItem;
 

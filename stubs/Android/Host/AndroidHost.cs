@@ -137,23 +137,6 @@ namespace CareWorker.Host
             return menuItem == null ? null : Android.Graphics.Canvas.TextDrawnBy(menuItem.Icon);
         }
 
-        /// <summary>Badges of the current toolbar menu, keyed by menu-item title (the icon file when it has none).</summary>
-        public static IReadOnlyDictionary<string, string> Badges
-        {
-            get
-            {
-                var result = new Dictionary<string, string>();
-                var menu = CurrentActivity?.FindToolbar()?.Menu;
-                for (int i = 0; menu != null && i < menu.Size(); i++)
-                {
-                    var item = (Android.Views.MenuItem)menu.GetItem(i);
-                    var text = Android.Graphics.Canvas.TextDrawnBy(item.Icon);
-                    if (!string.IsNullOrEmpty(text)) result[item.Key] = text;
-                }
-                return result;
-            }
-        }
-
         // ---- used by the stand-in itself ----
 
         internal static void Print(string kind, string text) => Console.WriteLine(">> " + kind + ": " + text);

@@ -11,7 +11,6 @@ namespace Java.Lang
 
     public class Exception : System.Exception
     {
-        public Exception() { }
         public Exception(string message) : base(message) { }
     }
 
@@ -30,10 +29,6 @@ namespace Java.IO
         public File(File parent, string child) : this(parent.AbsolutePath, child) { }
 
         public string AbsolutePath { get; }
-        public string Path => AbsolutePath;
-        public string Name => System.IO.Path.GetFileName(AbsolutePath);
-        public bool IsDirectory => System.IO.Directory.Exists(AbsolutePath);
-        public bool Exists() => System.IO.File.Exists(AbsolutePath) || System.IO.Directory.Exists(AbsolutePath);
         public bool Mkdirs() { System.IO.Directory.CreateDirectory(AbsolutePath); return true; }
         public override string ToString() => AbsolutePath;
     }

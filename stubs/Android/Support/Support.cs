@@ -16,14 +16,12 @@ namespace Android.Support.V4.App
     public class ActivityCompat
     {
         public static void RequestPermissions(Activity activity, string[] permissions, int requestCode) => activity.RequestPermissions(permissions, requestCode);
-        public static bool ShouldShowRequestPermissionRationale(Activity activity, string permission) => activity.ShouldShowRequestPermissionRationale(permission);
     }
 
     public class Fragment : Java.Lang.Object
     {
         public FragmentActivity Activity { get; internal set; }
         public string Tag { get; internal set; }
-        public Context Context => Activity;
 
         public void RequestPermissions(string[] permissions, int requestCode)
         {
@@ -41,7 +39,6 @@ namespace Android.Support.V4.App
         internal FragmentManager(FragmentActivity activity) { Activity = activity; }
 
         public FragmentTransaction BeginTransaction() => new FragmentTransaction(this);
-        public Fragment FindFragmentByTag(string tag) => Fragments.FirstOrDefault(f => f.Tag == tag);
     }
 
     public class FragmentTransaction : Java.Lang.Object
@@ -63,7 +60,6 @@ namespace Android.Support.V4.App
         }
 
         public void CommitNow() { foreach (var a in actions) a(); actions.Clear(); }
-        public int Commit() { AndroidHost.Post(CommitNow); return 0; }
     }
 
     public class FragmentActivity : Activity
@@ -97,22 +93,11 @@ namespace Android.Support.V4.Content
     public class LocalBroadcastManager : Java.Lang.Object
     {
         static LocalBroadcastManager instance;
-        readonly Context context;
-        readonly List<(BroadcastReceiver Receiver, IntentFilter Filter)> receivers = new List<(BroadcastReceiver, IntentFilter)>();
-        LocalBroadcastManager(Context context) { this.context = context; }
 
-        public static LocalBroadcastManager GetInstance(Context context) => instance ?? (instance = new LocalBroadcastManager(context.ApplicationContext));
+        public static LocalBroadcastManager GetInstance(Context context) => instance ?? (instance = new LocalBroadcastManager());
 
-        public void RegisterReceiver(BroadcastReceiver receiver, IntentFilter filter) { lock (receivers) receivers.Add((receiver, filter)); }
-        public void UnregisterReceiver(BroadcastReceiver receiver) { lock (receivers) receivers.RemoveAll(r => r.Receiver == receiver); }
-
-        public bool SendBroadcast(Intent intent)
-        {
-            List<BroadcastReceiver> matching;
-            lock (receivers) matching = receivers.Where(r => r.Filter.HasAction(intent.Action)).Select(r => r.Receiver).ToList();
-            foreach (var receiver in matching) AndroidHost.Post(() => receiver.OnReceive(context, intent));
-            return matching.Count > 0;
-        }
+        // No local broadcast is sent on this device, so a receiver is only taken.
+        public void RegisterReceiver(BroadcastReceiver receiver, IntentFilter filter) { }
     }
 }
 
