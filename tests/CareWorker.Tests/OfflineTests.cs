@@ -70,7 +70,7 @@ namespace CareWorker.Tests
                 // Home shift: the appointment, its plan and tasks, medication, activities and contacts.
                 Assert.Contains("\"appointmentId\":\"apt-3001\",\"clientIdentifier\"", db);
                 Assert.Contains("\"questions\":\"Assist with bathing\"", db);
-                Assert.Contains("\"Questions\":\"Assist with bathing\"", db);
+                Assert.Contains("\"questions\":\"Assist with bathing\",\"prn\"", db);
                 Assert.Contains("\"typeOfMedication\":\"Lisinopril\"", db);
                 Assert.Contains("\"dailyActivity\":\"Morning exercise\"", db);
                 Assert.Contains("\"physicianName\":\"Dr. Alan Grant\"", db);

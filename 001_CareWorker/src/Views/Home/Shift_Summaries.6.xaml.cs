@@ -20,7 +20,7 @@ namespace CareWorker.Views.Home
     public partial class Shift_Summaries : ContentPage
     {
         /// <summary>
-        /// Shared across all instances of this page. GetData replaces it with the last successfully
+        /// Shared across all instances of this page. GetAppointments (Shift_Summaries.7) replaces it with the last successfully
         /// parsed response.
         /// </summary>
         public static List<ShiftDetailsModel> shiftDetails_List = new List<ShiftDetailsModel>();
