@@ -21,7 +21,7 @@ namespace CareWorker.Launcher
         public const string Help =
             "commands: show | tap REF | swipe [REF] left|right | type REF TEXT | pick REF ITEM | date REF yyyy-MM-dd | "
             + "time REF HH:mm | toggle REF | sign REF | answer BUTTON [TEXT] | back | pause | resume | wait SECONDS | "
-            + "network on|off | location LAT LON|on|off | camera FILE | gallery FILE | contacts | push TITLE TEXT | quit  "
+            + "network on|off | location LAT LON|on|off | camera FILE | gallery FILE | contacts | push TITLE|TEXT | quit  "
             + "(REF = number, x:Name or text on the screen)";
 
         public bool IsQuit(string line) => Verb(line, out _) == "quit";
@@ -60,7 +60,7 @@ namespace CareWorker.Launcher
                 case "contacts":
                     if (!AndroidHost.AnswerContacts()) throw new CommandError("no contact request is pending" + Pending());
                     break;
-                case "push": Push(Need(rest, "push TITLE TEXT")); break;
+                case "push": Push(Need(rest, "push TITLE|TEXT")); break;
                 default: throw new CommandError("unknown command \"" + verb + "\". " + Help);
             }
         }

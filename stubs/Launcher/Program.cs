@@ -34,15 +34,11 @@ namespace CareWorker.Launcher
     {
         Android.App.Activity _activity;
         bool _inBackground;
-        readonly TimeSpan _idleMax;
+        readonly TimeSpan _idleMax = TimeSpan.FromSeconds(30);
         readonly Commands _commands;
 
         public Launcher()
         {
-            double secs = 30;
-            var env = Environment.GetEnvironmentVariable("CAREWORKER_IDLE_TIMEOUT");
-            if (!string.IsNullOrEmpty(env)) double.TryParse(env, NumberStyles.Float, CultureInfo.InvariantCulture, out secs);
-            _idleMax = TimeSpan.FromSeconds(secs);
             _commands = new Commands(this);
         }
 

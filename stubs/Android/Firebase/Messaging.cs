@@ -2,7 +2,7 @@
 // found as the manifest would declare it: a FirebaseMessagingService subclass with the
 // "com.google.firebase.MESSAGING_EVENT" intent filter. On the first start of an install it gets the
 // install's registration token (OnNewToken, kept in the data folder's fcm_token.txt); each message that
-// AndroidHost.Push sends (the launcher's `push TITLE TEXT`) reaches its OnMessageReceived. Both run on
+// AndroidHost.Push sends (the launcher's `push TITLE|TEXT`) reaches its OnMessageReceived. Both run on
 // the UI thread.
 using System;
 using System.Collections.Generic;
