@@ -344,11 +344,11 @@ namespace CareWorker.Views.Home.Views_Shifts
                             overlay.IsVisible = false;
                         }
                     }
-                    // This runs after a confirmed start, while the worker is not clocked in. It
-                    // keeps the tracking loop off the UI thread.
+                    // This runs after both start and stop, but only while the worker is not
+                    // clocked in. It keeps the tracking loop off the UI thread.
                     await Task.Run(() =>
                     {
-                        if (!Shift_Summaries.shiftDetails_List[indexValue].isClockedIn && Shift_Summaries.shiftDetails_List[indexValue].readyTodriveStatus == "DriveIn")
+                        if (!Shift_Summaries.shiftDetails_List[indexValue].isClockedIn)
                         {
                             ReadyToDrive();
                         }

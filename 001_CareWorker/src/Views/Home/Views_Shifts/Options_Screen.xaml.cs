@@ -154,20 +154,19 @@ namespace CareWorker.Views.Home.Views_Shifts
             // Location tracking starts every time the page appears. OnDisappearing stops it only
             // when flagReadyToDrive is true.
             DependencyService.Get<IMyLocation>().Start_ClockInLocation();
+            // The sync tap is attached once, only while online: an earlier appearance's handler
+            // goes first, and offline sync_frame stays without one and is greyed out.
+            sync_frame.GestureRecognizers.Remove(syncDetailsShift);
             if (string.IsNullOrWhiteSpace(fac_shiftId))
             {
                 if (Connectivity.NetworkAccess == NetworkAccess.Internet)
                 {
                     txtCheck_ClockIn_And_ClockOut();
-                    // The sync tap is attached once, only while online. Offline, sync_frame loses
-                    // its handler and is greyed out.
-                    sync_frame.GestureRecognizers.Remove(syncDetailsShift);
                     sync_frame.GestureRecognizers.Add(syncDetailsShift);
                 }
                 else
                 {
                     GetCheckedInStatus();
-                    sync_frame.GestureRecognizers.Remove(syncDetailsShift);
                     sync_frame.BorderColor = Color.LightGray;
                     sync_Label.TextColor = Color.LightGray;
                     sync_Image.Source = "sync_disabled.png";
@@ -191,13 +190,11 @@ namespace CareWorker.Views.Home.Views_Shifts
                 if (Connectivity.NetworkAccess == NetworkAccess.Internet)
                 {
                     facillity_CheckInAndCheckOut();
-                    sync_frame.GestureRecognizers.Remove(syncDetailsShift);
                     sync_frame.GestureRecognizers.Add(syncDetailsShift);
                 }
                 else
                 {
                     Select_FromCalender();
-                    sync_frame.GestureRecognizers.Remove(syncDetailsShift);
                     sync_frame.BorderColor = Color.LightGray;
                     sync_Label.TextColor = Color.LightGray;
                     sync_Image.Source = "sync_disabled.png";
