@@ -100,8 +100,7 @@ public static class Files
                 foreach (var to in (destinations ?? "").Split('|'))
                 {
                     if (!(LatLon(from) is double[] a) || !(LatLon(to) is double[] b)) { elements.Add(new JsonObject { ["status"] = "NOT_FOUND" }); continue; }
-                    double rad = Math.PI / 180, h = Math.Pow(Math.Sin((b[0] - a[0]) * rad / 2), 2) + Math.Cos(a[0] * rad) * Math.Cos(b[0] * rad) * Math.Pow(Math.Sin((b[1] - a[1]) * rad / 2), 2);
-                    double metres = 2 * 6371000 * Math.Asin(Math.Sqrt(h)); int seconds = (int)Math.Round(metres / 13.4112);
+                    double metres = Shifts.Miles(a[0], a[1], b[0], b[1]) * 1609.344; int seconds = (int)Math.Round(metres / 13.4112);
                     int mins = Math.Max(1, (int)Math.Round(seconds / 60.0)), hrs = mins / 60, m = mins % 60;
                     string time = (hrs > 0 ? hrs + (hrs == 1 ? " hour " : " hours ") : "") + (m > 0 || hrs == 0 ? m + (m == 1 ? " min" : " mins") : "");
                     string dist = units == "imperial" ? (metres / 1609.344).ToString("0.0", Inv) + " mi" : (metres / 1000).ToString("0.0", Inv) + " km";

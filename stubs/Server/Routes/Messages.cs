@@ -214,12 +214,15 @@ public static class Messages
             {
                 ["RequestId"] = r["RequestId"].GetValue<int>(), ["FirstName"] = S(r, "FirstName"), ["LastName"] = S(r, "LastName"),
                 ["RequestStatus"] = S(r, "RequestStatus"), ["RequestReceiveDate"] = D(st.Day(r))
-            }).Concat(st.All("sentRequests").Where(r => cg != null && Names(r, cg)).Select(r => (JsonNode)new JsonObject
+            }).Concat(st.All("sentRequests").Where(r => cg != null && Names(r, cg)).Select(r =>
             {
                 // a request another caregiver sent naming the caller's phone or email, with the sender's name
-                ["RequestId"] = r["RequestId"].GetValue<int>(), ["FirstName"] = S(st.Caregiver(S(r, "caregiver")), "firstName"),
-                ["LastName"] = S(st.Caregiver(S(r, "caregiver")), "lastName"), ["RequestStatus"] = S(r, "RequestStatus"),
-                ["RequestReceiveDate"] = r["dayOffset"] != null ? D(st.Day(r)) : S(r, "RequestDate")
+                var from = st.Caregiver(S(r, "caregiver"));
+                return (JsonNode)new JsonObject
+                {
+                    ["RequestId"] = r["RequestId"].GetValue<int>(), ["FirstName"] = S(from, "firstName"), ["LastName"] = S(from, "lastName"),
+                    ["RequestStatus"] = S(r, "RequestStatus"), ["RequestReceiveDate"] = r["dayOffset"] != null ? D(st.Day(r)) : S(r, "RequestDate")
+                };
             })).ToArray();
             if (rows.Length == 0) q.Status = 404;
             return new JsonObject { ["responseMessage"] = rows.Length > 0 ? "Success" : "No requests", ["dataList"] = new JsonArray(rows) };

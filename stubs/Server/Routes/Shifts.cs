@@ -225,7 +225,7 @@ public static class Shifts
         d["status"] = "DriveOut"; d["total"] = Math.Round(d["total"].GetValue<double>() + miles, 2);
         return Ok("Drive stopped", new JsonObject { ["distance"] = Num(miles), ["timeDiff"] = mins + " min" });
     }
-    static double Miles(double lat1, double lon1, double lat2, double lon2)
+    internal static double Miles(double lat1, double lon1, double lat2, double lon2)
     {
         double r = 3958.8, dLat = (lat2 - lat1) * Math.PI / 180, dLon = (lon2 - lon1) * Math.PI / 180;
         double h = Math.Sin(dLat / 2) * Math.Sin(dLat / 2) + Math.Cos(lat1 * Math.PI / 180) * Math.Cos(lat2 * Math.PI / 180) * Math.Sin(dLon / 2) * Math.Sin(dLon / 2);
