@@ -26,7 +26,6 @@ namespace CareWorker.Host
         static readonly List<Pending> pending = new List<Pending>();
         static readonly List<Action> beforeForms = new List<Action>();
         static bool formsReady;
-        static int notificationId;
 
         /// <summary>The app's data folder: CAREWORKER_DATA, else LocalApplicationData/CareWorker.</summary>
         public static string DataDir
@@ -116,16 +115,11 @@ namespace CareWorker.Host
                 Post(() => callback.OnLocationResult(Android.Gms.Location.LocationResult.Create(new List<Android.Locations.Location> { location })));
         }
 
-        /// <summary>A message from the push service: the app's messaging service receives it; without one,
-        /// it is posted as a notification on the "notification" channel.</summary>
+        /// <summary>A message from the push service: the app's messaging service receives it.</summary>
         public static void Push(string title, string text)
         {
             var service = Firebase.Messaging.FirebaseMessagingService.Instance;
-            if (service != null) { Post(() => service.OnMessageReceived(new Firebase.Messaging.RemoteMessage(title, text))); return; }
-            Context context = (Context)CurrentActivity ?? Application.Context;
-            var manager = (NotificationManager)context.GetSystemService(Context.NotificationService);
-            var notification = new Notification.Builder(context, "notification").SetContentTitle(title).SetContentText(text).SetAutoCancel(true).Build();
-            manager.Notify(++notificationId, notification);
+            Post(() => service.OnMessageReceived(new Firebase.Messaging.RemoteMessage(title, text)));
         }
 
         /// <summary>The text drawn by the toolbar menu icon of this item (its badge), or null.</summary>
