@@ -303,8 +303,11 @@ namespace CareWorker.Models.OtherModels
                     stackLayout.GestureRecognizers.Add(radioBtn);
                     stackLayout.Children.Add(label);
 
-                    grid.ColumnDefinitions.Add(new ColumnDefinition() { Width = new GridLength(1, GridUnitType.Star) });
-                    grid.ColumnDefinitions.Add(new ColumnDefinition() { Width = new GridLength(1, GridUnitType.Star) });
+                    if (grid.ColumnDefinitions.Count == 0)
+                    {
+                        grid.ColumnDefinitions.Add(new ColumnDefinition() { Width = new GridLength(1, GridUnitType.Star) });
+                        grid.ColumnDefinitions.Add(new ColumnDefinition() { Width = new GridLength(1, GridUnitType.Star) });
+                    }
 
                     // Even indexes go in the left column and odd ones on the right of the same
                     // row. For example, i=0 goes to (0,0), i=1 to (1,0), and i=2 to (0,1).
