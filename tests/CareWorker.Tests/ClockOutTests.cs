@@ -86,6 +86,18 @@ namespace CareWorker.Tests
         }
 
         [Fact]
+        public void ClockOutFromTodaysShifts_OneTapOpensOneCommentsPage()
+        {
+            using (var backend = new Backend())
+            {
+                var steps = Visit.Take(Visit.Length - 1).Concat(new[] { "back", "back", "back", "tap Clock Out", "back" }).ToArray();
+                var run = Run(backend, Repo.NewFolder(), steps);
+                Assert.Contains("=== OtherComments ===", run.After("tap Clock Out"));
+                Assert.Contains("=== Shift_Summaries ===", run.Screens[AppRun.SignIn.Length + steps.Length]);
+            }
+        }
+
+        [Fact]
         public void ClientSignature_ClearSignSave_UploadsAndUnlocksTheCaregiverStep()
         {
             using (var backend = new Backend())

@@ -391,8 +391,8 @@ namespace CareWorker.Views.Home
                             }
 
                             // This block repeats the in-window handling for any clocked-in shift.
-                            // Clock-out therefore stays available after the window has passed. If
-                            // both blocks run, the button is added and subscribed twice.
+                            // Clock-out therefore stays available after the window has passed. The
+                            // button is added and subscribed here only if the block above did not.
                             if (!String.IsNullOrWhiteSpace(a.checkInTime))
                             {
                               if (a.completeTask == a.totalTask)
@@ -408,10 +408,13 @@ namespace CareWorker.Views.Home
                                 labelStatus.Text = AppResources.shiftsummaries_clockIn + time;
                                 labelStatus.IsVisible = true;
 
-                                grid1.Children.Add(clockInOutButton, 0, 2);
-                                grid1.RowDefinitions.Add(new RowDefinition { Height = new GridLength(1, GridUnitType.Star) });
-                                Grid.SetColumnSpan(clockInOutButton, 2);
-                                clockInOutButton.Clicked += BtnClockInOut_Clicked;
+                                if (!(earlyTime <= time1 && dt1 >= dt3))
+                                {
+                                  grid1.Children.Add(clockInOutButton, 0, 2);
+                                  grid1.RowDefinitions.Add(new RowDefinition { Height = new GridLength(1, GridUnitType.Star) });
+                                  Grid.SetColumnSpan(clockInOutButton, 2);
+                                  clockInOutButton.Clicked += BtnClockInOut_Clicked;
+                                }
 
                                 if (a.isFacility != null)
                                 {
