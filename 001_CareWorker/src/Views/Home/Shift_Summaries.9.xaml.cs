@@ -109,8 +109,7 @@ namespace CareWorker.Views.Home
                                     // When tabs are shown, the root page is rebuilt with today's
                                     // date in MM-dd-yyyy format. Otherwise this page is popped.
                                     // Either way, the page leaves the screen after the first
-                                    // successful record, while the loop still goes on over the
-                                    // rest.
+                                    // successful record, and the loop stops there.
                                     if (tab_layout.IsVisible)
                                     {
                                         Application.Current.MainPage = new NavigationPage(new Shift_Summaries(DateTime.Now.ToString("MM-dd-yyyy"), true)) { BarBackgroundColor = Color.FromHex("#393f4d"), BarTextColor = Color.White };
@@ -121,6 +120,7 @@ namespace CareWorker.Views.Home
                                     }
 
                                     Analytics.Client.Track(Settings.EmployeUUID, "Data successfully synced", new Segment.Model.Properties { { "User Email", Settings.Email } });
+                                    break;
                                 }
                                 else if (responseCode.Equals("104"))
                                 {
