@@ -311,6 +311,7 @@ namespace CareWorker.Views.Home
                               button.StyleId = a.facilityShiftId;
                               a.appointmentId = a.facilityShiftId;
                               button.ClassId = a.facilityShiftId;
+                              driveButton.ClassId = a.facilityShiftId;
 
                               driveButton.StyleId = a.facilityShiftId;
                             }

@@ -248,7 +248,7 @@ namespace CareWorker.Views.Home
         {
             Button button_drive = (Button)sender;
             // The button's ClassId must equal a shift's appointmentId. If nothing matches,
-            // shift1[0] throws and the outer catch logs it.
+            // shift1[0] throws.
             var shift1 = shiftDetails_List.Where(arg => arg.appointmentId.Equals(button_drive.ClassId)).ToList();
 
             int indexOfButton = shiftDetails_List.IndexOf(shift1[0]);
