@@ -89,6 +89,7 @@ namespace CareWorker.Tests
                 var docs = run.After("tap Riverside Care Partners");
                 Assert.Contains("AGENCYRiverside Care Partners", docs);
                 Assert.DoesNotContain("Employee Handbook", docs);
+                Assert.Contains("VALID FROM", docs);
                 Assert.Contains(">> browser: " + backend.BaseUrl + "/blobs/handbook.pdf", run.After("tap Code of Conduct"));
                 Assert.Contains(">> browser: " + backend.BaseUrl + "/blobs/policy.png", run.After("tap Safety Policy"));
             }

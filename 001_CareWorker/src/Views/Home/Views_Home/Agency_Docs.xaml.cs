@@ -163,6 +163,11 @@ namespace CareWorker.Views.Home.Views_Home
                             }
                         }
                     }
+                    else
+                    {
+                        indicatorLayout.IsVisible = false;
+                        actIndicator2.IsVisible = false;
+                    }
                 }
             }
             catch (Exception ex)
@@ -365,6 +370,7 @@ namespace CareWorker.Views.Home.Views_Home
                                         TextColor = Color.Gray,
                                         ClassId = pos + ""
                                     };
+                                    layoutLabel.Children.Add(label2);
                                     if (!String.IsNullOrWhiteSpace(item.validForm))
                                     {
                                         label2.Text += "\n" + AppResources.agencydocs_validTill + DateTime.Parse(item.validTill).ToString("MMM dd, yyyy");
