@@ -48,8 +48,8 @@ namespace CareWorker.Views.Home.Views_Home
         DatePicker startDateT = new DatePicker(), endDate = new DatePicker();
         TimePicker sTime = new TimePicker(), eTime = new TimePicker();
         /// <summary>
-        /// This is static, so the whole-day choice is shared by every instance of this page and
-        /// outlives the page.
+        /// This is static, so the whole-day choice is shared by every instance of this page. Each
+        /// new page resets it to match its unchecked box.
         /// </summary>
         public static bool wholeDayMarked = false;
         JsonResponseGetUnavailable res = new JsonResponseGetUnavailable();
@@ -94,6 +94,7 @@ namespace CareWorker.Views.Home.Views_Home
         {
             InitializeComponent();
             dbOffline = DBConnection.DefaultManager;
+            wholeDayMarked = false;
             Analytics.Client.Screen(Settings.EmployeUUID, "Calendar Screen", new Segment.Model.Properties
             {
                 { "type", "Caregiver App" }
@@ -235,9 +236,8 @@ namespace CareWorker.Views.Home.Views_Home
                     return;
                 }
                 // The button is disabled while the request runs, so repeated taps cannot send the
-                // same period twice. Its text and enabled state are restored only after a response
-                // is parsed. If an exception occurs, the button stays disabled with "Saving....."
-                // as its text.
+                // same period twice. Its text and enabled state are restored after a response is
+                // parsed, or when an exception occurs.
                 btn.Text = "Saving.....";
                 btn.IsEnabled = false;
                 var dateStart = startDateT.Date.ToString("MM-dd-yyyy");
@@ -327,14 +327,24 @@ namespace CareWorker.Views.Home.Views_Home
                     btn.Text = AppResources.btn_Save;
                     btn.IsEnabled = true;
                 }
-                // On success the overlay itself is left to the unavailability reload, which hides
-                // it because firstLoadTime is already false by then.
+                // The overlay is hidden here for every response code. On success the
+                // unavailability reload has usually hidden it already.
                 frame.IsVisible = false;
+                overlay.IsVisible = false;
                 indicator.IsVisible = false;
                 loadingLabel.IsVisible = false;
             }
             catch (Exception ex)
             {
+                frame.IsVisible = false;
+                overlay.IsVisible = false;
+                indicator.IsVisible = false;
+                loadingLabel.IsVisible = false;
+                if (sender is Button saveButton)
+                {
+                    saveButton.Text = AppResources.btn_Save;
+                    saveButton.IsEnabled = true;
+                }
                 Analytics.Client.Track(Settings.EmployeUUID, "Exception", new Segment.Model.Properties
                 {
                     { "Exception ", ex.StackTrace },
@@ -434,6 +444,13 @@ namespace CareWorker.Views.Home.Views_Home
             }
             catch (Exception ex)
             {
+                if (!firstLoadTime)
+                {
+                    frame.IsVisible = false;
+                    overlay.IsVisible = false;
+                    indicator.IsVisible = false;
+                    loadingLabel.IsVisible = false;
+                }
                 Analytics.Client.Track(Settings.EmployeUUID, "Exception", new Segment.Model.Properties
                 {
                     { "Exception ", ex.StackTrace },
@@ -909,10 +926,8 @@ namespace CareWorker.Views.Home.Views_Home
 
                                 // Colour rules: "Complete" is green and "Cancel" is red. Any other
                                 // non-blank status is blue while toDate is today or later, and red
-                                // once toDate has passed. A blank status stays blue. Because
-                                // Equals is called before the blank check, a null status throws
-                                // and is caught by the outer handler.
-                                if (itemI.status.Equals("Complete"))
+                                // once toDate has passed. A blank or null status stays blue.
+                                if (itemI.status == "Complete")
                                 {
                                     scheduleAppointment.Color = Color.Green;
                                 }
