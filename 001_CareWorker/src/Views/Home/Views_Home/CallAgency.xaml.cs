@@ -100,8 +100,8 @@ namespace CareWorker.Views.Home.Views_Home
                     jsonRequestObj.Add("email", Settings.Email);
 
                     var response = await httpClient.PostAsync(Constants.baseUrl + Constants.getCallAgencyList, new StringContent(jsonRequestObj.ToString(), Encoding.UTF8, contentType));
-                    // A non-success status throws here and is logged by the catch below, so the
-                    // page then keeps showing the spinner.
+                    // A non-success status throws here and is logged by the catch below, which
+                    // then tells the user and sends them back home.
                     response.EnsureSuccessStatusCode();
                     String str = await response.Content.ReadAsStringAsync();
                     JsonResponseAgencyData reqData = JsonConvert.DeserializeObject<JsonResponseAgencyData>(str);
@@ -207,6 +207,15 @@ namespace CareWorker.Views.Home.Views_Home
                 #region *** send exception log
                 Analytics.Client.Track(Settings.EmployeUUID, "Exception", new Properties() { { "Exception ", ex.StackTrace }, { "Exception Message ", ex.Message }, { "Exception Class ", "CallAgency" } });
                 #endregion
+                indicator.IsRunning = false;
+                indicator.IsVisible = false;
+                await DisplayAlert(AppResources.alert_message, ex.Message, AppResources.alert_ok);
+                //send to home
+                Application.Current.MainPage = new NavigationPage(new HomePage())
+                {
+                    BarBackgroundColor = Color.FromHex("#393f4d"),
+                    BarTextColor = Color.White
+                };
             }
         }
         void frame_Tapped(object sender, EventArgs e)
@@ -226,7 +235,7 @@ namespace CareWorker.Views.Home.Views_Home
                 {
                     // Matching is by company name, so two agencies with the same name show each
                     // other's numbers together in one popup.
-                    if (data.companyName.Equals(selectedCompany))
+                    if (string.Equals(data.companyName, selectedCompany))
                     {
                         StackLayout childrenStack = new StackLayout();
                         childrenStack.Orientation = StackOrientation.Horizontal;
@@ -273,9 +282,8 @@ namespace CareWorker.Views.Home.Views_Home
                 #region *** send exception log
                 Analytics.Client.Track(Settings.EmployeUUID, "Exception", new Properties() { { "Exception ", ex.StackTrace }, { "Exception Message ", ex.Message }, { "Exception Class ", "CallAgency" } });
                 #endregion
-                // Unlike the other handlers, this one rethrows after logging, so a failure here
-                // still reaches the caller of the tap event.
-                throw;
+                // Like the other handlers, this one only logs, so a failure here does not reach
+                // the caller of the tap event.
             }
         }
         void Contact_Cell_Tapped(object sender, EventArgs e)
