@@ -164,6 +164,7 @@ namespace CareWorker.Tests
                 Assert.Contains("Samuel Ortiz", run.After("tap Invite"));
                 Assert.DoesNotContain("Samuel Ortiz", At(run, 5));
                 Assert.Contains("An invitation has been send to Tom Baker", run.After("tap Send Invite"));
+                Assert.Contains("Entry entry_mobile: \"\"", At(run, 11));
                 Assert.Contains("Grace Miller", run.After("tap Sent"));
                 Assert.Contains("Request deleted successfully", run.After("tap DELETE"));
                 var sent = At(run, 15);

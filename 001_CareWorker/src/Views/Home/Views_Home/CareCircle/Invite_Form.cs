@@ -70,8 +70,8 @@ namespace CareWorker.Views.Home.Views_Home.CareCircle
                     entry_mobile.Focus();
                     return;
                 }
-                // The overlay is hidden again only after the using block finishes without an
-                // exception. If the post throws, the catch block leaves the overlay showing.
+                // The overlay is hidden again after the using block finishes without an
+                // exception. If the post throws, the catch block hides the overlay.
                 overlay.IsVisible = true;
                 using (var cl = new HttpClient())
                 {
@@ -93,9 +93,9 @@ namespace CareWorker.Views.Home.Views_Home.CareCircle
                         await DisplayAlert("Message", "An invitation has been send to " + entry_firstName.Text + " " + entry_lastName.Text + "through email/sms. Meanwhile you can see status of your invitation in pending requests.", "Ok");
                         entry_firstName.Text = "";
                         entry_lastName.Text = "";
-                        // The mobile field is reset to "+1" here, while the country code field
+                        // The mobile field is cleared here, while the country code field
                         // keeps whatever was typed.
-                        entry_mobile.Text = "+1";
+                        entry_mobile.Text = "";
                         entry_email.Text = "";
                     }
                     else if (response.StatusCode == System.Net.HttpStatusCode.NotFound || response.StatusCode == System.Net.HttpStatusCode.InternalServerError)
@@ -107,6 +107,7 @@ namespace CareWorker.Views.Home.Views_Home.CareCircle
             }
             catch (Exception ex)
             {
+                overlay.IsVisible = false;
                 Segment_Analytics.Segment_Exception(ex.Message, ex.StackTrace, "SendInvite_Clicked(object sender, System.EventArgs e)", "Invite_CareProviders");
             }
         }
