@@ -70,13 +70,17 @@ namespace CareWorker.Views.Home.Views_Home.CareCircle
                     else if (apiResponse.StatusCode == System.Net.HttpStatusCode.NotFound || apiResponse.StatusCode == System.Net.HttpStatusCode.InternalServerError)
                     {
                         // A 404 or 500 reply is shown like an empty list. Other failure codes
-                        // leave the overlay as it was.
+                        // hide the overlay.
                         var content = await apiResponse.Content.ReadAsStringAsync();
                         indicator.IsRunning = false;
 
 
                         loadingLabel.Text = "You haven't sent any requests, please invite from connections tab.";
                         sentRequests.ItemsSource = null;
+                    }
+                    else
+                    {
+                        overlay.IsVisible = false;
                     }
                 }
             } catch (Exception ex) {
