@@ -194,12 +194,13 @@ namespace CareWorker.Views.Home.Views_Home
                         }
                     }
                 }
-                // Skipped when an exception is thrown, so on failure the loading overlay stays
-                // visible.
+                // Skipped when an exception is thrown; the catch below hides the loading overlay
+                // in that case.
                 stackFrame.IsVisible = false;
             }
             catch(Exception ex)
             {
+                stackFrame.IsVisible = false;
                 Segment.Analytics.Client.Track(Settings.EmployeUUID, "Exception", new Segment.Model.Properties()
                 {
                       {"Exception ",ex.StackTrace},{ "Exception Message ",ex.Message },{"Exception Class ","AllQualifications" }
@@ -296,10 +297,20 @@ namespace CareWorker.Views.Home.Views_Home
 
                         // Only the in-memory list gets the new URL here; nothing reaches the
                         // backend until SAVE posts the whole list.
-                        var imgurl = await BlobContainer.Instance.UploadFileAsync(stream);
-                        // The stored URL is the blob base URI followed by the name returned by the
-                        // upload.
-                        cg_certi[clickedImg].documentUrl = Constants.blobImgURI + imgurl;
+                        try
+                        {
+                            var imgurl = await BlobContainer.Instance.UploadFileAsync(stream);
+                            // The stored URL is the blob base URI followed by the name returned by the
+                            // upload.
+                            cg_certi[clickedImg].documentUrl = Constants.blobImgURI + imgurl;
+                        }
+                        catch (Exception ex)
+                        {
+                            Segment.Analytics.Client.Track(Settings.EmployeUUID, "Exception", new Segment.Model.Properties()
+                            {
+                                {"Exception ",ex.StackTrace},{ "Exception Message ",ex.Message },{"Exception Class ","AllQualifications" }
+                            });
+                        }
 
                         stackFrame.IsVisible = false;
                         loadingLabel.Text = "Loading...";
