@@ -256,10 +256,11 @@ namespace CareWorker.Views.Home.Views_Home.Feedbacks
             // found before removal is also the index of that image's attachment entry.
             url_array.RemoveAt(child_index);
 
-            // This is the live collection, not a copy. The loop re-adds each child with a new row
-            // and column, and after the removal above its count matches the remaining images. Row
+            // This is a copy of the remaining children, and the grid is emptied before the loop
+            // re-adds each child with a new row and column. Row
             // definitions are cleared first so that only one row exists per three images.
-            var children = image_grid.Children;
+            var children = new List<View>(image_grid.Children);
+            image_grid.Children.Clear();
             image_grid.RowDefinitions.Clear();
 
             for (int i = 0; i < children.Count; i++)
