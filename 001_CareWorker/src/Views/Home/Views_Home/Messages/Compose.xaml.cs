@@ -344,10 +344,7 @@ namespace CareWorker.Views.Home.Views_Home.Messages
                         AppResources.alert_compose_failed,
                         AppResources.alert_ok);
 
-                        // Subject and text are cleared on a rejected send too, so the user has to
-                        // type them again.
-                        messageTitle.Text = "";
-                        messageDesc.Text = "";
+                        // Subject and text are kept on a rejected send, so the user can try again.
                     }
 
                 }
@@ -361,6 +358,10 @@ namespace CareWorker.Views.Home.Views_Home.Messages
                 indicatorLayout.IsVisible = false;
                 actIndicator2.IsVisible = false;
                 actIndicator2.IsRunning = false;
+
+                await DisplayAlert(AppResources.alert_message,
+                                   AppResources.alert_compose_failed,
+                                   AppResources.alert_ok);
 
                     Segment.Analytics.Client.Track(Utils.Settings.EmployeUUID, "Exception", new Segment.Model.Properties
                     {
