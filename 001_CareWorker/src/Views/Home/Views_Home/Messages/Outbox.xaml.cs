@@ -150,6 +150,7 @@ namespace CareWorker.Views.Home.Views_Home.Messages
                         }
                         else
                         {
+                            messagesList.IsVisible = false;
                             await DisplayAlert(AppResources.alert_message, AppResources.alert_inbox_failed, AppResources.alert_ok);
                         }
                     }
@@ -162,6 +163,10 @@ namespace CareWorker.Views.Home.Views_Home.Messages
             catch (Exception ex)
             {
                 Segment.Analytics.Client.Track(Utils.Settings.EmployeUUID, "Exception", new Segment.Model.Properties { { "Exception ", ex.StackTrace }, { "Exception Message ", ex.Message }, { "Exception Class ", "SendMsg_Form" } });
+                activity_indicator.IsVisible = false;
+                activity_indicator.IsRunning = false;
+                Content = parentStack;
+                await DisplayAlert(AppResources.alert_message, AppResources.alert_inbox_failed, AppResources.alert_ok);
             }
         }
         async void OnStackClicked(object sender, EventArgs e)
@@ -337,6 +342,10 @@ namespace CareWorker.Views.Home.Views_Home.Messages
             }
             catch (Exception ex)
             {
+                activity_indicator.IsVisible = false;
+                activity_indicator.IsRunning = false;
+                Content = parentStack;
+                await DisplayAlert(AppResources.alert_message, AppResources.alert_inbox_failed, AppResources.alert_ok);
                 Segment.Analytics.Client.Track(Utils.Settings.EmployeUUID, "Exception", new Segment.Model.Properties { { "Exception ", ex.StackTrace }, { "Exception Message ", ex.Message }, { "Exception Class ", "SendMsg_Form" } });
             }
         }
