@@ -6,6 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.Net.Http;
 using System.Text;
+using System.Globalization;
 using Xamarin.Forms;
 using Newtonsoft.Json.Linq;
 using CareWorker.Resources;
@@ -285,15 +286,15 @@ namespace CareWorker.Views.Home.Views_Home.OpenShifts
 
                             // Stored coordinates take priority over geocoding. Both must be
                             // present; a single one falls through to the address lookup.
-                            // double.Parse uses the current culture, so a device locale that uses
-                            // a decimal comma may parse "12.5" differently or throw.
+                            // The coordinates are parsed with the invariant culture, matching the
+                            // dot-decimal values sent by the server.
                             if (!string.IsNullOrWhiteSpace(openShift.latitude) &&
                                 !string.IsNullOrWhiteSpace(openShift.longitude))
                             {
                                 // The returned task is not awaited; errors are handled inside the
                                 // called method.
                                 SetMapPositionByLatLong(openShift.address + "," + openShift.cityAddress, openShift.clientName,
-                                    double.Parse(openShift.latitude), double.Parse(openShift.longitude));
+                                    double.Parse(openShift.latitude, CultureInfo.InvariantCulture), double.Parse(openShift.longitude, CultureInfo.InvariantCulture));
                             }
                             else {
                                 // Geocoding needs the platform service and usually a network
