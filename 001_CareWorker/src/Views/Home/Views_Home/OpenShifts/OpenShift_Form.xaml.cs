@@ -141,8 +141,8 @@ namespace CareWorker.Views.Home.Views_Home.OpenShifts
                 strClientIdentifier = btnsender.ClassId;
 
                 // The three lists are filled together at each shift, so one index lines up an
-                // appointment with its address and shift type. The lists are never cleared on
-                // reload, so IndexOf returns the first match. A missing id gives -1, and the
+                // appointment with its address and shift type. The lists are cleared on each
+                // reload, so IndexOf finds the current entry. A missing id gives -1, and the
                 // indexer then throws ArgumentOutOfRangeException, which the catch below logs.
                 int index = apptID.IndexOf(appointmentId);
                 // PushAsync is not awaited, so the analytics event below may run before the push
@@ -181,6 +181,9 @@ namespace CareWorker.Views.Home.Views_Home.OpenShifts
                 // 0.
                 grid1.Children.Clear();
                 grid1.RowDefinitions.Clear();
+                apptID.Clear();
+                specifiedAddress.Clear();
+                shiftType.Clear();
 
                 await CallServiceAsync();
 
@@ -203,7 +206,7 @@ namespace CareWorker.Views.Home.Views_Home.OpenShifts
                 activity_indicator.IsRunning = true;
                 activity_indicator.IsVisible = true;
                 // The indicator replaces the whole page while loading. The scroll view is put back
-                // only after a successful response has been read.
+                // once a response has been read or the load has failed.
                 this.Content = activity_indicator;
 
                 using (HttpClient client = new HttpClient())
@@ -488,6 +491,12 @@ namespace CareWorker.Views.Home.Views_Home.OpenShifts
                     {"Exception Message ",e.Message },
                     {"Exception Class ","OpenShift_Form" }
                 });
+                activity_indicator.IsRunning = false;
+                activity_indicator.IsVisible = false;
+                Content = new ScrollView()
+                {
+                    Content = stack1
+                };
                 // The same alert appears for network, status, JSON and layout failures alike.
                 await DisplayAlert(AppResources.alert_alert, AppResources.alert_openshift_applyFailed, AppResources.alert_ok);
             }
