@@ -176,8 +176,8 @@ namespace CareWorker.Views.Home.Views_Home
 
                 });
                     var res = await cl.PostAsync(Constants.baseUrl + Constants.addRemindersTask, content);
-                    // A non-success HTTP status throws here. The catch below then leaves the
-                    // activity indicator on screen as the page content.
+                    // A non-success HTTP status throws here. The catch below then puts the
+                    // list back as the page content.
                     res.EnsureSuccessStatusCode();
 
                     Json_Response_GetReminders data = JsonConvert.DeserializeObject<Json_Response_GetReminders>(await res.Content.ReadAsStringAsync());
@@ -204,6 +204,9 @@ namespace CareWorker.Views.Home.Views_Home
             }
             catch (Exception ex)
             {
+                Content = new ScrollView { Content = root };
+                activityIndicator.IsRunning = false;
+                activityIndicator.IsVisible = false;
                 Analytics.Client.Track(Utils.Settings.EmployeUUID, "Exception", new Segment.Model.Properties() { { "Exception ", ex.StackTrace }, { "Exception Message ", ex.Message }, { "Exception Class ", GetType().Name } });
 
             }
@@ -442,6 +445,9 @@ namespace CareWorker.Views.Home.Views_Home
             }
             catch (Exception ex)
             {
+                Content = new ScrollView { Content = root };
+                activityIndicator.IsRunning = false;
+                activityIndicator.IsVisible = false;
                 Analytics.Client.Track(Utils.Settings.EmployeUUID, "Exception", new Segment.Model.Properties() { { "Exception ", ex.StackTrace }, { "Exception Message ", ex.Message }, { "Exception Class ", GetType().Name } });
 
             }
