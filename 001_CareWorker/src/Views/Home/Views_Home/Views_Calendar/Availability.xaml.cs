@@ -109,6 +109,10 @@ namespace CareWorker.Views.Home.Views_Home.Views_Calendar
                 {
                     await DisplayAlert(AppResources.alert_alert, AppResources.alert_availability_timeWarn, AppResources.alert_ok);
                 }
+                else if (lstDaysList.Any(d => IsDayUnavailable(d.days)))
+                {
+                    await DisplayAlert(AppResources.alert_alert, AppResources.alert_availability_dayWarn, AppResources.alert_ok);
+                }
                 else
                 {
                     await CallWSSaveData(jsonData);
@@ -118,6 +122,19 @@ namespace CareWorker.Views.Home.Views_Home.Views_Calendar
             {
                 Segment.Analytics.Client.Track(Utils.Settings.EmployeUUID, "Exception", new Segment.Model.Properties() { { "Exception ", ex.StackTrace }, { "Exception Message ", ex.Message }, { "Exception Function ", "Availability/save_Clicked" } });
             }
+        }
+
+        /// <summary>
+        /// Applies the same overlap rule as Sunday_Changed to the given day and the current From/To window.
+        /// </summary>
+        private bool IsDayUnavailable(string day)
+        {
+            DateTime startTime_Temp = DateTime.Parse(start_Time.Time.ToString());
+            DateTime endTime_Temp = DateTime.Parse(end_Time.Time.ToString());
+            return Availability_List.availability_Models.Any(arg => arg.day.Equals(day)
+                && ((arg.startTime >= startTime_Temp && arg.startTime <= endTime_Temp)
+                    || (arg.endTime >= startTime_Temp && arg.endTime <= endTime_Temp)
+                    || (arg.startTime <= startTime_Temp && arg.endTime >= endTime_Temp)));
         }
         #endregion
 
