@@ -135,7 +135,7 @@ namespace CareWorker.Views.Home.Views_Home.Views_Calendar
                         // Rebuilds the start moment from the date part of startDate and the clock
                         // part of startTime, so the delete check compares a full date and time
                         // rather than the time alone.
-                        DateTime startDateOfUnavailable= DateTime.Parse(dataList[i].startDate.Split(' ')[0] +" "+ DateTime.Parse(dataList[i].startTime).ToString("HH:mm tt"));
+                        DateTime startDateOfUnavailable= DateTime.Parse(dataList[i].startDate.Split(' ')[0] +" "+ DateTime.Parse(dataList[i].startTime).ToString("HH:mm"));
                         
                         DateTime nowdate = DateTime.Now;
                         
@@ -253,6 +253,9 @@ namespace CareWorker.Views.Home.Views_Home.Views_Calendar
             }
             catch (Exception errorException)
             {
+                indicatorLayout.IsVisible = false;
+                actIndicator2.IsVisible = false;
+                actIndicator2.IsRunning = false;
                 Analytics.Client.Track(Utils.Settings.EmployeUUID, "Exception",
                             new Segment.Model.Properties()
                                 .Add("Exception ", errorException.StackTrace)
