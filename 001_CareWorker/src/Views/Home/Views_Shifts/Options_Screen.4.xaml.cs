@@ -99,9 +99,12 @@ namespace CareWorker.Views.Home.Views_Shifts
                                 String valueToPass = JsonHelper.Serialize(returObj
                                 .GetNextCareVisitResult.Tasks_COLIST[0]);
 
-                                    await Navigation.PushAsync(new CarePlan_Screen(valueToPass));
+                                    Device.BeginInvokeOnMainThread(async () =>
+                                    {
+                                        await Navigation.PushAsync(new CarePlan_Screen(valueToPass));
 
-                                    ShowReadyView();
+                                        ShowReadyView();
+                                    });
                                           
                                 }
                                 catch (Exception ex)
@@ -191,6 +194,8 @@ namespace CareWorker.Views.Home.Views_Shifts
 
         private async void OnDirectionsTapped(object s, EventArgs args)
         {
+                try
+                {
                 // Geocodes the client's full address; no match leaves the handler without
                 // feedback.
                 IEnumerable<Location> locations =
@@ -213,6 +218,11 @@ namespace CareWorker.Views.Home.Views_Shifts
 
 
                 await Xamarin.Essentials.Map.OpenAsync(location,options);
+                }
+                catch (Exception ex)
+                {
+                    await DisplayAlert("Warning", ex.Message, "Ok");
+                }
         }
 
         private void ClickNotifications(object sender, EventArgs e)
