@@ -148,8 +148,9 @@ namespace CareWorker.Views.Home.Views_Shifts
             }
             catch (Exception ex)
             {
-                // Failures are sent to analytics under the employee UUID. The page itself is not
-                // updated.
+                overlay.IsVisible = false;
+                // Failures are sent to analytics under the employee UUID. The controls themselves
+                // are not updated.
                 Dictionary<string, object> trcak_Exception = new Dictionary<string, object>();
                 trcak_Exception.Add("Exception ", ex.StackTrace);
                 trcak_Exception.Add("Exception Message ", ex.Message);
@@ -239,6 +240,7 @@ namespace CareWorker.Views.Home.Views_Shifts
             }
             catch (Exception ex)
             {
+                overlay.IsVisible = false;
                 Dictionary<string, object> trcak_Exception = new Dictionary<string, object>();
                 trcak_Exception.Add("Exception ", ex.StackTrace);
                 trcak_Exception.Add("Exception Message ", ex.Message);
