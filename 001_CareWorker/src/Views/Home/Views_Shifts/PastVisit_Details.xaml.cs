@@ -376,6 +376,8 @@ namespace CareWorker.Views.Home.Views_Shifts
             }
             catch (Exception ex)
             {
+                Analytics.Client.Track(Settings.EmployeUUID, "Exception", new Segment.Model.Properties() { { "Exception ", ex.StackTrace }, { "Exception Message ", ex.Message }, { "Exception Class ", "PastVisit_Details" } });
+                await DisplayAlert(AppResources.alert_message, ex.Message, AppResources.alert_ok);
             }
             // These run after both success and failure, so the loader is always cleared once the
             // save attempt ends; after a successful pop they act on a page that is no longer
@@ -428,8 +430,8 @@ namespace CareWorker.Views.Home.Views_Shifts
 
         /// <summary>
         /// Builds the visit view: one block per client with times and rating, then completed and
-        /// not completed tasks, then the "Add signature" button. Any exception ends the whole build
-        /// and is logged, leaving the loader visible.
+        /// not completed tasks, then the "Add signature" button. Any exception ends the whole build,
+        /// is logged and hides the loader.
         /// </summary>
         public async void GetPreviousShiftDetails(string appointmentId)
         {
@@ -677,6 +679,8 @@ namespace CareWorker.Views.Home.Views_Shifts
             catch (Exception ex)
             {
                 Analytics.Client.Track(Settings.EmployeUUID, "Exception", new Segment.Model.Properties() { { "Exception ", ex.StackTrace }, { "Exception Message ", ex.Message }, { "Exception Class ", "PastVisit_Details" } });
+                indicatorLayout.IsVisible = false;
+                actIndicator2.IsVisible = false;
             }
         }
     }
