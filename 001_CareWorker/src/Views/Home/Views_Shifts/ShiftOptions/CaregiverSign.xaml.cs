@@ -250,9 +250,8 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions
                         new KeyValuePair<string,string>("clientLocationId",Shift_Summaries.shiftDetails_List[indexValue].clientLocation),
                         new KeyValuePair<string,string>("appointmentId",Shift_Summaries.shiftDetails_List[indexValue].appointmentId)
                     });
-                    // EnsureSuccessStatusCode throws on a non-2xx reply, and the catch then only
-                    // tracks the error. In this overload the catch does not hide the overlay, so
-                    // it stays visible after a failure.
+                    // EnsureSuccessStatusCode throws on a non-2xx reply, and the catch then
+                    // tracks the error and hides the overlay.
                     HttpResponseMessage result = await client.PostAsync(baseUrl + checkCheckedIn, formC);
                     result.EnsureSuccessStatusCode();
 
@@ -296,6 +295,9 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions
             }
             catch (Exception ex1)
             {
+                indicatorLayout.IsVisible = false;
+                actIndicator2.IsRunning = false;
+                actIndicator2.IsVisible = false;
                 Analytics.Client.Track(Settings.EmployeUUID, "Exception", new Properties
                     {
                         {"Exception ",ex1.StackTrace },
@@ -444,7 +446,7 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions
                     var pBlank = points.Count(p => p == Point.Zero);
                     var HasSigned = points.Length != 0;
                     // When the pad yields no image stream, nothing is uploaded or stored, and the
-                    // loading overlay stays visible because no branch below runs to hide it.
+                    // else branch below hides the loading overlay.
                     if (signStream != null)
                     {
                         // The choice between upload and local save is made only once, from
@@ -477,7 +479,7 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions
                             imageSignature = strImgUrl;
 
                             // The register call clears the loading overlay itself once a response
-                            // arrives. If it throws, the overlay is left visible.
+                            // arrives. If it fails, its own handler clears the overlay.
                             await CallServiceUploadSign();
                         }
                         else
@@ -547,16 +549,26 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions
 
                         signStream?.Dispose();
                     }
+                    else
+                    {
+                        indicatorLayout.IsVisible = false;
+                        actIndicator2.IsRunning = false;
+                        actIndicator2.IsVisible = false;
+                    }
                 }
             }
             catch (Exception ex1)
             {
+                indicatorLayout.IsVisible = false;
+                actIndicator2.IsRunning = false;
+                actIndicator2.IsVisible = false;
                 Analytics.Client.Track(Settings.EmployeUUID, "Exception", new Properties
                     {
                         {"Exception ",ex1.StackTrace },
                         {"Exception Message ",ex1.Message },
                         {"Exception Class ","CaregiverSign" }
                     });
+                await DisplayAlert(AppResources.alert_message, "The signature could not be saved. Please try again.", AppResources.alert_ok);
             }
         }
 
@@ -616,7 +628,7 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions
                     string resultContent = await result.Content.ReadAsStringAsync();
                     JsonResponseGetClockStatus res = JsonConvert.DeserializeObject<JsonResponseGetClockStatus>(resultContent);
                     // This assumes the body deserializes to an object with a ResponseCode. If
-                    // either is null, the exception is caught below and the overlay stays visible.
+                    // either is null, the exception is caught below, which hides the overlay.
                     string response = res.ResponseCode;
 
                     indicatorLayout.IsVisible = false;
@@ -663,12 +675,16 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions
             }
             catch (Exception ex1)
             {
+                indicatorLayout.IsVisible = false;
+                actIndicator2.IsRunning = false;
+                actIndicator2.IsVisible = false;
                 Analytics.Client.Track(Settings.EmployeUUID, "Exception", new Properties
                     {
                         {"Exception ",ex1.StackTrace },
                         {"Exception Message ",ex1.Message },
                         {"Exception Class ","CaregiverSign" }
                     });
+                await DisplayAlert(AppResources.alert_message, "The signature could not be registered. Please try again.", AppResources.alert_ok);
             }
         }
     }
