@@ -108,6 +108,7 @@ namespace CareWorker.Tests
                     "tap CLIENT E-SIGN", "toggle checkReview", "sign signaturePadView", "tap Clear", "sign signaturePadView",
                     "tap buttonAccept", "answer OK",
                 });
+                Assert.Contains("Label: \"Next\"", run.After("tap CLIENT E-SIGN"));
                 Assert.Contains("IsBlank=True", run.After("tap Clear"));
                 Assert.Contains("Client Signature Saved Successfully", run.After("tap buttonAccept"));
                 var summary = run.After("answer OK");

@@ -229,7 +229,7 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions
                 o6.Children.Add(l1);
                 o6.Children.Add(l2);
 
-                parent.Children.Add(o2);
+                parent.Children.Add(o6);
             }
             catch (Exception e)
             {
@@ -441,7 +441,7 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions
                 o6.Children.Add(l1);
                 o6.Children.Add(l2);
 
-                parent.Children.Add(o2);
+                parent.Children.Add(o6);
             }
             catch (Exception e)
             {
@@ -685,6 +685,9 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions
             }
             catch (Exception ex)
             {
+                actIndicator2.IsRunning = false;
+                actIndicator2.IsVisible = false;
+                content.Content = SuperLayout;
                 Analytics.Client.Track(Utils.Settings.EmployeUUID, "Exception in Next Clicked on Client Sign Screen", new Segment.Model.Properties().Add("User Email", Utils.Settings.Email)
                                                                                                                                                      .Add("Exception Message", ex.Message)
                                                                                                                                                      .Add("Exception", ex.StackTrace));
