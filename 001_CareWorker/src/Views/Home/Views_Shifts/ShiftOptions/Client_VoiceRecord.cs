@@ -16,6 +16,7 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions
     {
 
         string facShiftId = "", strAudioFileName = "";
+        bool recordingActive;
         int indexValue;
         DBConnection dbOffline;
 
@@ -25,6 +26,7 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions
             {
                 // Recording is stopped when the page is left so the recorder is not left running.
                 // Errors are ignored here.
+                recordingActive = false;
                 DependencyService.Get<IAudioRecorder>().StopRecording("CgVoice");
             }
             catch (System.Exception ex)
@@ -55,6 +57,7 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions
         {
             try
             {
+                recordingActive = false;
                 DependencyService.Get<IAudioRecorder>().StopRecording("CgVoice");
                 btnPlay.IsVisible = true; btnStop.IsVisible = false; btnRecord.IsVisible = false; timer.IsVisible = false;
 
@@ -148,6 +151,7 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions
             timer.IsVisible = true;
             int i = 0;
             System.DateTime count = new System.DateTime();
+            recordingActive = true;
             boxtop.Animate("animate",
             new Animation(val =>  // The animation method
             {
@@ -159,11 +163,13 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions
                     timer.Text = count.AddSeconds(i++).ToString("HH:mm");
                     // When the limit is hit, recording stops and the controls switch to playback,
                     // the same as a manual stop.
-                    if (timer.Text.Equals("02:00"))
+                    if (recordingActive && timer.Text.Equals("02:00"))
                     {
+                        recordingActive = false;
                         timer.IsVisible = false;
                         DependencyService.Get<IAudioRecorder>().StopRecording("CgVoice");
                         btnPlay.IsVisible = true; btnRecord.IsVisible = false; btnStop.IsVisible = false;
+                        TapGestureRecognizer_PauseButton(this, System.EventArgs.Empty);
                     }
                 }
                 catch (System.Exception ex)
@@ -176,8 +182,8 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions
             },
             () =>  // Infinitely play animation
             {
-                // Restart animation //
-                return true;
+                // Restart animation while recording //
+                return recordingActive;
             });
             btnRecord.IsVisible = false;
             btnContinue.IsVisible = true;
@@ -195,6 +201,8 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions
 
         private void TapGestureRecognizer_StopButton(object sender, System.EventArgs e)
         {
+            recordingActive = false;
+            boxtop.AbortAnimation("animate");
             DependencyService.Get<IAudioRecorder>().StopRecording("CgVoice");
             btnPlay.IsVisible = true; btnStop.IsVisible = false;
         }
