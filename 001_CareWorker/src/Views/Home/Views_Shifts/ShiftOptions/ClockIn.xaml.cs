@@ -222,8 +222,8 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions
                   new KeyValuePair<string, string>("appointmentId", Shift_Summaries.shiftDetails_List[indexValue].appointmentId),
               });
                     var result = await client.PostAsync(Data.Constants.baseUrl + Data.Constants.getPlanofCareApt, content2);
-                    // A non-success status throws into the outer catch. In that case the spinner
-                    // stays as the page content.
+                    // A non-success status throws into the outer catch. In that case the page
+                    // content is restored and an error is shown.
                     result.EnsureSuccessStatusCode();
                     string response = await result.Content.ReadAsStringAsync();
 
@@ -235,7 +235,7 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions
 
                     // The clocked-in check runs before the confirmation row is built, so that
                     // clockedInAgree is known when the row is created. That check also adds the
-                    // button, and line 402 adds it again.
+                    // button, so it is only added below when it is missing.
                     if (Connectivity.NetworkAccess.Equals(NetworkAccess.Internet))
                     {
                         await CallServiceCheckedIn();
@@ -450,8 +450,10 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions
                             md2.GestureRecognizers.Remove(checkBoxStack_Tap);
                         }
 
-                        childStack.Children.Add(btnClockIn);
-                        parent.Children.Add(childStack);
+                        if (!childStack.Children.Contains(btnClockIn))
+                            childStack.Children.Add(btnClockIn);
+                        if (!parent.Children.Contains(childStack))
+                            parent.Children.Add(childStack);
                         Content = parent;
                     }
                     else
@@ -485,6 +487,10 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions
                     { "Exception Message ",ex.Message},
                     { "Exception Class ","ClockInTask_Form"}
                 });
+                Content = parent;
+                actIndicator2.IsRunning = false;
+                actIndicator2.IsVisible = false;
+                await DisplayAlert(AppResources.alert_message, AppResources.alert_clockin_careplanError, AppResources.alert_ok);
             }
         }
 
@@ -545,6 +551,7 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions
                 // this check.
                 if ((diff <= timeAllowed) && (currentTime >= appointmentStartDate))
                 {
+                    bool clockInSent = false;
                     try
                     {
                         double shiftLatitude = 0, shiftLongitude = 0;
@@ -591,6 +598,7 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions
                             // The clock-in is recorded first. The logClockIn call after it only
                             // audits the position, and its failure does not undo the clock-in.
                             await CallServiceClockInDone("no");
+                            clockInSent = true;
 
                             if (Connectivity.NetworkAccess.Equals(NetworkAccess.Internet))
                             {
@@ -612,6 +620,7 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions
                         else
                         {
                             await CallServiceClockInDone("yes");
+                            clockInSent = true;
 
                             Analytics.Client.Track(CareWorker.Utils.Settings.EmployeUUID, "Clock-In is not enabled from your current location", new Properties()
                             {
@@ -652,9 +661,12 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions
                             { "Line No","1117"}
                         });
 
-                        // Any failure while checking location still records the clock-in, flagged
-                        // as an over-rule.
-                        await CallServiceClockInDone("yes");
+                        // A failure while checking location still records the clock-in, flagged
+                        // as an over-rule, unless it was already recorded.
+                        if (!clockInSent)
+                        {
+                            await CallServiceClockInDone("yes");
+                        }
                     }
                 }
                 else
@@ -904,8 +916,10 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions
                         {"Response", response2}
                     });
 
-                    childStack.Children.Add(btnClockIn);
-                    parent.Children.Add(childStack);
+                    if (!childStack.Children.Contains(btnClockIn))
+                        childStack.Children.Add(btnClockIn);
+                    if (!parent.Children.Contains(childStack))
+                        parent.Children.Add(childStack);
                     Content = parent;
 
                     if (status.Equals("102"))
@@ -1219,6 +1233,9 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions
                                 else
                                 {
                                     clockedInAgree = true;
+                                    md2.IsEnabled = false;
+                                    clockIn_Check.IsEnabled = false;
+                                    md2.GestureRecognizers.Remove(checkBoxStack_Tap);
                                     btnClockIn.BackgroundColor = Color.White; btnClockIn.TextColor = Color.Black; btnClockIn.Text = AppResources.btn_AppointmComplete;
                                     btnClockIn.FontAttributes = FontAttributes.Bold; btnClockIn.IsEnabled = false;
                                 }
