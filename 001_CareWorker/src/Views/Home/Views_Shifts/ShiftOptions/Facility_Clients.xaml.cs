@@ -427,6 +427,7 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions
             catch (Exception ex)
             {
                 Analytics.Client.Track(Settings.EmployeUUID, "Exception", new Segment.Model.Properties { { "Exception ", ex.StackTrace }, { "Exception Message ", ex.Message } ,{ "Exception Class ", "HomeCare_ClientList" }, { "Line No","496"}});
+                overlay.IsVisible = false;
             }
         }
         /// <summary>
@@ -797,7 +798,7 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions
         /// <summary>
         /// Records the shared panel's chosen reason as absent for the appointment whose id is in
         /// the save button's ClassId. It posts to the web service when online and writes a local
-        /// attendance record when offline. Every exception is swallowed, and the overlay is then
+        /// attendance record when offline. An exception shows an error alert, and the overlay is then
         /// hidden.
         /// </summary>
         async void BtnAttendance_Save_Clicked(object sender, EventArgs e)
@@ -930,6 +931,9 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions
             }
             catch (Exception ex)
             {
+                Analytics.Client.Track(Settings.EmployeUUID, "Exception", new Segment.Model.Properties { { "Exception ", ex.StackTrace }, { "Exception Message ", ex.Message } ,{ "Exception Class ", "HomeCare_ClientList" }});
+                absentReason.IsVisible = true;
+                await DisplayAlert(AppResources.alert_error, AppResources.alert_facilityclients_attendanceError, AppResources.alert_ok);
             }
 
 
@@ -940,7 +944,7 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions
         /// <summary>
         /// Marks the client present and returns the card to the white, tappable state. The pink
         /// button then leads to the absent flow again. It posts online or stores a local record
-        /// offline, and its exceptions are swallowed.
+        /// offline, and its exceptions show an error alert.
         /// </summary>
         async Task Mark_Client_As_Present(string aptId, Button btn)
         {
@@ -1039,7 +1043,10 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions
                 }
             }
             catch (Exception ex)
-            { }
+            {
+                Analytics.Client.Track(Settings.EmployeUUID, "Exception", new Segment.Model.Properties { { "Exception ", ex.StackTrace }, { "Exception Message ", ex.Message } ,{ "Exception Class ", "HomeCare_ClientList" }});
+                await DisplayAlert(AppResources.alert_error, AppResources.alert_facilityclients_attendanceError, AppResources.alert_ok);
+            }
             overlay.IsVisible = false;
         }
 
