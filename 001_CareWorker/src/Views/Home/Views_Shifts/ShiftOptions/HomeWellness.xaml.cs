@@ -435,6 +435,12 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions
 				}
 				catch (Exception ex)
 				{
+					Segment.Analytics.Client.Track(Settings.EmployeUUID, "Exception", new Properties() {
+						{"Exception ", ex.StackTrace},
+						{"Exception Message ", ex.Message},
+						{"Exception Class ", "Home_Wellness"}
+					});
+					await DisplayAlert(AppResources.alert_error, AppResources.alert_homewellness_saveError, AppResources.alert_ok);
 				}
 			}
 			overlay.IsVisible = false;
