@@ -1325,7 +1325,12 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions
                 }
                 catch (Exception e1)
                 {
-
+                    Segment.Analytics.Client.Track(Utils.Settings.EmployeUUID, "Exception", new Segment.Model.Properties()
+                    {
+                         { "Exception ",e1.StackTrace},
+                        { "Exception Message ",  e1.Message},
+                        { "Exception Class ", "HomeCare_CarePlan" },
+                    });
                 }
                 // Runs after success or any swallowed failure, so the spinner is always replaced;
                 // root keeps whatever was built up to that point.
