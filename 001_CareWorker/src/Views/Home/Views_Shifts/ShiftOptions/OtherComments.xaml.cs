@@ -574,8 +574,8 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions
 
                         var response = await httpClient.PostAsync(Constants.baseUrl + url, dataContent);
 
-                        // A non-success HTTP status throws here. The outer catch only logs it, so
-                        // the loading overlay stays shown.
+                        // A non-success HTTP status throws here. The outer catch logs it, hides
+                        // the loading overlay and tells the user.
                         response.EnsureSuccessStatusCode();
                         var stringContent = await response.Content.ReadAsStringAsync();
 
@@ -668,7 +668,10 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions
             catch (Exception e)
             {
                 Segment.Analytics.Client.Track(Settings.EmployeUUID, "Exception", new Segment.Model.Properties { { "Exception ", e.StackTrace }, { "Exception Message ", e.Message }, { "Exception Class ", "OtherComments" } });
-
+                actIndicator2.IsRunning = false;
+                actIndicator2.IsVisible = false;
+                indicatorLayout.IsVisible = false;
+                await DisplayAlert(AppResources.alert_message, AppResources.alert_webServiceDown, AppResources.alert_ok);
             }
         }
 
