@@ -553,6 +553,13 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details
                 catch (Exception e)
                 {
                     var v = e.GetBaseException();
+                    Analytics.Client.Track(Settings.EmployeUUID,
+                   "Exception",
+                   new Segment.Model.Properties() {
+                    { "Exception ", e.StackTrace },
+                    { "Exception Message ",e.Message},
+                    {"Exception Class ", "Medication_Form"}
+                   });
                 }
             }
             catch (Exception ex)
@@ -910,11 +917,23 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details
                     catch (Exception ex)
                     {
                         var v = ex.GetBaseException();
+                        Analytics.Client.Track(Settings.EmployeUUID,
+                       "Exception",
+                       new Segment.Model.Properties() {
+                        { "Exception ", ex.StackTrace },
+                        { "Exception Message ",ex.Message},
+                        {"Exception Class ", "Medication_Form"}
+                       });
+                        await DisplayAlert(AppResources.alert_message, ex.Message, AppResources.alert_ok);
                     }
                 }
             }
             catch (Exception e)
             {
+                indicatorLayout.IsVisible = false;
+                actIndicator2.IsVisible = false;
+                actIndicator2.IsRunning = false;
+                await DisplayAlert(AppResources.alert_message, e.Message, AppResources.alert_ok);
                 Analytics.Client.Track(Settings.EmployeUUID,
                "Exception",
                new Segment.Model.Properties() {
@@ -962,9 +981,9 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details
                         var values = JsonConvert.DeserializeObject<JsonResponseSaveFood>(responseText);
                         var statusCode = values.ResponseCode;
 
-                        // The indicator is hidden only after a response has been received and
-                        // parsed. If the request throws, the catch logs the error and the
-                        // indicator stays on screen.
+                        // The indicator is hidden once a response has been received and
+                        // parsed. If the request throws, the catch hides the indicator, shows
+                        // an alert and logs the error.
                         indicatorLayout.IsVisible = false;
                         actIndicator2.IsVisible = false;
                         actIndicator2.IsRunning = false;
@@ -999,6 +1018,10 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details
             }
             catch (Exception e)
             {
+                indicatorLayout.IsVisible = false;
+                actIndicator2.IsVisible = false;
+                actIndicator2.IsRunning = false;
+                await DisplayAlert(AppResources.alert_message, e.Message, AppResources.alert_ok);
                 Analytics.Client.Track(Settings.EmployeUUID,
                "Exception",
                new Segment.Model.Properties() {
