@@ -100,8 +100,7 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details
             try
             {
                 // The spinner replaces the page content while loading. The ScrollView is put back
-                // at the end of the try block, so an exception anywhere in between leaves the
-                // spinner as the content.
+                // at the end of the try block, or in the catch if an exception occurs.
                 Content = activityIndicator;
                 activityIndicator.IsRunning = true;
                 activityIndicator.IsVisible = true;
@@ -412,13 +411,16 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details
                         await Navigation.PopAsync();
                     }
                 }
-                // Content is restored only when no exception occurs above.
+                // Content is restored here, or in the catch below when an exception occurs.
                 Content = new ScrollView { Content = root };
                 activityIndicator.IsRunning = false;
                 activityIndicator.IsVisible = false;
             }
             catch (Exception e)
             {
+                Content = new ScrollView { Content = root };
+                activityIndicator.IsRunning = false;
+                activityIndicator.IsVisible = false;
                 Segment.Analytics.Client.Track(Settings.EmployeUUID, "Exception", new Segment.Model.Properties() { { "Exception ", e.StackTrace }, { "Exception Message ", e.Message }, { "Exception Class ", "PlanofCare" } });
             }
         }
