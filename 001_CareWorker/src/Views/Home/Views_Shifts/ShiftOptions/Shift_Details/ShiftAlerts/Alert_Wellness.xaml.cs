@@ -968,6 +968,9 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details.ShiftAle
             }
             catch (Exception ex)
             {
+                indicatorLayout.IsVisible = false;
+                actIndicator2.IsVisible = false;
+                actIndicator2.IsRunning = false;
                 Analytics.Client.Track(Utils.Settings.EmployeUUID, "Exception",new Segment.Model.Properties { { "Exception ", ex.StackTrace }, { "Exception Message ", ex.Message }, { "Exception Class ", "Alert_Wellness" } });
             }
         }
@@ -1249,7 +1252,11 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details.ShiftAle
             }
             catch (Exception ex)
             {
+                indicatorLayout.IsVisible = false;
+                actIndicator2.IsVisible = false;
+                actIndicator2.IsRunning = false;
                 Analytics.Client.Track(Utils.Settings.EmployeUUID, "Exception",new Segment.Model.Properties { { "Exception ", ex.StackTrace }, { "Exception Message ", ex.Message }, { "Exception Class ", "Alert_Wellness" } });
+                await DisplayAlert(CareWorker.Resources.AppResources.alert_error, CareWorker.Resources.AppResources.alert_Alerts_saveError, CareWorker.Resources.AppResources.alert_ok);
             }
         }
 
