@@ -328,6 +328,9 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details
                         var jo = new JObject();
 
 
+                        Label savedLabel = null;
+                        string savedText = null;
+
                         // The vital being saved is picked by comparing the overlay title text with
                         // English literals, so these branches only match while AppResources gives
                         // exactly these strings; under another culture none matches and only the
@@ -342,13 +345,13 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details
                             {
                                 jo.Add("weight", EnteredRecord.Text);
                                 jo.Add("actionType", "weight");
-                                weightLBL.Text = EnteredRecord.Text + " lb";
+                                savedLabel = weightLBL; savedText = EnteredRecord.Text + " lb";
                             }
                             else if (!string.IsNullOrWhiteSpace(strRefused))
                             {
                                 jo.Add("weight", strRefused);
                                 jo.Add("actionType", "weight");
-                                weightLBL.Text = strRefused;
+                                savedLabel = weightLBL; savedText = strRefused;
                             }
                         }
                         else if (addTitle.Text.Equals("Add BP"))
@@ -362,7 +365,7 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details
                                 jo.Add("highBloodPressure", EnteredRecord.Text);
                                 jo.Add("actionType", "bloodpressure");
                                 jo.Add("lowBloodPressure", EnteredRecord2.Text);
-                                bloodLBL.Text = EnteredRecord.Text + "/" + EnteredRecord2.Text + " mmHg";
+                                savedLabel = bloodLBL; savedText = EnteredRecord.Text + "/" + EnteredRecord2.Text + " mmHg";
                             }
                             else if (!string.IsNullOrWhiteSpace(strRefused))
                             {
@@ -372,7 +375,7 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details
                                 jo.Add("highBloodPressure", strRefused);
                                 jo.Add("actionType", "bloodpressure");
                                 jo.Add("lowBloodPressure", "");
-                                bloodLBL.Text = strRefused;
+                                savedLabel = bloodLBL; savedText = strRefused;
                             }
 
 
@@ -383,13 +386,13 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details
                             {
                                 jo.Add("bloodGlucose", EnteredRecord.Text);
                                 jo.Add("actionType", "bloodglucose");
-                                glucoseLBL.Text = EnteredRecord.Text + " mg/dl";
+                                savedLabel = glucoseLBL; savedText = EnteredRecord.Text + " mg/dl";
                             }
                             else if (!string.IsNullOrWhiteSpace(strRefused))
                             {
                                 jo.Add("bloodGlucose", strRefused);
                                 jo.Add("actionType", "bloodglucose");
-                                glucoseLBL.Text = strRefused;
+                                savedLabel = glucoseLBL; savedText = strRefused;
                             }
                         }
                         else if (addTitle.Text.Equals("Add Respiration"))
@@ -398,13 +401,13 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details
                             {
                                 jo.Add("respirations", EnteredRecord.Text);
                                 jo.Add("actionType", "respirations");
-                                respirationLBL.Text = EnteredRecord.Text + " bmp";
+                                savedLabel = respirationLBL; savedText = EnteredRecord.Text + " bmp";
                             }
                             else if (!string.IsNullOrWhiteSpace(strRefused))
                             {
                                 jo.Add("respirations", strRefused);
                                 jo.Add("actionType", "respirations");
-                                respirationLBL.Text = strRefused;
+                                savedLabel = respirationLBL; savedText = strRefused;
                             }
 
                         }
@@ -414,13 +417,13 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details
                             {
                                 jo.Add("pulse", EnteredRecord.Text);
                                 jo.Add("actionType", "pulse");
-                                pulseLBL.Text = EnteredRecord.Text + " bmp";
+                                savedLabel = pulseLBL; savedText = EnteredRecord.Text + " bmp";
                             }
                             else if (!string.IsNullOrWhiteSpace(strRefused))
                             {
                                 jo.Add("pulse", strRefused);
                                 jo.Add("actionType", "pulse");
-                                pulseLBL.Text = strRefused;
+                                savedLabel = pulseLBL; savedText = strRefused;
                             }
                         }
                         else if (addTitle.Text.Equals("Add Temperature"))
@@ -429,13 +432,13 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details
                             {
                                 jo.Add("temperature", EnteredRecord.Text);
                                 jo.Add("actionType", "temperature");
-                                temperatureLBL.Text = EnteredRecord.Text + " f";
+                                savedLabel = temperatureLBL; savedText = EnteredRecord.Text + " f";
                             }
                             else if (!string.IsNullOrWhiteSpace(strRefused))
                             {
                                 jo.Add("temperature", strRefused);
                                 jo.Add("actionType", "temperature");
-                                temperatureLBL.Text = strRefused;
+                                savedLabel = temperatureLBL; savedText = strRefused;
                             }
                         }
 
@@ -460,6 +463,7 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details
                         // the overlay with no message shown.
                         if (res1.ResponseCode.Equals("102"))
                         {
+                            if (savedLabel != null) savedLabel.Text = savedText;
                             await DisplayAlert(AppResources.alert_message, AppResources.alert_vitalswellness_saveSuccess, AppResources.alert_ok);
                             Analytics.Client.Track(CareWorker.Utils.Settings.EmployeUUID, "Data Saved", new Dict
                             {
@@ -891,9 +895,8 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details
                     List<VitalsBP_Table> vitalsBP_Table = (await dbOffline.GetVitalsBP(Shift_Summaries.shiftDetails_List[indexValue].appointmentId)).ToList();
                     var bpCount = vitalsBP_Table.Count;
                     // Each offline table other than weight is read at index 0, so an appointment
-                    // with no stored row of that kind throws here, is caught and leaves this label
-                    // and the ones after it at their defaults.
-                    if (vitalsBP_Table[0].HighBloodPressure != null && vitalsBP_Table[0].LowBloodPressure != null)
+                    // with no stored row of that kind shows the default for that label only.
+                    if (bpCount > 0 && vitalsBP_Table[0].HighBloodPressure != null && vitalsBP_Table[0].LowBloodPressure != null)
                     {
                         if (vitalsBP_Table[0].HighBloodPressure.Equals("Client Refused"))
                         {
@@ -910,7 +913,7 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details
                     }
                     List<BloodGlucose_Table> glucoseTable = (await dbOffline.GetVitalsGlucose(Shift_Summaries.shiftDetails_List[indexValue].appointmentId)).ToList();
                     var glucoseCount = glucoseTable.Count;
-                    if (glucoseTable[0].BloodGlucose != null)
+                    if (glucoseCount > 0 && glucoseTable[0].BloodGlucose != null)
                     {
                         if (glucoseTable[0].BloodGlucose.Equals("Client Refused"))
                         {
@@ -927,7 +930,7 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details
                     }
                     List<Respiration_Table> respTable = (await dbOffline.GetVitalsRespiration(Shift_Summaries.shiftDetails_List[indexValue].appointmentId)).ToList();
                     var respCount = respTable.Count;
-                    if (respTable[0].Respirations != null)
+                    if (respCount > 0 && respTable[0].Respirations != null)
                     {
                         if (respTable[0].Respirations.Equals("Client Refused"))
                         {
@@ -945,7 +948,7 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details
                     ObservableCollection<Vitals_Table> pulseTable_Result = await dbOffline.GetVitalsPulse(Shift_Summaries.shiftDetails_List[indexValue].appointmentId);
                     List<Vitals_Table> pulseTable = pulseTable_Result.ToList();
                     var pulseCount = pulseTable.Count;
-                    if (pulseTable[0].Pulse != null)
+                    if (pulseCount > 0 && pulseTable[0].Pulse != null)
                     {
                         if (pulseTable[0].Pulse.Equals("Client Refused"))
                         {
@@ -962,7 +965,7 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details
                     }
                     List<Temperature_Table> tempTable = (await dbOffline.GetVitalsTemp(Shift_Summaries.shiftDetails_List[indexValue].appointmentId)).ToList();
                     var tempCount = pulseTable.Count;
-                    if (tempTable[0].Temperature != null)
+                    if (tempTable.Count > 0 && tempTable[0].Temperature != null)
                     {
                         if (tempTable[0].Temperature.Equals("Client Refused"))
                         {
