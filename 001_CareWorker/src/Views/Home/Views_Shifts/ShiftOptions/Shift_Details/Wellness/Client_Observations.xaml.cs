@@ -172,7 +172,12 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details.Wellness
                 }
 
             }
-            catch (Exception) { }
+            catch (Exception)
+            {
+                overlay_loading.IsVisible = false;
+                await DisplayAlert(AppResources.alert_error, AppResources.alert_clientobservation_notFound, AppResources.alert_ok);
+                await Navigation.PopAsync();
+            }
             overlay_loading.IsVisible = false;
         }
 
@@ -219,7 +224,11 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details.Wellness
                     }
                 }
             }
-            catch (Exception) { }
+            catch (Exception)
+            {
+                overlay_loading.IsVisible = false;
+                await DisplayAlert(AppResources.alert_error, AppResources.alert_clientobservation_saveError, AppResources.alert_ok);
+            }
             overlay_loading.IsVisible = false;
         }
 
