@@ -310,6 +310,9 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details.Wellness
             }
             catch (Exception ex)
             {
+                await DisplayAlert(AppResources.alert_error,
+                    AppResources.alert_facilityactivities_notFound,
+                    AppResources.alert_ok);
             }
 
             // This runs after both success and any caught failure, so the overlay never stays up.
@@ -511,6 +514,9 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details.Wellness
 			}
 			catch (Exception ex)
 			{
+				await DisplayAlert(AppResources.alert_error,
+					AppResources.alert_facilityactivities_saveError,
+					AppResources.alert_ok);
 			}
 
 			overlay.IsVisible = false;
