@@ -63,7 +63,7 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details.Wellness
             }
             catch (Exception ex)
             {
-                // Exceptions on this page are only tracked, never shown to the user.
+                // Exceptions here are only tracked, never shown to the user.
                 Segment.Analytics.Client.Track(Settings.EmployeUUID, "Exception", new Segment.Model.Properties().Add("Exception ", ex.StackTrace).Add("Exception Message ", ex.Message).Add("Exception Class ", "Feeding_Records"));
             }
         }
@@ -187,8 +187,8 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details.Wellness
                         {
                             HttpResponseMessage res = await client.PostAsync(Constants.baseUrl + Constants.addClientdFeedingData, new StringContent(response, Encoding.UTF8, "application/json"));
 
-                            // A non-success status throws here. The catch only tracks it, so the
-                            // user sees no alert in that case.
+                            // A non-success status throws here. The catch tracks it and shows the
+                            // save error alert.
                             res.EnsureSuccessStatusCode();
                             jsonResponse = JsonConvert.DeserializeObject<Json_GeneralResponse>(await res.Content.ReadAsStringAsync());
 
@@ -229,6 +229,7 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details.Wellness
                 catch (Exception ex)
                 {
                     Segment.Analytics.Client.Track(Settings.EmployeUUID, "Exception", new Segment.Model.Properties().Add("Exception ", ex.StackTrace).Add("Exception Message ", ex.Message).Add("Exception Class ", "Feeding_Records"));
+                    await DisplayAlert(AppResources.alert_error, AppResources.alert_feedingrecords_saveError, AppResources.alert_ok);
                 }
             }
             overlay.IsVisible = false;
