@@ -145,9 +145,9 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details.Wellness
                 }
                 else
                 {
-                    // The offline row starts empty, so WaterValue is copied from the stored rows
-                    // for this appointment. Otherwise saving a meal count would blank the stored
-                    // water value. If several rows exist, the last one's water value is kept.
+                    // The offline row starts empty, so the drink values are copied from the stored
+                    // rows for this appointment. Otherwise saving a meal count would blank them. If
+                    // several rows exist, the last one's values are kept.
                     Wellness_Table wellness = new Wellness_Table();
                     wellness.AppointmentId = Shift_Summaries.shiftDetails_List[indexValue].appointmentId;
                     wellness.JwtToken = Settings.SessionId;
@@ -155,6 +155,9 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details.Wellness
                 foreach(var item in listdata)
                 {
                       wellness.WaterValue = item.WaterValue;
+                      wellness.Tea = item.Tea;
+                      wellness.Juice = item.Juice;
+                      wellness.Coffee = item.Coffee;
 
 
                 }
@@ -219,8 +222,8 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details.Wellness
                         }
 
                     }
-                    // The indicator is hidden only on the success path. If the request or parsing
-                    // throws, the loading overlay stays visible.
+                    // The indicator is hidden here on the success path. If the request or parsing
+                    // throws, the outer catch hides the loading overlay.
                     indicatorLayout.IsVisible = false;
                     lblLoad.IsVisible = false;
                     actIndicator2.IsRunning = false;
@@ -257,6 +260,10 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details.Wellness
             }
             catch (Exception ex)
             {
+                indicatorLayout.IsVisible = false;
+                lblLoad.IsVisible = false;
+                actIndicator2.IsRunning = false;
+                actIndicator2.IsVisible = false;
                 Analytics.Client.Track(Settings.EmployeUUID, "Exception", new Properties() { { "Exception ", ex.StackTrace }, { "Exception Message ", ex.Message }, { "Exception Class ", "Wellness_Main" } });
             }
         }
