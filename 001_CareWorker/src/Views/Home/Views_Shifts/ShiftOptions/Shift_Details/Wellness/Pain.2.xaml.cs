@@ -425,7 +425,7 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details.Wellness
                 // The rating is stored only after all five icons are set, so if an icon assignment
                 // throws, strFootRight keeps its earlier value while some icons may already show
                 // the new choice.
-                strFootRight = "Bad";
+                strFootRight = CareWorker.Resources.AppResources.lbl_Bad;
             }
             catch (Exception ex)
             {
