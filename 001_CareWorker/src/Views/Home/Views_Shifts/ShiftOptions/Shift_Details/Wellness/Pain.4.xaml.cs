@@ -36,8 +36,8 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details.Wellness
                 // including constrained or local-only access, takes the offline branch.
                 if (Connectivity.NetworkAccess.Equals(NetworkAccess.Internet))
                 {
-                    // Shows the busy indicator before the request. It is hidden again only after a
-                    // response has been read and parsed.
+                    // Shows the busy indicator before the request. It is hidden again once the
+                    // request finishes, whether it succeeds or fails.
                     indicatorLayout.IsVisible = true;
                     actIndicator2.IsVisible = true;
                     actIndicator2.IsRunning = true;
@@ -745,6 +745,9 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details.Wellness
 
                 // Network, HTTP status, parse and null failures from the online branch all end up
                 // here. They are reported silently, with no alert to the user.
+                indicatorLayout.IsVisible = false;
+                actIndicator2.IsVisible = false;
+                actIndicator2.IsRunning = false;
                 Properties trackDictonaryNetworkFeedException = new Properties();
 
                 trackDictonaryNetworkFeedException.Add("Exception ", ex.StackTrace);
@@ -818,8 +821,8 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details.Wellness
                         // This posts to a different endpoint constant than the load call, with the
                         // same base URL.
                         var result = await cl.PostAsync(Constants.baseUrl + Constants.painAdd, contentData);
-                        // A failed HTTP status throws before any alert. The outer catch reports
-                        // it, and the page stays open.
+                        // A failed HTTP status throws here. The outer catch reports it, and the
+                        // page stays open.
                         result.EnsureSuccessStatusCode();
                         string response = await result.Content.ReadAsStringAsync();
                         var deserializedContent = JsonConvert.DeserializeObject<JsonResponseSaveFood>(response);
@@ -893,8 +896,12 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details.Wellness
             }
             catch (Exception ex)
             {
-                // Save failures are only reported to analytics. The user gets no alert, and the
-                // page stays open with its ratings intact.
+                // Save failures are reported to analytics and shown to the user, and the page
+                // stays open with its ratings intact.
+                indicatorLayout.IsVisible = false;
+                actIndicator2.IsVisible = false;
+                actIndicator2.IsRunning = false;
+                await DisplayAlert(AppResources.alert_message, AppResources.alert_feedingrecords_saveError, AppResources.alert_ok);
                 Properties trackDictonaryNetworkFeedException = new Properties();
 
                 trackDictonaryNetworkFeedException.Add("Exception ", ex.StackTrace);
