@@ -207,7 +207,7 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details.Wellness
             try
             {
                 // The loading indicator is shown only on this path; if the request throws, the
-                // hiding steps below are skipped and the indicator stays visible.
+                // outer catch hides it.
                 if (Connectivity.NetworkAccess.Equals(NetworkAccess.Internet))
                 {
                     indicatorLayout.IsVisible = true;
@@ -286,6 +286,10 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details.Wellness
             }
             catch (Exception ex)
             {
+                indicatorLayout.IsVisible = false;
+                lblLoad.IsVisible = false;
+                actIndicator2.IsRunning = false;
+                actIndicator2.IsVisible = false;
 				Analytics.Client.Track(Utils.Settings.EmployeUUID, "Exception", new Properties
 	    {
 			{ "Exception ", ex.StackTrace},
