@@ -267,11 +267,14 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details.Wellness
                     Wellness_Table wellness = new Wellness_Table();
                     wellness.AppointmentId = Shift_Summaries.shiftDetails_List[indexValue].appointmentId;
                     wellness.JwtToken = Settings.SessionId;
-                    // Only Meal is copied from the stored rows into the new row. If several rows
-                    // match, the last one's Meal wins.
+                    // Copies the other values from the stored rows so the new row keeps them. If
+                    // several rows match, the last one's values win.
                     foreach (Wellness_Table values in await dbOffline.GetWellness(Shift_Summaries.shiftDetails_List[indexValue].appointmentId))
                     {
                         wellness.Meal = values.Meal;
+                        wellness.Coffee = values.Coffee;
+                        wellness.Tea = values.Tea;
+                        wellness.Juice = values.Juice;
                     }
                     try
                     {
@@ -485,7 +488,7 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details.Wellness
                         if (Connectivity.NetworkAccess == NetworkAccess.Internet)
                         {
                                 // The loading indicator is shown only for the online fetch, and it
-                                // is hidden only when the fetch completes without an exception.
+                                // is hidden when the fetch completes or fails.
                                 indicatorLayout.IsVisible = true;
                                 lblLoad.IsVisible = true;
                                 actIndicator2.IsRunning = true;
@@ -516,9 +519,9 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details.Wellness
                                                 {
                                                     LblWater.Text = isSuccess.list[0].waterValue;
                                                     // Convert.ToInt32 throws on non-numeric text. The
-                                                    // label is already set by then, and the jump to the
-                                                    // catch skips the lines that hide the loading
-                                                    // indicator, so it stays shown.
+                                                    // label is already set by then, and the catch
+                                                    // hides the loading
+                                                    // indicator.
                                                     valueWater = Convert.ToInt32(isSuccess.list[0].waterValue);
                                                 }
                                                 if (!string.IsNullOrWhiteSpace(isSuccess.list[0].coffeeValue))
@@ -595,6 +598,10 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details.Wellness
             }
             catch (Exception ex)
             {
+                indicatorLayout.IsVisible = false;
+                lblLoad.IsVisible = false;
+                actIndicator2.IsRunning = false;
+                actIndicator2.IsVisible = false;
                 Analytics.Client.Track(Settings.EmployeUUID, "Exception", new Segment.Model.Properties() {
                 { "Exception ", ex.StackTrace },
                 { "Exception Message ", ex.Message },
