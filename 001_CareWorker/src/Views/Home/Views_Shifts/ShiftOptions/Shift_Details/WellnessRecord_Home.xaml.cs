@@ -121,12 +121,20 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details
                 {
                    stackParentClck.IsVisible = false;
                 }
-                // These run on both branches, but are skipped if anything above throws.
+                // These run on both branches, and the catch below repeats them if anything above throws.
                 overlay.IsVisible = false;
                 indicatorLayout.IsVisible = false;
             }
             catch (Exception ex)
-            { }
+            {
+                overlay.IsVisible = false;
+                indicatorLayout.IsVisible = false;
+                Analytics.Client.Track(Settings.EmployeUUID, "Exception", new Properties() {
+                    { "Exception ", ex.StackTrace },
+                    {"Exception Message ",ex.Message},
+                    {"Exception Class ",  "Wellness_Main" },
+                });
+            }
         }
 
         void OnClickPain(object sender, EventArgs args)
