@@ -197,8 +197,8 @@ namespace CareWorker.Views.Login
                             var response = await httpClient.PostAsync(Constants.baseUrl + Constants.verifyOtpToLogin, new StringContent(
                                 verifyOtpToLogin.ToString(), Encoding.UTF8, content));
                             // A non-2xx status, unreadable JSON or a null responseCode all throw
-                            // into the empty catch below. The worker sees no message and the
-                            // overlay simply closes.
+                            // into the catch below, which records the failure in Segment and
+                            // shows the worker an alert before the overlay closes.
                             response.EnsureSuccessStatusCode();
                             string responseContent = await response.Content.ReadAsStringAsync();
                             Response_MobileOTP jsonResponse = JsonConvert.DeserializeObject<Response_MobileOTP>(responseContent);
@@ -478,8 +478,16 @@ namespace CareWorker.Views.Login
                     otp_Warn.IsVisible = true;
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                Segment.Analytics.Client.Track(phoneEntry.Text, "Exception", new Segment.Model.Properties 
+                {
+                    {"Exception", ex.StackTrace },
+                    {"Exception Message", ex.Message },
+                    {"Exception Class", "Mobile_Login" },
+                    {"Function", "ConfirmBtn_Clicked" }
+                });
+                await DisplayAlert(AppResources.alert_error, AppResources.alert_login_verificationFailed, AppResources.alert_ok);
 
             }
 
