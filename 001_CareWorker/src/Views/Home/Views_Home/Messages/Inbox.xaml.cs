@@ -199,6 +199,10 @@ namespace CareWorker.Views.Home.Views_Home.Messages
                 {"Exception Message ", ex.Message},
                 {"Exception Class ", "SendMessages_Form"}
              });
+                overlay.IsVisible = false;
+                activity_indicator.IsRunning = false; activity_indicator.IsVisible = false;
+                loadingLabel.IsVisible = false;
+                await DisplayAlert(CareWorker.Resources.AppResources.alert_message, CareWorker.Resources.AppResources.alert_inbox_failed, CareWorker.Resources.AppResources.alert_ok);
             }
         }
 
@@ -537,6 +541,10 @@ namespace CareWorker.Views.Home.Views_Home.Messages
                 {"Exception Message ", ex.Message},
                 {"Exception Class ", "SendMessages_Form"}
              });
+                    overlay.IsVisible = false;
+                    activity_indicator.IsRunning = false; activity_indicator.IsVisible = false;
+                    loadingLabel.IsVisible = false;
+                    await DisplayAlert(CareWorker.Resources.AppResources.alert_message, CareWorker.Resources.AppResources.alert_inbox_failed, CareWorker.Resources.AppResources.alert_ok);
                 }
             }
         }
