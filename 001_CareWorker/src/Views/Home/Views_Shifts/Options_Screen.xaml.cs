@@ -29,22 +29,22 @@ namespace CareWorker.Views.Home.Views_Shifts
     {
         DBConnection dbOffline;
         IMyLocation loc;
-#if REPEATED_FIELDS // built once, in Options_Screen.5
+#if REPEATED_FIELDS // built once, in Options_Screen.CheckInStatus
         public static int valueOfBgTask;
         public static bool flagOfflineSync,flagReadyToDrive;
 #endif
         Xamarin.Forms.Maps.Geocoder geo;
-#if REPEATED_FIELDS // built once, in Options_Screen.5
+#if REPEATED_FIELDS // built once, in Options_Screen.CheckInStatus
         public static int indexValue;
 #endif
 
         TapGestureRecognizer shiftDetailsE = new TapGestureRecognizer();
         TapGestureRecognizer syncDetailsShift = new TapGestureRecognizer();
-#if REPEATED_FIELDS // built once, in Options_Screen.5
+#if REPEATED_FIELDS // built once, in Options_Screen.CheckInStatus
         public static string fac_shiftId;
 #endif
         private SfCircularProgressBar circularProgressBar;
-#if REPEATED_FIELDS // built once, in Options_Screen.5
+#if REPEATED_FIELDS // built once, in Options_Screen.CheckInStatus
         public static bool isFacilityShift;
 #endif
         ActivityIndicator activityIndicator = new ActivityIndicator

@@ -20,14 +20,14 @@ namespace CareWorker.Views.Home
     public partial class Shift_Summaries : ContentPage
     {
         /// <summary>
-        /// Shared across all instances of this page. GetAppointments (Shift_Summaries.7) replaces it with the last successfully
+        /// Shared across all instances of this page. GetAppointments (Shift_Summaries.Appointments) replaces it with the last successfully
         /// parsed response.
         /// </summary>
         public static List<ShiftDetailsModel> shiftDetails_List = new List<ShiftDetailsModel>();
 
 
 
-#if FOREIGN_PIECE // another app's GetAppointments/GetData: Shift_Summaries.7 holds the native GetAppointments
+#if FOREIGN_PIECE // another app's GetAppointments/GetData: Shift_Summaries.Appointments holds the native GetAppointments
         /// <summary>
         /// Starts clock-in location tracking, clears the shown cards, then loads visits. Visits
         /// come from the server when there is internet access, and from local storage otherwise.
