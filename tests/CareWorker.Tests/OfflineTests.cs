@@ -6,7 +6,7 @@ using Xunit;
 
 namespace CareWorker.Tests
 {
-    /// <summary>Offline work (issue 12): download a shift to the local database, record a visit with the
+    /// <summary>Offline work: download a shift to the local database, record a visit with the
     /// network off, sync it back from the landing page.</summary>
     public class OfflineTests
     {

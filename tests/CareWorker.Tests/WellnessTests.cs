@@ -3,7 +3,7 @@ using Xunit;
 
 namespace CareWorker.Tests
 {
-    /// <summary>Wellness records during a visit (issue 10): pain, mood, sleep, activity, hydration, meals,
+    /// <summary>Wellness records during a visit: pain, mood, sleep, activity, hydration, meals,
     /// feeding, observations and a facility client's activities.</summary>
     public class WellnessTests
     {
