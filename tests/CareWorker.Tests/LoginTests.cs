@@ -144,8 +144,11 @@ namespace CareWorker.Tests
                     "answer OK", "tap profile_upload.png", "answer Camera", "camera " + jpeg, "wait 1",
                     "tap profile_upload.png", "answer Gallery", "gallery " + jpeg, "wait 1", "tap Save",
                     "type entry_first_name Thomas", "type entry_last_name Baker", "type entry_email tom.baker@example.com",
-                    "tap Save", "quit" }).ToArray());
+                    "tap Save", "answer OK", "network off", "tap profile_upload.png", "answer Gallery", "gallery " + jpeg, "wait 1", "quit" }).ToArray());
                 Assert.Contains("Email is not verified.", run.After("type pinView 1234"));
+                // An upload that fails is reported and the page stays usable.
+                Assert.Contains("Unable to connect at this time. Please try again", run.After("wait 1"));
+                Assert.DoesNotContain("unhandled exception", run.Transcript);
                 Assert.Contains("Your email is not verified.", run.After("tap Save"));
                 Assert.Contains("entry_first_name: \"\" placeholder \"First Name\" (focused)", run.Transcript);
                 var s = AppRun.Settings(dir);
@@ -177,6 +180,11 @@ namespace CareWorker.Tests
                 Assert.Contains("Invitation Request sent successfully.", run.After("tap Save"));
                 Assert.Contains("=== Caregiver_Profile ===", run.After("answer OK"));
                 Assert.True((bool)AppRun.Settings(dir)["hasEnteredAgency"]);
+                // The next start checks the email again: one page and one no-agency alert, not two.
+                var again = AppRun.Start(backend, dir, "wait 4", "type pinView 1234", "answer OK", "wait 2", "quit");
+                Assert.Contains("Unable to connect at this moment.", again.After("type pinView 1234"));
+                Assert.Contains("=== Caregiver_Profile ===", again.After("wait 2"));
+                Assert.DoesNotContain("alert:", again.After("wait 2"));
                 var invite = JsonNode.Parse(File.ReadAllText(Path.Combine(backend.DataDir, "state.json")))["agencyInvites"][0];
                 Assert.Equal("cg-1004", (string)invite["caregiver"]);
                 Assert.Equal("Sunnyside Care", (string)invite["agencyName"]);

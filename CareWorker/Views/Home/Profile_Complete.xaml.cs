@@ -191,8 +191,8 @@ namespace CareWorker.Views.Home
 
                                 if (agencyResponse.ResponseCode == "102")
                                 {
-                                    // If list is null, this throws. The catch below is empty, so
-                                    // only the overlay is hidden afterwards.
+                                    // If list is null, this throws. The catch below only hides
+                                    // the overlay and returns.
                                     if (agencyResponse.list.Length > 0)
                                     {
                                         Settings.isAgencyConnected = true;
@@ -209,12 +209,14 @@ namespace CareWorker.Views.Home
                                         // dashes, built from the device's local clock.
                                         Application.Current.MainPage = new NavigationPage(new Shift_Summaries(DateTime.Now.ToString("MM-dd-yyyy"), true))
                                         { BarBackgroundColor = Color.FromHex("#393f4d"), BarTextColor = Color.White }; // we are setting NavigationPage as Application.MainPage
+                                        return;
                                     }
                                     else if (Settings.hasEnteredAgency)
                                     {
                                         Application.Current.MainPage = new NavigationPage(new Caregiver_Profile(false))
                                         { BarBackgroundColor = Color.FromHex("#393f4d"), BarTextColor = Color.White };
                                         await DisplayAlert(CareWorker.Resources.AppResources.alert_message, CareWorker.Resources.AppResources.alert_home_noAgencyConnect, CareWorker.Resources.AppResources.alert_ok);
+                                        return;
                                     }
 
                                 }
@@ -223,17 +225,20 @@ namespace CareWorker.Views.Home
                                     Application.Current.MainPage = new NavigationPage(new Caregiver_Profile(false))
                                     { BarBackgroundColor = Color.FromHex("#393f4d"), BarTextColor = Color.White };
                                     await DisplayAlert(CareWorker.Resources.AppResources.alert_message, CareWorker.Resources.AppResources.alert_home_noAgencyConnect, CareWorker.Resources.AppResources.alert_ok);
+                                    return;
                                 }
 
-                                // Where MainPage was swapped above, these only affect this
-                                // detached page; otherwise the block after the try shows the
-                                // agency form.
+                                // MainPage was not swapped above, so no agency is linked; the
+                                // block after the try shows the agency form.
+                                Settings.isAgencyConnected = false;
                                 cg_info.IsVisible = true;
                                 agency_info.IsVisible = false;
                             }
                         }
                         catch (Exception ex)
                         {
+                            loading.IsVisible = false;
+                            return;
                         }
                         loading.IsVisible = false;
                     }
@@ -344,6 +349,7 @@ namespace CareWorker.Views.Home
                             agency_info.IsVisible = false;
                             
                         }
+                        return;
                     }
 
                 }
@@ -353,11 +359,11 @@ namespace CareWorker.Views.Home
                 loading.IsVisible = false;
                 cg_info.IsVisible = true;
                 agency_info.IsVisible = false;
+                return;
             }
 
-            // This block acts on the stored flags, not on this call's response. Flags saved by an
-            // earlier run still apply when the request above failed. When a branch above has
-            // already replaced MainPage, it can be replaced a second time here.
+            // This block runs only after a verified check whose agency lookup swapped no page, or
+            // after an unverified one, so the flags it reads were set by this call.
             if (CareWorker.Utils.Settings.isEmailVerified)
             {
 
@@ -725,11 +731,18 @@ namespace CareWorker.Views.Home
                 loading.IsVisible = true;
 
                 img_upload_frame.Source = ImageSource.FromStream(() => new MemoryStream(args));
-                var req_msgText = await BlobContainer.Instance.UploadFileAsync(stream);
+                try
+                {
+                    var req_msgText = await BlobContainer.Instance.UploadFileAsync(stream);
 
-                // The URL is the blob base URI plus the name returned by the upload. It is kept
-                // only in this instance and saved to Settings only after a successful submit.
-                img_url = Constants.blobImgURI + req_msgText;
+                    // The URL is the blob base URI plus the name returned by the upload. It is kept
+                    // only in this instance and saved to Settings only after a successful submit.
+                    img_url = Constants.blobImgURI + req_msgText;
+                }
+                catch (Exception)
+                {
+                    await DisplayAlert(CareWorker.Resources.AppResources.alert_message, CareWorker.Resources.AppResources.alert_webServiceDown, CareWorker.Resources.AppResources.alert_ok);
+                }
 
                 loading.IsVisible = false;
 
