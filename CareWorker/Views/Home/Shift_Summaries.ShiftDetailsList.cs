@@ -103,7 +103,9 @@ namespace CareWorker.Views.Home
             client.DefaultRequestHeaders.Add("Ocp-Apim-Subscription-Key", Settings.APIManageKey);
             client.DefaultRequestHeaders.Add("Authorization", "Bearer " + Settings.APIToken);
 
-            HttpResponseMessage response = await client.GetAsync(url + service);
+            HttpResponseMessage response;
+            try { response = await client.GetAsync(url + service); }
+            catch (Exception) { Utils.UserDialogs.Instance.HideLoading(); return; }
             // Only a 200 response is rendered. Any other status leaves the current cards untouched
             // and just hides the loading indicator.
             if (response.StatusCode == System.Net.HttpStatusCode.OK)
@@ -117,9 +119,9 @@ namespace CareWorker.Views.Home
                     var json = await response.Content.ReadAsStringAsync();
                     List<ShiftDetailsModel> shifts = JsonConvert.DeserializeObject<List<ShiftDetailsModel>>(json);                    
 
-                    var sorted_shifts_withUTCTime = from o in shifts
+                    var sorted_shifts_withUTCTime = (from o in shifts
                                                     orderby o.startTime
-                                                    select o;
+                                                    select o).ToArray();
                     // This loop rewrites each startTime in place as a local-time string.
                     // Everything below, and shiftDetails_List, sees the local value, not the one
                     // the server sent.
@@ -128,9 +130,8 @@ namespace CareWorker.Views.Home
                     var sorted_shiftsWith_localZone = from o in shifts
                                                       orderby o.startTime
                                                       select o;
-                    // The query above is deferred, so ToArray sorts again. By now startTime holds
-                    // the local-time strings written by the loop above, so cards are ordered by
-                    // comparing those strings, not by the original values.
+                    // The first query was sorted before the loop above rewrote startTime, so the
+                    // cards keep the order of the values the server sent.
                     var sortedShifts = sorted_shifts_withUTCTime.ToArray();
 
                     foreach (ShiftDetailsModel model in sortedShifts)
@@ -278,8 +279,8 @@ namespace CareWorker.Views.Home
                                 }
                             };
 
-                            // The swipe recognisers are attached to the page itself, not to the
-                            // card.
+                            // The swipe and tap recognisers are attached to this card's view, so
+                            // they go when the cards are cleared.
                             var swipe = new SwipeGestureRecognizer { Direction = SwipeDirection.Left };
                             swipe.Swiped += swipe_Swiped;
                             var upswipe = new SwipeGestureRecognizer { Direction = SwipeDirection.Up };
@@ -288,27 +289,26 @@ namespace CareWorker.Views.Home
                             downswipe.Swiped += downswipe_Swiped;
 
                             var tap = new TapGestureRecognizer { Command = new Command(() => this.FetchShiftData(model)) };
-                            GestureRecognizers.Add(swipe);
-                            GestureRecognizers.Add(upswipe);
-                            GestureRecognizers.Add(downswipe);
-                            // The tap recogniser is added to layout and captures this card's
-                            // model, so a tap opens that shift's details.
-                            layout.GestureRecognizers.Add(tap);
+                            view.GestureRecognizers.Add(swipe);
+                            view.GestureRecognizers.Add(upswipe);
+                            view.GestureRecognizers.Add(downswipe);
+                            // The tap recogniser captures this card's model, so a tap opens that
+                            // shift's details.
+                            view.GestureRecognizers.Add(tap);
 
                            
-                            if ((value.ToUniversalTime() >= DateTime.UtcNow))
+                            if ((Convert.ToDateTime(model.endTime).ToUniversalTime() >= DateTime.UtcNow))
                             {
-                                // Starts as the raw end time and is adjusted only when the shift
-                                // ends on a later local date than it starts.
+                                // Starts as the raw end time and is adjusted only when the end is
+                                // given before the start.
                                 var new_time_add_day = model.endTime;
 
-                                // A shift that crosses midnight has its end time moved back one
-                                // day before the in-progress check, so it is compared on the start
-                                // day. For example, start 22:00 and end 06:00 the next day gives
-                                // 06:00 on the start day as the upper bound.
-                                if (Convert.ToDateTime(model.startTime).ToLocalTime().Date != Convert.ToDateTime(model.endTime).ToLocalTime().Date)
+                                // A shift that crosses midnight and whose end is given on the start
+                                // day has its end moved on one day. For example, start 22:00 and end
+                                // 06:00 gives 06:00 on the next day as the upper bound.
+                                if (Convert.ToDateTime(model.endTime) < Convert.ToDateTime(model.startTime))
                                 {                                     
-                                    new_time_add_day = Convert.ToDateTime(model.endTime).AddDays(-1).ToString();
+                                    new_time_add_day = Convert.ToDateTime(model.endTime).AddDays(1).ToString();
                                 }
 
                                 // Only a shift running at this moment gets the highlight colour
