@@ -52,6 +52,18 @@ namespace CareWorker.Tests
         }
 
         [Fact]
+        public void Messages_ReadStatusFails_HidesTheLoadingAndShowsTheInboxAlert()
+        {
+            using (var backend = new Backend())
+            {
+                var run = AppRun.SignedIn(backend, "tap Home", "tap View Messages and Alerts", "network off", "tap 10");
+                var inbox = run.After("tap 10");
+                Assert.Contains("\"No Alerts.\"", inbox);
+                Assert.DoesNotContain("loadingLabel", inbox);
+            }
+        }
+
+        [Fact]
         public void Compose_EmptySubjectOrMessage_GetsItsOwnAlertAndSendsNothing()
         {
             using (var backend = new Backend())

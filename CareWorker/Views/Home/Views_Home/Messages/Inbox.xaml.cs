@@ -264,6 +264,10 @@ namespace CareWorker.Views.Home.Views_Home.Messages
                 {"Exception Message ", ex.Message},
                 {"Exception Class ", "SendMessages_Form"}
              });
+                overlay.IsVisible = false;
+                activity_indicator.IsRunning = false; activity_indicator.IsVisible = false;
+                loadingLabel.IsVisible = false;
+                await DisplayAlert(CareWorker.Resources.AppResources.alert_message, CareWorker.Resources.AppResources.alert_inbox_failed, CareWorker.Resources.AppResources.alert_ok);
             }
         }
 
@@ -414,13 +418,14 @@ namespace CareWorker.Views.Home.Views_Home.Messages
                         img.HeightRequest = 60;
                         img.WidthRequest = 60;
 
+                        int position = delete_msgId.IndexOf(messageId);
                         delete_msgId.Remove(messageId);
                         // The toolbar item is removed when the last checked message is unchecked.
                         if (delete_msgId.Count <= 0)
                         {
                             ToolbarItems.Remove(delete_Tool);
                         }
-                        delete_msgfromIdentifier.Remove(inbox_msg_lists[index].patientIdentifier);
+                        delete_msgfromIdentifier.RemoveAt(position);
 
                     }
                     else

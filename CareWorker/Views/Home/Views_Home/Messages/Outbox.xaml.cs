@@ -234,16 +234,16 @@ namespace CareWorker.Views.Home.Views_Home.Messages
                         message_image.Source = outbox_msg_lists[SelectAll_Image_Position].logoImage;
                         message_image.HeightRequest = 60;
                         message_image.WidthRequest = 60;
+                        int position = delete_msgId.IndexOf(selected_msgId);
                         delete_msgId.Remove(selected_msgId);
                         // Delete is hidden once the last selection is removed.
                         if (delete_msgId.Count <= 0)
                         {
                             ToolbarItems.Remove(delete_Tool);
                         }
-                        // List.Remove drops only the first equal identifier. When several selected
-                        // messages share a patient identifier, any one of the equal entries may
-                        // go, and because they are equal the remaining values stay the same.
-                        delete_msgfromIdentifier.Remove(outbox_msg_lists[SelectAll_Image_Position].patientIdentifier);
+                        // The identifier at the id's position goes with it, so the two lists stay
+                        // index-aligned.
+                        delete_msgfromIdentifier.RemoveAt(position);
                     }
                     else
                     {
