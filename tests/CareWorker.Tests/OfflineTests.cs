@@ -88,6 +88,32 @@ namespace CareWorker.Tests
         }
 
         [Fact]
+        public void DownloadOfTheFacilityShiftWithoutNetwork_SaysItFailed()
+        {
+            using (var backend = new Backend())
+            {
+                var visit = new Visit(backend, Repo.NewFolder(), new[] { "tap Maple Grove Day Center", "network off", "tap sync_frame" });
+                var options = visit.At("tap sync_frame");
+                Assert.Contains("Unable to connect at this time. Please try again", options);
+                Assert.DoesNotContain("Sync succefully completed", options);
+            }
+        }
+
+        [Fact]
+        public void OfflineFacilityActivities_KeepTheDailyNoteWithNoActivityAnswered()
+        {
+            using (var backend = new Backend())
+            {
+                var dir = Repo.NewFolder();
+                var visit = new Visit(backend, dir, new[] { "tap Maple Grove Day Center", "tap sync_frame", "answer OK", "network off", "back",
+                    "location 39.7680 -89.6810", "tap Maple Grove Day Center", "tap clockin_frame", "toggle clockIn_Check", "tap btnClockIn", "answer OK",
+                    "tap Chen, Margaret", "tap Wellness", "tap What", "type edit_notes Joined in happily", "tap Save" });
+                Assert.Contains("Facility Activity Saved successfully.", visit.At("tap Save", 2));
+                Assert.Contains("\"dailyNotes\":\"Joined in happily\"", LocalDb(dir));
+            }
+        }
+
+        [Fact]
         public void OfflineVisitStoresEachPageLocallyAndTheServerReceivesNothing()
         {
             using (var backend = new Backend())

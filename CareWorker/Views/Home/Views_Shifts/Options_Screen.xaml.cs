@@ -247,8 +247,8 @@ namespace CareWorker.Views.Home.Views_Shifts
         {
             try
             {
-                // The overlay covers the page while the sync runs, and it is hidden only after a
-                // successful run. If a step throws, the catch rethrows without hiding it.
+                // The overlay covers the page while the sync runs. If a step throws, the catch
+                // hides it and tells the worker the sync did not finish.
                 overlay.IsVisible = true;
                 flagOfflineSync = true;
                 ShowProgessBar();
@@ -314,7 +314,8 @@ namespace CareWorker.Views.Home.Views_Shifts
             catch (Exception ex)
             {
                 Analytics.Client.Track(CareWorker.Utils.Settings.EmployeUUID, "Exception", new Dictionary<string, object> { { "Exception ", ex.StackTrace }, { "Exception Message ", ex.Message }, { "Exception Class ", "Options_Screen" }, { "Function", "OnCallSyncOffline" } });
-                throw ex;
+                overlay.IsVisible = false;
+                await DisplayAlert(AppResources.alert_message, AppResources.alert_webServiceDown, AppResources.alert_ok);
             }
 
 
@@ -323,8 +324,8 @@ namespace CareWorker.Views.Home.Views_Shifts
         /// <summary>
         /// Downloads the clients of the facility shift and, for each one, stores the client row
         /// followed by that client's care data. All calls are awaited one after another, so a shift
-        /// with n clients makes about 6n + 1 requests. Any failure is only logged, so the caller
-        /// still reports success.
+        /// with n clients makes about 6n + 1 requests. A failure is logged and passed on, so the
+        /// caller does not report success.
         /// </summary>
         public async Task GetClientsList()
         {
@@ -398,6 +399,7 @@ namespace CareWorker.Views.Home.Views_Shifts
             catch (Exception ex)
             {
                 Analytics.Client.Track(CareWorker.Utils.Settings.EmployeUUID, "Exception", new Dictionary<string, object> { { "Exception ", ex.StackTrace }, { "Exception Message ", ex.Message }, { "Exception Class ", "HomeCare_Form" }, });
+                throw;
             }
         }
 

@@ -492,9 +492,9 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details.Wellness
                 }
                 else
                 {
-                    // Offline saving writes one row per answered activity. With no answers,
-                    // nothing is stored, yet the success alert still shows, and the daily note is
-                    // then kept nowhere.
+                    // Offline saving writes one row per answered activity, then puts the daily
+                    // note on every stored row of the appointment, as the download does, so the
+                    // note is kept even with no answer.
                     for(int x = 0; x < selectedId.Count; x++)
 					{
                         Fac_DailyActivities_Shift_Table newDB = new Fac_DailyActivities_Shift_Table();
@@ -506,6 +506,11 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions.Shift_Details.Wellness
 
                         await dbOffline.Add_Fac_Shift_DA(newDB);
 					}
+                    foreach (Fac_DailyActivities_Shift_Table row in await dbOffline.Get_Fac_Shift_DA(Shift_Summaries.shiftDetails_List[indexValue].appointmentId))
+                    {
+                        row.DailyNotes = edit_notes.Text;
+                        await dbOffline.Add_Fac_Shift_DA(row);
+                    }
 
                     await DisplayAlert(AppResources.alert_message,
                         AppResources.alert_facilityactivities_saveSuccess,
