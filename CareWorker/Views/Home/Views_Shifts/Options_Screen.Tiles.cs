@@ -344,11 +344,11 @@ namespace CareWorker.Views.Home.Views_Shifts
                             overlay.IsVisible = false;
                         }
                     }
-                    // This runs after both start and stop, but only while the worker is not
-                    // clocked in. It keeps the tracking loop off the UI thread.
+                    // This runs only after a start that the server accepted, and only while the
+                    // worker is not clocked in. It keeps the tracking loop off the UI thread.
                     await Task.Run(() =>
                     {
-                        if (!Shift_Summaries.shiftDetails_List[indexValue].isClockedIn)
+                        if (!Shift_Summaries.shiftDetails_List[indexValue].isClockedIn && answer1 == AppResources.alert_optionscreen_startDrive && Shift_Summaries.shiftDetails_List[indexValue].readyTodriveStatus == "DriveIn")
                         {
                             ReadyToDrive();
                         }
