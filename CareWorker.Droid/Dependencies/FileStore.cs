@@ -33,7 +33,7 @@ namespace CareWorker.Droid.Dependencies
 
         public Task<string> Get_SavedFileStream(string fileName) => Upload(fileName);
 
-        /// <summary>The recorder's file, e.g. "CgVoice.3gpp" (AudioRecorder writes it in the same folder).</summary>
+        /// <summary>The recorder's file, e.g. "CgVoiceapt-3001.3gpp" (AudioRecorder writes it in the same folder).</summary>
         public Task<string> Get_VoiceFileStream(string fileName) => Upload(fileName);
 
         static async Task<string> Upload(string fileName)

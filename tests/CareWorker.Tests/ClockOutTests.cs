@@ -137,7 +137,7 @@ namespace CareWorker.Tests
                 });
                 Assert.Contains("btnStop: ic_stop.png", run.After("tap btnRecord"));
                 Assert.Contains("btnPlay: ic_play.png", run.After("tap btnStop"));
-                Assert.Contains(">> play: " + Path.Combine(data, "files", "CgVoice.3gpp"), run.After("tap btnPlay"));
+                Assert.Contains(">> play: " + Path.Combine(data, "files", "CgVoiceapt-3001.3gpp"), run.After("tap btnPlay"));
                 Assert.Contains("Voice recorded successfully.", run.After("tap btnContinue"));
                 var summary = run.After("answer Ok");
                 Assert.Contains("=== TaskDetails_Well ===", summary);
@@ -147,7 +147,7 @@ namespace CareWorker.Tests
                 var url = (string)settings["VoiceRecordURL"];
                 Assert.StartsWith(backend.BaseUrl + "/blobs/", url);
                 Assert.EndsWith(".3gpp", url);
-                Assert.Equal(File.ReadAllBytes(Path.Combine(data, "files", "CgVoice.3gpp")), Blob(backend, url));
+                Assert.Equal(File.ReadAllBytes(Path.Combine(data, "files", "CgVoiceapt-3001.3gpp")), Blob(backend, url));
             }
         }
 
@@ -213,6 +213,32 @@ namespace CareWorker.Tests
                 var state = backend.State;
                 Assert.Equal("yes", (string)state["checkIns"]["apt-3001"]["clockOutOverRule"]);
                 Assert.Contains(state["clockLog"].AsArray(), l => (string)l["status"] == "Clock Out Failed" && (string)l["latitude"] == "39.9");
+            }
+        }
+
+        [Fact]
+        public void FinalClockOut_WithLocationOff_GoesBackAndSendsNoClockOut()
+        {
+            using (var backend = new Backend())
+            {
+                var run = Run(backend, Repo.NewFolder(), Summary, Signed, new[] { "location off", "tap CLOCK-OUT", "answer OK" });
+                var back = run.After("answer OK");
+                Assert.Contains("=== OtherComments ===", back);
+                Assert.DoesNotContain("Clocked Out Of Shift", back);
+                Assert.Null(backend.State["checkIns"]["apt-3001"]["checkOutTime"]);
+            }
+        }
+
+        [Fact]
+        public void FinalClockOut_OfflineAfterAnOnlineClockIn_IsStoredAndConfirmed()
+        {
+            using (var backend = new Backend())
+            {
+                var data = Repo.NewFolder();
+                var run = Run(backend, data, Summary, Signed, new[] { "network off", "tap CLOCK-OUT", "answer Ok" });
+                Assert.Contains("Clocked Out Of Shift", run.After("tap CLOCK-OUT"));
+                Assert.Contains("=== HomePage ===", run.After("answer Ok"));
+                Assert.Contains("\"appointmentId\":\"apt-3001\",\"outLatitude\"", File.ReadAllText(Path.Combine(data, "localAppointment.db")));
             }
         }
 

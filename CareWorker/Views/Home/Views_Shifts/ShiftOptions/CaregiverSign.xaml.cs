@@ -132,7 +132,6 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions
                 words.Children.Add(lbl_CGConform);
                 words.Children.Add(buttonClear);
                 words.Children.Add(buttonAccept);
-                parent.Children.Add(words);
 
                 //adding Layout
                 parent.Children.Add(words);
@@ -210,7 +209,6 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions
                 words.Children.Add(lbl_CGConform);
                 words.Children.Add(buttonClear);
                 words.Children.Add(buttonAccept);
-                parent.Children.Add(words);
 
                 //adding Layout
                 parent.Children.Add(words);

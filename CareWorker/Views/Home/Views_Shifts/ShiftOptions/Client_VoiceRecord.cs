@@ -27,7 +27,7 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions
                 // Recording is stopped when the page is left so the recorder is not left running.
                 // Errors are ignored here.
                 recordingActive = false;
-                DependencyService.Get<IAudioRecorder>().StopRecording("CgVoice");
+                DependencyService.Get<IAudioRecorder>().StopRecording(strAudioFileName);
             }
             catch (System.Exception ex)
             {
@@ -58,7 +58,7 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions
             try
             {
                 recordingActive = false;
-                DependencyService.Get<IAudioRecorder>().StopRecording("CgVoice");
+                DependencyService.Get<IAudioRecorder>().StopRecording(strAudioFileName);
                 btnPlay.IsVisible = true; btnStop.IsVisible = false; btnRecord.IsVisible = false; timer.IsVisible = false;
 
                 // Upload or local save happens only once per recording. The record handler clears
@@ -141,8 +141,9 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions
 
         async void TapGestureRecognizer_RecordButton(object sender, System.EventArgs e)
         {
-            // The recorder always uses this fixed name, and the stop calls pass the same name.
-            strAudioFileName = "CgVoice";
+            // Each appointment records to its own file, so a take stored offline for one shift is
+            // not overwritten by another shift's.
+            strAudioFileName = "CgVoice" + Shift_Summaries.shiftDetails_List[indexValue].appointmentId;
             Settings.VoiceRecordURL = "";
             // The label is nudged before it becomes visible, and recording starts only after this
             // short animation completes.
@@ -167,7 +168,7 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions
                     {
                         recordingActive = false;
                         timer.IsVisible = false;
-                        DependencyService.Get<IAudioRecorder>().StopRecording("CgVoice");
+                        DependencyService.Get<IAudioRecorder>().StopRecording(strAudioFileName);
                         btnPlay.IsVisible = true; btnRecord.IsVisible = false; btnStop.IsVisible = false;
                         TapGestureRecognizer_PauseButton(this, System.EventArgs.Empty);
                     }
@@ -203,7 +204,7 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions
         {
             recordingActive = false;
             boxtop.AbortAnimation("animate");
-            DependencyService.Get<IAudioRecorder>().StopRecording("CgVoice");
+            DependencyService.Get<IAudioRecorder>().StopRecording(strAudioFileName);
             btnPlay.IsVisible = true; btnStop.IsVisible = false;
         }
 

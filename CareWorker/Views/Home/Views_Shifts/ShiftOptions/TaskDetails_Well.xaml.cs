@@ -356,7 +356,7 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions
         /// Clock-out flow. It checks location access, then requires a caregiver signature, then
         /// compares the distance from the client with the shift geofence radius. The result picks
         /// the override flag and which log status is posted. The loading overlay is hidden at the
-        /// end on every path.
+        /// end on every path that stays on this page.
         /// </summary>
         private async void Handle_ClockOut_Tapped(object sender, EventArgs e)
         {
@@ -364,14 +364,14 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions
                 {
                     { "User Email",Settings.Email }
                 });
+            bool clockOutSent = false;
             try
             {
                 indicatorLayout.IsVisible = true;
                 actIndicator2.IsRunning = true;
                 actIndicator2.IsVisible = true;
                 // GetLocationStatus returning true is treated as "location is disabled". In that
-                // case the page is popped, but execution still continues into the signature check
-                // below.
+                // case the page is popped and no clock-out is sent.
                 var access = DependencyService.Get<ICheck_LocationAccess>().GetLocationStatus();
                 if (access)
                 {
@@ -382,6 +382,7 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions
                     {"Permission Status ","Denied" }
                 });
                     await Navigation.PopAsync();
+                    return;
                 }
                 // A caregiver signature must be saved before clock-out proceeds. Without one, the
                 // worker only sees an error alert.
@@ -434,6 +435,7 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions
                         // MainPage, and the log request is still sent afterwards, because this
                         // method keeps running.
                         await CallServiceFinalClockOut("no");
+                        clockOutSent = true;
 
                         if (Connectivity.NetworkAccess.Equals(NetworkAccess.Internet))
                         using (HttpClient client = new HttpClient())
@@ -459,6 +461,7 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions
                     else
                     {
                         await CallServiceFinalClockOut("yes");
+                        clockOutSent = true;
                         Analytics.Client.Track(Settings.EmployeUUID, "Clock-Out is not enabled from your current location", new Properties
                         {
                             { "User Email",Settings.Email },
@@ -496,10 +499,10 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions
             }
             catch (Exception ex)
             {
-                // Any exception in the flow still attempts a clock-out with the override flag set
-                // to "yes". A failure after a successful clock-out can therefore send a second
-                // one.
-                await CallServiceFinalClockOut("yes");
+                // An exception before the clock-out was sent still attempts one with the override
+                // flag set to "yes". A failure after it, in the log request, sends no second one.
+                if (!clockOutSent)
+                    await CallServiceFinalClockOut("yes");
                 Analytics.Client.Track(Settings.EmployeUUID, "Exception-Clock-In is not enabled", new Properties
                         {
                             { "User Email",Settings.Email },
@@ -661,7 +664,7 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions
                         }
                         catch (Exception)
                         {
-
+                            await DisplayAlert(AppResources.alert_message, AppResources.alert_taskdetailswell_clockOutError, AppResources.alert_ok);
                         }
                         indicatorLayout.IsVisible = false;
                         actIndicator2.IsRunning = false;
@@ -693,16 +696,15 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions
                             checkedIn.FacShiftId = facShiftId;
 
                             // If several check-in rows exist, the last one returned wins. If none
-                            // exist, CheckInTime stays unset, and DateTime.Parse below throws.
-                            // That exception is swallowed by the catch, so no alert is shown and
-                            // no navigation happens.
+                            // exist (the check-in was made online), CheckInTime stays unset and the
+                            // alert shows no clock-in time.
                             foreach (CheckedIn checkedIn1 in (await dbOffline.GetFacilityCheckedInData(Shift_Summaries.shiftDetails_List[indexValue].appointmentId)).ToList())
                                 checkedIn.CheckInTime = checkedIn1.CheckInTime;
 
                             await dbOffline.AddFacilityCheckedIn(checkedIn);
                             // The stored times are reformatted for display, for example
                             // "2024-03-05 14:07:09.123" becomes "03-05-2024 02:07 PM".
-                            string clockIn = DateTime.Parse(checkedIn.CheckInTime).ToString("MM-dd-yyyy hh:mm tt");
+                            string clockIn = checkedIn.CheckInTime == null ? "" : DateTime.Parse(checkedIn.CheckInTime).ToString("MM-dd-yyyy hh:mm tt");
                             string clockOut = DateTime.Parse(checkedIn.CheckOutTime).ToString("MM-dd-yyyy hh:mm tt");
                             await DisplayAlert(AppResources.alert_congratulations, AppResources.alert_taskdetailswell_clockOutSuccess_1 + " " + clockIn + AppResources.alert_taskdetailswell_clockOutSuccess_2 + " " + clockOut, AppResources.alert_ok);
                             Xamarin.Forms.Application.Current.MainPage = new Xamarin.Forms.NavigationPage(new HomePage())
@@ -725,7 +727,7 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions
                             await dbOffline.AddCheckedIn(checkedIn);
                             Analytics.Client.Track(Settings.EmployeUUID, "Successfully Clockedout from offline mode", new Segment.Model.Properties
                         { { "User Email",Settings.Email } });
-                            string clockIn = DateTime.Parse(checkedIn.CheckInTime).ToString("MM-dd-yyyy hh:mm tt");
+                            string clockIn = checkedIn.CheckInTime == null ? "" : DateTime.Parse(checkedIn.CheckInTime).ToString("MM-dd-yyyy hh:mm tt");
                             string clockOut = DateTime.Parse(checkedIn.CheckOutTime).ToString("MM-dd-yyyy hh:mm tt");
                             await DisplayAlert(AppResources.alert_congratulations, AppResources.alert_taskdetailswell_clockOutSuccess_1 + " " + clockIn + AppResources.alert_taskdetailswell_clockOutSuccess_2 + " " + clockOut, AppResources.alert_ok);
                             Xamarin.Forms.Application.Current.MainPage = new Xamarin.Forms.NavigationPage(new HomePage())
