@@ -76,18 +76,12 @@ namespace CareWorker.Droid
             }
             var b = new StrictMode.VmPolicy.Builder();
             StrictMode.SetVmPolicy(b.Build());
-            // These codes (7021, 5 and 144) have no branch in OnRequestPermissionsResult. Their
+            // Android runs one permission request at a time, so location, storage and audio are
+            // asked for together. Code 7021 has no branch in OnRequestPermissionsResult; its
             // results reach only Xamarin.Essentials and the base class.
-            ActivityCompat.RequestPermissions(this, new string[] { Android.Manifest.Permission.AccessFineLocation }, 7021);
-
-            ActivityCompat.RequestPermissions(this, new string[] { Android.Manifest.Permission.WriteExternalStorage }, 5);
+            ActivityCompat.RequestPermissions(this, new string[] { Android.Manifest.Permission.AccessFineLocation, Android.Manifest.Permission.WriteExternalStorage, Android.Manifest.Permission.RecordAudio }, 7021);
 
             fusedLocationProviderClient = LocationServices.GetFusedLocationProviderClient(this);
-
-            if (ContextCompat.CheckSelfPermission(Android.App.Application.Context, Android.Manifest.Permission.RecordAudio) != Permission.Granted)
-            {
-                ActivityCompat.RequestPermissions(this, new[] { Android.Manifest.Permission.RecordAudio }, 144);
-            }
             // Updates are requested every 10 s, and never more often than every 5 s, with high
             // accuracy. FetchLocationCallBack receives them.
             locationRequest = new LocationRequest().SetPriority(LocationRequest.PriorityHighAccuracy).SetInterval(10000).SetFastestInterval(5000);
@@ -216,7 +210,7 @@ namespace CareWorker.Droid
                         {
                             imageToADD = App.ImageIdToSave + "." + FileFormat_Enum.JPEG;
                             string path = GetPathToImage(selectedImage);
-                            ExifInterface exif = new ExifInterface(path);
+                            ExifInterface exif = path == null ? null : new ExifInterface(path);
                             int rotatedegree = GetRotation(exif);
                             HandleBitmap(selectedImage, rotatedegree, imageToADD);
                         }
@@ -354,11 +348,11 @@ namespace CareWorker.Droid
 
             // The projection contains the columns we want to return in our query.
             string selection = MediaStore.Images.Media.InterfaceConsts.Id + " =? ";
-            using (var cursor = ManagedQuery(MediaStore.Images.Media.ExternalContentUri, null, selection, new string[] { doc_id }, null))
+            using (var cursor = ContentResolver.Query(MediaStore.Images.Media.ExternalContentUri, null, selection, new string[] { doc_id }, null))
             {
-                // A null cursor returns a null path, and the ExifInterface constructor in the
-                // caller then receives null.
-                if (cursor == null) return path;
+                // A null or empty cursor returns a null path; the caller then reads no EXIF data
+                // and GetRotation gives 0.
+                if (cursor == null || !cursor.MoveToFirst()) return path;
                 var columnIndex = cursor.GetColumnIndexOrThrow(MediaStore.Images.Media.InterfaceConsts.Data);
                 cursor.MoveToFirst();
                 path = cursor.GetString(columnIndex);
