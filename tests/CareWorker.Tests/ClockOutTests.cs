@@ -238,7 +238,7 @@ namespace CareWorker.Tests
                 var run = Run(backend, data, Summary, Signed, new[] { "network off", "tap CLOCK-OUT", "answer Ok" });
                 Assert.Contains("Clocked Out Of Shift", run.After("tap CLOCK-OUT"));
                 Assert.Contains("=== HomePage ===", run.After("answer Ok"));
-                Assert.Contains("\"appointmentId\":\"apt-3001\",\"outLatitude\"", File.ReadAllText(Path.Combine(data, "localAppointment.db")));
+                Assert.Contains("\"appointmentId\":\"apt-3001\",\"outLatitude\"", OfflineTests.LocalDb(data));
             }
         }
 

@@ -53,7 +53,7 @@ namespace CareWorker.Tests
         }
 
         /// <summary>The local database file as text: its rows are JSON strings.</summary>
-        static string LocalDb(string dataDir) =>
+        internal static string LocalDb(string dataDir) =>
             Encoding.UTF8.GetString(File.ReadAllBytes(Path.Combine(dataDir, "localAppointment.db")));
 
         [Fact]
