@@ -143,7 +143,7 @@ namespace CareWorker.Droid
                     Toast.MakeText(this, "Permission not granted", ToastLength.Short).Show();
 
                 }
-
+                checkExternalStorage();
             }
 
             if (requestCode == EXTERNAL_STORAGE)
@@ -287,8 +287,8 @@ namespace CareWorker.Droid
             
         }
         /// <summary>
-        /// This asks for the camera first and storage second. A second request is made when Android
-        /// says no rationale is needed, which includes the case of a first-time request.
+        /// This asks for the camera first and storage second, one request at a time: while the
+        /// camera request is pending, storage is asked when its result comes back.
         /// </summary>
         public void checksCameraPermission()
         {
@@ -303,9 +303,8 @@ namespace CareWorker.Droid
                     if (!ShouldShowRequestPermissionRationale(Android.Manifest.Permission.Camera))
                     {
                         Toast.MakeText(this, "You need to allow camera permission", ToastLength.Short).Show();
-                        ActivityCompat.RequestPermissions(this, new string[] { Android.Manifest.Permission.Camera }, REQUEST_CAMERA);
                     }
-
+                    return;
                 }
             }
             checkExternalStorage();
@@ -324,7 +323,6 @@ namespace CareWorker.Droid
                     if (!ShouldShowRequestPermissionRationale(Android.Manifest.Permission.WriteExternalStorage))
                     {
                         Toast.MakeText(this, "You need to allow camera permission", ToastLength.Short).Show();
-                        ActivityCompat.RequestPermissions(this, new string[] { Android.Manifest.Permission.WriteExternalStorage }, EXTERNAL_STORAGE);
                     }
 
                 }

@@ -443,9 +443,6 @@ namespace CareWorker.Views.Home.Views_Shifts
                     {"Exception Message ", ex.Message},
                     {"Exception Class ", "HomeCare_Form"}
                 });
-                // The error is rethrown after tracking. Because this method is async void, the
-                // exception goes to the synchronization context.
-                throw ex;
             }
         }
 
@@ -517,8 +514,7 @@ namespace CareWorker.Views.Home.Views_Shifts
             try
             {
 
-                // Dials the agency contact number stored for this shift. The error is rethrown
-                // after tracking.
+                // Dials the agency contact number stored for this shift. An error is only tracked.
                 Device.OpenUri(new Uri(string.Format("tel:{0}", Shift_Summaries.shiftDetails_List[indexValue].agencyContactNo)));
 
             }
@@ -530,7 +526,6 @@ namespace CareWorker.Views.Home.Views_Shifts
                     {"Exception Message ", ex.Message},
                     {"Exception Class ", "HomeCare_Form"}
                 });
-                throw ex;
             }
 
         }

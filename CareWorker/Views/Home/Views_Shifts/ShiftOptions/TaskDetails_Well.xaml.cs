@@ -226,16 +226,15 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions
                                 completeTask.IsVisible = false;
                                 inCompleteTask.IsVisible = false;
                             }
-                            // Equals is called on the raw server value, so a null miles or reason
-                            // field throws. An empty string hides the row.
-                            if (!finalData[0].miles.Equals(""))
+                            // A null or empty miles or reason hides the row.
+                            if (!string.IsNullOrEmpty(finalData[0].miles))
                             {
                                 lblMiles.IsVisible = true;
                                 lblMiles.Text = finalData[0].miles + " " + AppResources.lbl_Miles;
                             }
                             lblComments.Text = finalData[0].comments;
                             lblWork.Text = finalData[0].workSafe;
-                            if (!finalData[0].reason.Equals(""))
+                            if (!string.IsNullOrEmpty(finalData[0].reason))
                             {
                                 lblReason.IsVisible = true;
                                 lblReason.Text = "Reason: " + finalData[0].reason;
@@ -331,6 +330,9 @@ namespace CareWorker.Views.Home.Views_Shifts.ShiftOptions
             }
             catch (Exception ex)
             {
+                indicatorLayout.IsVisible = false;
+                actIndicator2.IsRunning = false;
+                actIndicator2.IsVisible = false;
                 Analytics.Client.Track(Settings.EmployeUUID, "Exception",
                 new Properties
                 {
